@@ -1,0 +1,61 @@
+using System;
+using System.ComponentModel.DataAnnotations;
+
+namespace Mivanix.EslControl
+{
+    public enum EslCmdType
+    {
+        IMAGE = 0x00,
+        SETTINGS = 0x02,
+        /// <summary>
+        /// FIRMWARE and RESET share 0x03, so they cannot be told apart by value.
+        /// </summary>
+        FIRMWARE = 0x03,
+        RESET = 0x03,
+        DISASSOCIATE = 0x01,
+        LED = 0x0B,
+        SOUND = 0x1B,
+        MIDI_SOUND = 0x24,
+        NFC = 0x28
+    }
+
+    public enum RfTestMode
+    {
+        Transmit = 0x00,
+        Receive = 0x01,
+        TxRx = 0x02,
+        TxRxEcho = 0x03,
+        PER = 0x04,
+        PER_Echo = 0x05,
+        ContinuousWave = 0x07,
+        LQI = 0x08,
+        UNKNOWN = 0xFF,
+    }
+
+    public enum SoundVolume
+    {
+        /// <summary>
+        /// A larger number gives a quieter sound: VERY_LOW is 32 and HIGH is 2.
+        /// </summary>
+        VERY_LOW = 32,
+        LOW = 16,
+        STANDARD = 8,
+        MEDIUM = 4,
+        HIGH = 2,
+    }
+
+    [Flags]
+    public enum NfcSecurityOptions
+    {
+        NoProtection = 0x00,
+        WritePotection = 0x01,
+        ReadWriteProtection = 0x02,
+        /// <summary>
+        /// The protection mask is 0x03 and covers both protection bits.
+        /// </summary>
+        ProtectionMask = WritePotection|ReadWriteProtection,
+
+        DynamicPassword = 0x04,
+        NfcDisabled = 0x80,
+    }
+}
