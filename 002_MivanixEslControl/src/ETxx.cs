@@ -49,6 +49,9 @@ namespace Mivanix.EslControl
         /// 0x10000 is larger than 16 bits, so the flags need a full int.
         /// </summary>
         UpdateLanId = 0x10000,
+        InfoRequest = 0x20000,
+        ImageSent = 0x40000,
+        Associate = 0x80000,
 
         /// <summary>
         /// The mask is the union of the image flags, 0x1478; any of them set means an image update
@@ -60,6 +63,7 @@ namespace Mivanix.EslControl
     internal enum EslCmdId
     {
         POLL = 0x00,                    // ESL: Polling event
+        DISASSOCIATE = POLL,
         ASSOCIATE = 0x01,                    // ESL: Association event
         INFO = 0x02,            // ESL: Label Info message - ESL_STATUS_DATA_T
         RESET = 0x03,                // BS:  reset ESL
@@ -109,6 +113,7 @@ namespace Mivanix.EslControl
         /// follow; UNKNOWN is pinned at 255.
         /// </summary>
         UNKNOWN = 255,
+        NO_ERROR = -1,
 
         TIMEOUT_ERROR = 0,
         SOFTWARE_UPDATE_ERROR,
@@ -152,6 +157,7 @@ namespace Mivanix.EslControl
         DELETED = 0x11,
         IMAGE_PROCESSING = 0x12,
         COMMAND_PENDING = 0x13,
+        ADDRESS_REJECTED = 0x14,
     }
 
     public enum EslInfoIds

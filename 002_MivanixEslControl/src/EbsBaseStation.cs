@@ -133,7 +133,7 @@ namespace Mivanix.EslControl
         private AutoResetEvent rxBsEvent = new AutoResetEvent(false);
         private BaseStationCmd rxBsResponse;
         private bool txHold;
-        private bool StopThreads = false;
+        public bool StopThreads { get; set; } = false;
 
         private EslLoadVars _EslLoad = new EslLoadVars() { MinLoad = 65535, MaxLoad = 65535 };
         private DateTime CurrentImageUpdateRequest = DateTime.UtcNow;
@@ -1837,7 +1837,7 @@ namespace Mivanix.EslControl
                     // Pinging is pushed out to twice the usual interval while the BOOTP transfer
                     // runs.
                     PingBaseStation = PING_INTERVAL * 2;
-                    if (BootpServer.StartBOOTPUpdate(p, CallUpdateProgressCallBack, MultipleNicFound) != BOOTPRESULT.COMPLETED_SUCCESFULLY)
+                    if (BootpServer.StartBOOTPUpdate(p, CallUpdateProgressCallBack, MultipleNicFound) != Error_Code.ERROR_NONE)
                     {
                         if (isFirstNicCopiedToValidIP)
                         {

@@ -33,6 +33,8 @@ namespace Mivanix.EslControl
         Low = 0x0008,
         Empty = 0x0010,
         Unknown = 0x0020,
+        OK = 0x0040,
+        Node_Failure = 0x0080,
     }
 
     // dram image update stuff
@@ -40,6 +42,7 @@ namespace Mivanix.EslControl
     {   // DEDICATED IMAGE formats, EXIF is taken of top.
         // some formats are available in EXIF and here to
         MONO_RAW = 0x00, // BMP (RAW MONO (1b))
+        UNKNOWN = MONO_RAW,
         MONO_RLE = 0x01,
 
         // some formats are only available here
@@ -88,6 +91,7 @@ namespace Mivanix.EslControl
         NO_DISPLAY = 0x02,
         FLIPPED_EBS = 0x04,
         LUT_FROM_FLASH = 0x08, // use embedded flash LUT
+        REFRESH = 0x10,
     }
 
     /// <summary>
@@ -127,6 +131,7 @@ namespace Mivanix.EslControl
         CYAN = 0x06,
         WHITE = 0x07,
         COLOR_MASK = 0x07,
+        LED = 0x80,
     }
 
     public enum EslPowerSavingType
@@ -143,6 +148,7 @@ namespace Mivanix.EslControl
         UNKNOWN = 0x00,
         ENCRYPTION_OFF = 0x01,
         RFU = 0x02,
+        BlockLocked = RFU,
         NTAG_OFF = 0x04,
         UID_ONLY = 0x08,
         PAYMENT_CARDS = 0x10,

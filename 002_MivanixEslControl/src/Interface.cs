@@ -27,7 +27,9 @@ namespace Mivanix.EslControl
         TxRxEcho = 0x03,
         PER = 0x04,
         PER_Echo = 0x05,
+        Off = 0x06,
         ContinuousWave = 0x07,
+        CW = ContinuousWave,
         LQI = 0x08,
         UNKNOWN = 0xFF,
     }

@@ -217,7 +217,8 @@ namespace Mivanix.EslControl
 					else if (SafeToSend && tty.txBuffer.Count > 0)
 						{
 						// Dequeue and send
-						while (!tty.txBuffer.TryDequeue(out Cmd cmd))
+						Cmd cmd;
+						while (!tty.txBuffer.TryDequeue(out cmd))
 							Thread.Sleep(1);
 						Byte[] bytes = cmd.ToByteArray();
 						tty.ttyPort.Write(bytes, 0, bytes.Length);

@@ -221,6 +221,7 @@ namespace LoadDllLib_1_1
 		extern short ILoadDll_1_1.IsProtocolRunning();
 		[MethodImpl(MethodImplOptions.InternalCall)]
 		extern void ILoadDll_1_1.StartAnalyzeFile();
+		public virtual extern event _ILoadDllEvents_ProgressStatusEventHandler ProgressStatus;
 	}
 	/// <summary>
 	/// This is a dispatch-only interface, so events arrive by DispId and the parameter names do not
