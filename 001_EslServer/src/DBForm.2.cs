@@ -1,6 +1,5 @@
 using Mivanix.EslControl;
 using Mivanix.EslControl.Languages;
-using OseComm.NET;
 using System;
 using System.Configuration;
 using System.Collections.Generic;

@@ -1,5 +1,4 @@
 using LoadDllLib_1_1;
-using OseComm.NET;
 using Mivanix.EslControl;
 using Mivanix.EslTemplate;
 using System;

@@ -308,7 +308,7 @@ namespace Mivanix.EslControl.Properties
         }
 
         [UserScopedSetting]
-        [DefaultSettingValue(".")]
+        [DefaultSettingValue("data")]
         public string InputFolder
         {
             get { return (string)this[nameof(InputFolder)]; }
