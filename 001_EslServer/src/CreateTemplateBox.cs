@@ -101,10 +101,10 @@ namespace EslServer
                     labelNrOfProducts.Text = (!checkBoxCalendarMode.Checked ? "Nr. of products" : "Nr. of events");
 
                     // The first character of Variant is the enum value of the variant group. The
-                    // combo shows enum names with "_" replaced by " / ". If there is no exact
+                    // combo shows the groups' display names. If there is no exact
                     // match, SelectedIndex becomes -1 and OnClose then cancels.
                     EslVariantGroup variantGroup = (EslVariantGroup)Templates[0].Variant[0];
-                    comboBoxVariants.SelectedIndex = comboBoxVariants.FindStringExact(variantGroup.ToString().Replace("_", " / "));
+                    comboBoxVariants.SelectedIndex = comboBoxVariants.FindStringExact(vgl[variantGroup.ToString()]);
                 }
             }
             catch

@@ -1,5 +1,5 @@
 using Mivanix.EslControl;
-using Mivanix.EslControl.EslImgLayout;
+using static Mivanix.EslControl.EslImgLayout;
 using System.Collections.Generic;
 using System.Drawing;
 

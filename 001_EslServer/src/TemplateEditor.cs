@@ -1,6 +1,5 @@
 using Mivanix.EslControl;
 using Mivanix.EslTemplate;
-using SkiaSharp.Views.Desktop;
 using System.Windows.Forms;
 
 namespace EslServer

@@ -15,12 +15,15 @@
 //     [--mac 3889DC00000000AA] [--version IBMV0064] [--channel 15] [--pan 1234] [--lan 0001]
 //     [--name EbsStandIn] [--poll 5] [--lqi 200] [--inspect 16003] [--ignore-stdin]
 //   --pan/--lan are hex. A label MAC is 16 hex digits with an accepted prefix (3889DC, 00124B,
-//   001AB6 or 00126A0000); its last byte is the variant letter (0x56 'V' = EE29x, 0x41 'A' =
-//   EE214, 0x54 'T' = EE15x ...). An optional suffix picks the colour bits of the INFO variant
-//   byte: :B black (default, 0x40), :R red (0x60), :Y red+yellow (0xC0), :N red+NFC (0x80),
-//   :P black+power (0x00).
-//   It exits on SIGTERM, SIGINT, or end of stdin (not watched when stdin is /dev/null or with
-//   --ignore-stdin).
+//   001AB6 or 00126A0000) and a variant: an EslVariant code where the library's
+//   EslVariantByAddress reads it (bits 20-27 after 3889DC, e.g. 3889DC0001600001 = 0x16 EE290,
+//   3889DC0003600001 = EE290R; bits 32-39 after 00124B), or else a variant letter in the last
+//   byte (3889DC0000010056: 0x56 'V' = EE29x; 'A' = EE214, 'T' = EE15x ...). An optional suffix
+//   sets the colour bits of the INFO variant byte: :B black (0x40), :R red (0x60), :Y red+yellow
+//   (0xC0), :N red+NFC (0x80), :P black+power (0x00); by default they follow the code's colour
+//   bits, black for a letter.
+//   It exits on SIGTERM, SIGINT, or end of stdin when stdin is a pipe, socket or terminal (not
+//   watched for /dev/null, a file or no stdin, nor with --ignore-stdin).
 //
 // Labels: once the library has asked for the PAN id on a connection (or for REPORT_ALL_ESLS),
 // each active label sends ASSOCIATE [01 ch panHi panLo] and an INFO report, then POLL [lqi]
@@ -38,8 +41,9 @@
 //     image mac= id= x= y= w= h= fmt= packets= bytes= complete= sha256= verify=
 //     periph mac= cmd= data=                      (last LED/sound/NFC/input... command kept)
 //     nfc mac= bytes= hex=
+//     (pan, lan, info values and data are hex; image ids and counts decimal)
 //   "image <MAC> <id>" -> the image's bytes in hex (payload after the packet headers, in
-//     sequence order); "firmware" -> the firmware bytes in hex.
+//     sequence order; id decimal, 0x80 masks as 128+); "firmware" -> the firmware bytes in hex.
 // Every event is also logged on stdout, one line each.
 
 using System;
@@ -106,7 +110,7 @@ namespace EbsStandIn
         public byte[] Sync; public DateTime SyncAt;
         public byte[] LanId;                         // INFO tag 0x13, once the library set it
         public byte? WhiteListCount;                 // INFO tag 0x14
-        public byte Letter => (byte)Mac;
+        public byte Letter;                          // variant letter, (model & 0x1F) | 0x40
         public string State => Deactivated ? "deactivated" : Away != null ? "away:" + Away : Associated ? "associated" : "idle";
     }
 
@@ -135,7 +139,7 @@ namespace EbsStandIn
         static TcpListener Listener, InspectListener;
         static TcpClient Client;
         static NetworkStream Stream;
-        static bool Configured;
+        static bool Configured, Exiting;
         static DateTime DropAt = DateTime.MaxValue;
 
         static readonly Dictionary<int, string> BNames = new Dictionary<int, string> {
@@ -231,7 +235,7 @@ namespace EbsStandIn
             }
             WatchSignals();
             Console.CancelKeyPress += (s, e) => { e.Cancel = true; Exit("SIGINT"); };
-            if (!ignoreStdin && !StdinIsDevNull())
+            if (!ignoreStdin && StdinWorthWatching())
                 StartThread(() => { while (Console.In.ReadLine() != null) { } Exit("stdin closed"); });
             StartThread(Ticker);
             AcceptLoop();
@@ -245,8 +249,20 @@ namespace EbsStandIn
             ulong m = ulong.Parse(parts[0], NumberStyles.HexNumber);
             bool ok = m >> 40 == 0x3889DC || m >> 40 == 0x124B || m >> 24 == 0x126A0000 || m >> 40 == 0x1AB6;
             if (!ok) throw new ArgumentException("label MAC prefix not accepted by the library: " + item);
-            if ((byte)m < 0x41 || (byte)m > 0x5F) throw new ArgumentException("label MAC last byte must be a variant letter 0x41..0x5F: " + item);
+            // The variant: first where the library's EslVariantByAddress reads an EslVariant code
+            // (bits 20-27 for 3889DC, bits 32-39 for 00124B), else a letter in the last byte.
+            int code = m >> 40 == 0x3889DC ? (int)(m >> 20) & 0xFF : m >> 40 == 0x124B ? (int)(m >> 32) & 0xFF : 0;
             var l = new Label { Mac = m, Lqi = LqiDefault, Settings = DefaultSettings() };
+            if (Models.Contains(code & 0x1F))
+            {
+                l.Letter = (byte)((code & 0x1F) | 0x40);
+                int colour = code & 0xE0; // EslVariant bits: 0x20 red, 0x40 yellow, 0x80 power
+                l.TypeBits = (byte)(colour == 0x60 ? 0xC0 : colour == 0xA0 ? 0x20 : (colour & 0x60) != 0 ? 0x60 : colour == 0x80 ? 0x00 : 0x40);
+            }
+            else if ((byte)m >= 0x41 && (byte)m <= 0x5F)
+                l.Letter = (byte)m;
+            else
+                throw new ArgumentException("label MAC carries no variant (EslVariant code in bits 20-27, or a letter 0x41..0x5F in the last byte): " + item);
             if (parts.Length > 1)
             {
                 switch (parts[1].ToUpperInvariant())
@@ -262,6 +278,9 @@ namespace EbsStandIn
             return l;
         }
 
+        // Model numbers (EslVariant & 0x1F) that EslVariant defines.
+        static readonly int[] Models = { 0x01, 0x02, 0x04, 0x05, 0x06, 0x08, 0x09, 0x0B, 0x0C, 0x0D, 0x0E, 0x10, 0x11, 0x12, 0x13, 0x14, 0x16, 0x17, 0x18, 0x19, 0x1A, 0x1E };
+
         static SortedDictionary<byte, byte[]> DefaultSettings() => new SortedDictionary<byte, byte[]> {
             {0x03, U16(30)}, {0x04, U16(PollDefault)}, {0x05, new byte[] {3}}, {0x08, U16(10)},
             {0x0A, new byte[] {21}}, {0x0B, U16(0xFFFF)}, {0x0C, new byte[] {0}}, {0x17, new byte[] {0}} };
@@ -271,15 +290,19 @@ namespace EbsStandIn
         [DllImport("libc", SetLastError = true)]
         static extern int readlink(string path, byte[] buf, int size);
 
-        static bool StdinIsDevNull()
+        // Stdin is watched only when it is a pipe, socket or terminal. /dev/null, a file, or no
+        // stdin at all (Mono then puts one of its own files on fd 0) says nothing about whoever
+        // started this.
+        static bool StdinWorthWatching()
         {
             try
             {
                 var buf = new byte[256];
                 int n = readlink("/proc/self/fd/0", buf, buf.Length);
-                return n > 0 && Encoding.ASCII.GetString(buf, 0, n) == "/dev/null";
+                string target = n > 0 ? Encoding.ASCII.GetString(buf, 0, n) : "";
+                return new[] { "pipe:", "socket:", "/dev/pts/", "/dev/tty" }.Any(target.StartsWith);
             }
-            catch { return false; }
+            catch { return true; }
         }
 
         // Mono ends the process on SIGTERM without running managed code; Mono.Posix (part of
@@ -301,6 +324,7 @@ namespace EbsStandIn
         {
             lock (Gate)
             {
+                Exiting = true;
                 Log("exit: " + why);
                 try { InspectListener?.Stop(); } catch { }
                 try { Listener?.Stop(); } catch { }
@@ -318,7 +342,7 @@ namespace EbsStandIn
             {
                 TcpClient c;
                 try { c = Listener.AcceptTcpClient(); }
-                catch (Exception e) { Log("accept: " + e.Message); Thread.Sleep(100); continue; }
+                catch (Exception e) { if (!Exiting) Log("accept: " + e.Message); Thread.Sleep(100); continue; }
                 c.NoDelay = true;
                 c.SendTimeout = 2000;
                 lock (Gate)
@@ -425,8 +449,8 @@ namespace EbsStandIn
         // ---------------------------------------------------------------- base station
 
         static int AssociatedCount => Labels.Count(l => l.Associated);
-        static int FirmwareBytes => Firmware.Sum(b => b.Length);
-        static int HeapFree => Math.Max(0, Heap - FirmwareBytes - Labels.Sum(l => l.Images.Values.Where(i => !i.Complete).Sum(i => i.Packets.Values.Sum(p => p.Length))));
+        // Free memory: the heap less the image bytes held for labels and not yet verified.
+        static int HeapFree => Math.Max(0, Heap - Labels.Sum(l => l.Images.Values.Where(i => !i.Complete).Sum(i => i.Packets.Values.Sum(p => p.Length))));
 
         // Name of the firmware held: 8 ASCII bytes at offset 0x90 of the upload (or 0), starting
         // with 'I' and then three capitals, where the library's hex reader finds it.
@@ -448,6 +472,8 @@ namespace EbsStandIn
             Configured = true;
             Log("configured (" + why + "): labels start");
             DateTime t = DateTime.UtcNow;
+            foreach (var l in Labels.Where(l => l.Away == $"{Channel}/{Pan:X4}"))
+                l.Away = null; // moved to what this station now is
             foreach (var l in Labels)
                 if (!l.Associated && !l.Deactivated && l.Away == null) { l.AssocAt = t; t = t.AddMilliseconds(150); }
         }
@@ -601,7 +627,7 @@ namespace EbsStandIn
 
         // ---------------------------------------------------------------- labels
 
-        static int PollSeconds(Label l) => Math.Max(2, l.Settings.TryGetValue(0x04, out var v) ? ToU16(v, 0) : PollDefault);
+        static int PollSeconds(Label l) => Math.Max(1, l.Settings.TryGetValue(0x04, out var v) ? ToU16(v, 0) : PollDefault);
 
         // INFO TLVs in tag order, sizes as RfEslLabel reads them.
         static byte[] InfoReport(Label l)
@@ -680,7 +706,8 @@ namespace EbsStandIn
             Log($"rx E {name} {mac:X16} {Hex(d)}");
             var l = Labels.FirstOrDefault(x => x.Mac == mac);
             if (l == null) { Log("  no such label"); return; }
-            if (l.Deactivated || l.Away != null || !l.Associated) { Log("  label not listening (" + l.State + ")"); return; }
+            if (cmd == 0x20) { l.Sync = null; SendE(l, 0x20, new byte[0]); return; } // PURGE_CMD: nothing queued here; acknowledge
+            if (l.Deactivated || l.Away != null) { Log("  label not listening (" + l.State + ")"); return; }
             switch (cmd)
             {
                 case 0x02: // INFO: empty = request; otherwise settings to keep
@@ -824,10 +851,6 @@ namespace EbsStandIn
                     break;
                 case 0x25: // SYNC_REQUEST_CMD [id][seq][time]: answered at the next poll
                     if (d.Length >= 2) { l.Sync = d; l.SyncAt = DateTime.UtcNow; }
-                    break;
-                case 0x20: // PURGE_CMD: nothing queued here for it; acknowledge
-                    l.Sync = null;
-                    SendE(l, 0x20, new byte[0]);
                     break;
                 default:
                     Log("  not handled");
