@@ -28,8 +28,9 @@ namespace EslServer
     {
       comboBoxLogTables.Items.Clear();
       // Items are added in enum order, and the selection handler casts SelectedIndex back to
-      // LoggingTables, so the enum values must run 0, 1, 2… in that same order.
-      foreach (LoggingTables Logging in Enum.GetValues(typeof(LoggingTables)))
+      // LoggingTables, so the enum values must run 0, 1, 2… in that same order. The names the web
+      // services use are aliases of the same values, so each value is added once.
+      foreach (LoggingTables Logging in new System.Collections.Generic.SortedSet<LoggingTables>((LoggingTables[])Enum.GetValues(typeof(LoggingTables))))
       {
         comboBoxLogTables.Items.Add(EnumHelper<LoggingTables>.GetDisplayValue(Logging, "Name", true));
       }

@@ -41,6 +41,9 @@ namespace EslServer
             this.ProgressTextBox = new TextBox();
             this.ProcessingProgressBar = new ProgressBar();
             this.TrayNotifyIcon = new NotifyIcon(this.components);
+            // Mono's NotifyIcon(IContainer) does not add itself, and a tray icon left undisposed
+            // hangs the exit under Mono; adding it again is a no-op on .NET.
+            this.components.Add(this.TrayNotifyIcon);
             this.TrayContextMenu = new ContextMenuStrip(this.components);
             this.openToolStripMenuItem = new ToolStripMenuItem();
             this.exitToolStripMenuItem = new ToolStripMenuItem();

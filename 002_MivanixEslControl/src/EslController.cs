@@ -8,7 +8,7 @@ namespace Mivanix.EslControl
     /// The program's controller: it brings up the data and the network layer, logs, and tells the
     /// screens when links, products or templates change.
     /// </summary>
-    public class EslController
+    public partial class EslController
     {
         public static event EslControllerEventHandler LinkDataChangedEvent;
         public static event EslControllerEventHandler DatabaseChangedEvent;
@@ -38,12 +38,15 @@ namespace Mivanix.EslControl
         internal static void OnTemplateChanged() => TemplateChangedEvent?.Invoke(EventArgs.Empty);
 
         /// <summary>
-        /// Stops every base station; their labels leave EslNetworkController.EslList.
+        /// Stops every base station; their labels leave EslNetworkController.EslList, and so do
+        /// labels of no listed station, since closing waits until that list is empty.
         /// </summary>
         public void Stop()
         {
             foreach (var ebs in EslNetworkController.BaseStations.ToArray())
                 EslNetworkController.RemoveBaseStation(ebs);
+            lock (EslNetworkController.EslList)
+                EslNetworkController.EslList.Clear();
         }
     }
 }
