@@ -255,10 +255,11 @@ namespace EslServer
                     MessageBox.Show("It appears the selected EBS4x has a faulty radio and may not connect", Strings.MessageError, true);
                 }
                 this.IpAddressTextBox.Text = this.Discover.SelectedItem.IP;
-                this.PortNumberTextBox.Text = this.Discover.SelectedItem.PORT.ToString();
                 // FindStringExact gives -1 for an unknown model, which clears the selection so
                 // GetVariantFromComboBox returns Unknown and the automatic add stops early.
                 this.ModelComboBox.SelectedIndex = this.ModelComboBox.FindStringExact(this.Discover.SelectedItem.MODEL ?? "");
+                // After the model, whose change sets the model's default port.
+                this.PortNumberTextBox.Text = this.Discover.SelectedItem.PORT.ToString();
 
                 try
                 {
@@ -505,10 +506,9 @@ namespace EslServer
                 };
             }
             item.SubItems.AddRange(subitems);
-            // Index 1 is the first added sub-item, since index 0 is the item's own text, the IP
-            // address.
+            // The MAC goes into its own column; index 1 would be the Port column.
             if (ebs.MAC != null)
-                item.SubItems[1].Text = ebs.MAC.ToHex48String();
+                item.SubItems[(int)EBS_COLUMN.MAC].Text = ebs.MAC.ToHex48String();
             // A new row is tagged at once; without it the sweep in _UpdateList would delete a row
             // added during the same pass.
             item.Tag = ebs; // item.Tag to prevent removal in next UpdateList iteration

@@ -169,17 +169,8 @@ namespace Mivanix.EslControl
             {
                 string mac = ebs.MAC.ToHex48String();
                 DataRow row = baseStations.Rows.Find(mac) ?? baseStations.Rows.Add(null, null, mac);
-                row["IP"] = ebs.IpAddress?.ToString() ?? "";
-                row["PORT"] = ebs.Port.ToString();
-                row["MODEL"] = ebs.VariantAsText;
-                row["NAME"] = ebs.Name ?? "";
-                row["LAN_ID"] = ebs.LanId?.ToString() ?? "";
-                row["PAN_ID"] = ebs.PanId?.ToString() ?? "";
-                row["CHANNEL"] = ebs.Channel?.ToString() ?? "";
-                row["VERSION"] = ebs.Version ?? "";
-                row["CONNECTED"] = ebs.Connected ? "Connected" : "Disconnected";
-                row["ESLS"] = ebs.Count.ToString();
-                row["ROAMING"] = Config.RoamingEnabled && ebs.LanId.GetValueOrDefault() != 0 ? "On" : "Off";
+                foreach (var column in EbsController.ColumnProperty)
+                    row[column.Key.ToString()] = column.Value(ebs) ?? "";
                 return row;
             }
         }

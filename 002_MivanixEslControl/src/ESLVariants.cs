@@ -338,6 +338,13 @@ namespace Mivanix.EslControl
         /// firmware file is valid
         /// </summary>
         FirmwareFileValid = 0x06,
+
+        // The names the program's forms use for the states above.
+        InProgress = UploadProgress,
+        Completed = UploadFirmwareComplete,
+        Success = UploadFirmwareComplete,
+        FileTransferFailed = UploadError,
+        StartFailed = UploadAborted,
     }
 
     /// <summary>

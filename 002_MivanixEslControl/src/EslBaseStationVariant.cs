@@ -6,6 +6,7 @@ namespace Mivanix.EslControl
     public enum EslBaseStationVariant
     {
         UNKNOWN = 0x00,
+        Unknown = UNKNOWN,
         POE = 0x100,    // denotes a Power Over Ethernet version.
         /// <summary>
         /// The low byte is the ASCII letter reported by the station, so the 'M' station is 0x4D.
@@ -23,6 +24,12 @@ namespace Mivanix.EslControl
         /// <summary>
         /// 0xff lies outside the letter range and marks a server, not a hardware station.
         /// </summary>
-        Server = 0xff
+        Server = 0xff,
+        /// <summary>
+        /// Names the Base Stations tab uses (radio tuning for EBS30X, LAN id for EBS71). No
+        /// station reports them and the library never sets them, so they have values of their own.
+        /// </summary>
+        EBS30X = 0x200,
+        EBS71 = 0x201
     }
 }

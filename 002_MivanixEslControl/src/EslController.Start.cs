@@ -14,7 +14,7 @@ namespace Mivanix.EslControl
         /// <summary>
         /// Brings up what the screens read from the start: the log file, and the data
         /// (DatabaseHelper hooks its log tables to the log and loads the links, products and status
-        /// tables; its errors are logged).
+        /// tables; its errors are logged); then the external triggers start firing.
         /// </summary>
         public EslController()
         {
@@ -29,6 +29,7 @@ namespace Mivanix.EslControl
                 LogException("Log file: " + ex.Message);
             }
             DatabaseHelper.Start();
+            StartTriggers();
             LogMessage("ESL Server started");
         }
 

@@ -23,6 +23,8 @@ namespace Mivanix.EslControl
 
         public static void LogException(string message) => EslNetworkController.LogException(message);
 
+        public static void LogException(EslBaseStation ebs, string message) => EslNetworkController.LogException(ebs, message);
+
         public static void LogUserAction(string user, string message) => LogUserAction(user, message, null, null);
 
         public static void LogUserAction(string user, string message, string from, string to)

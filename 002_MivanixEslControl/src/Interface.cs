@@ -32,6 +32,15 @@ namespace Mivanix.EslControl
         CW = ContinuousWave,
         LQI = 0x08,
         UNKNOWN = 0xFF,
+
+        // The names RfTestDialog uses for the modes above.
+        RFTEST_MODE_TX = Transmit,
+        RFTEST_MODE_RX = Receive,
+        RFTEST_MODE_TXRX = TxRx,
+        RFTEST_MODE_PER = PER,
+        RFTEST_MODE_PER_RESPONSE = PER_Echo,
+        RFTEST_MODE_STOP = Off,
+        RFTEST_MODE_CW = ContinuousWave,
     }
 
     public enum SoundVolume
