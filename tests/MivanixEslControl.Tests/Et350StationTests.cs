@@ -1,0 +1,153 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using Mivanix.EslControl;
+using Xunit;
+
+namespace MivanixEslControl.Tests
+{
+    /// <summary>
+    /// The ET350 (TBS350) station jobs, run through EslNetworkController against the stand-in of
+    /// stubs/Et350StandIn (sshd on 127.0.0.1:22, user pi), which .ci/run starts with its start.sh.
+    /// What the station should report is read from what the stand-in holds in the user's home.
+    /// </summary>
+    [Collection("EslNetworkController")]
+    public class Et350StationTests
+    {
+        private const string Password = "et350standin";   // set by stubs/Et350StandIn/start.sh
+        private const string Home = "/home/pi";
+
+        private static string Held(string file) => File.ReadAllText(Path.Combine(Home, "ET350_linux", file));
+
+        private static string HeldConf(string key) =>
+            Held("station.conf").Split('\n').First(l => l.StartsWith(key + "=")).Substring(key.Length + 1);
+
+        private static string[] HeldLabel(ulong mac) =>
+            Held("labels").Split('\n').Select(l => l.Split(' ')).First(f => f[0] == mac.ToString("X16"));
+
+        private static string InstalledVersion() => Held("lib_cpp/ET350").Split('\n')[0];
+
+        private static EslBaseStation Connect()
+        {
+            using (var probe = new TcpClient())
+            {
+                try { probe.Connect(IPAddress.Loopback, 22); }
+                catch (SocketException) { Assert.Fail("no ET350 stand-in on 127.0.0.1:22: run stubs/Et350StandIn/start.sh"); }
+            }
+            EslNetworkController.SshPassword = Password;
+            var ebs = EslNetworkController.AddBaseStation(IPAddress.Loopback, null, 22, EslBaseStationVariant.TBS350);
+            Assert.True(StandInBaseStation.WaitFor(() => ebs.Connected && ebs.MAC != null && ebs.Name != null && ebs.Version != null));
+            return ebs;
+        }
+
+        [Fact]
+        public void AddedStationConnectsAndReportsItsMacNameAndVersion()
+        {
+            var ebs = Connect();
+            try
+            {
+                Assert.Equal(HeldConf("mac"), ebs.MAC.ToLongString());
+                Assert.Equal(HeldConf("name"), ebs.Name);
+                Assert.Equal(InstalledVersion(), ebs.Version);
+                Assert.Contains(ebs, EslNetworkController.BaseStations);
+            }
+            finally { EslNetworkController.RemoveBaseStation(ebs); }
+        }
+
+        [Fact]
+        public void LabelsAppearAndAnImageIsUploadedIntoTheLabelsFolderAndShown()
+        {
+            var ebs = Connect();
+            string folder = Path.Combine(Path.GetTempPath(), "et350-image-" + Guid.NewGuid().ToString("N"));
+            try
+            {
+                var macs = Held("labels").Split('\n').Where(l => l.Length > 0).Select(l => Convert.ToUInt64(l.Split(' ')[0], 16)).ToList();
+                EslLabel esl = null;
+                foreach (var mac in macs)
+                    Assert.True(StandInBaseStation.WaitFor(() => { lock (EslNetworkController.EslList) return EslNetworkController.EslList.TryGetValue(mac, out esl); }));
+                Assert.IsType<ET350_Label>(esl);
+                Assert.Equal(EslVariant.ET350, esl.Variant);
+
+                // The image folder as the station shows it: slshow.txt names the image file.
+                string name = Path.GetFileName(folder) + ".png";
+                byte[] png = Encoding.ASCII.GetBytes("stand-in image " + name);
+                Directory.CreateDirectory(folder);
+                File.WriteAllBytes(Path.Combine(folder, name), png);
+                File.WriteAllText(Path.Combine(folder, "slshow.txt"), name + "\n");
+                byte id = (byte)(int.Parse(HeldLabel(esl.MAC.Int64)[3]) % 200 + 1);
+
+                esl.AddImage(new EslImage { ImageId = id, ImagePath = folder });
+                Assert.True(esl.StartImageUpdate(true));
+
+                string landed = Path.Combine(Home, "ET350", "Images", esl.MAC.ToLongString(), name);
+                Assert.True(StandInBaseStation.WaitFor(() => esl.Status == EslStatus.IMAGE_UPDATE_COMPLETED));
+                Assert.Equal(png, File.ReadAllBytes(landed));
+                Assert.Equal(id.ToString(), HeldLabel(esl.MAC.Int64)[3]);
+                Assert.Equal(id, esl.ImageId);
+            }
+            finally
+            {
+                EslNetworkController.RemoveBaseStation(ebs);
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
+        public void FirmwareFileIsUploadedAndTheStationLoadsIt()
+        {
+            var ebs = Connect();
+            string version = "IBCV" + (int.Parse(InstalledVersion().Substring(4)) % 9999 + 1).ToString("D4");
+            string file = Path.Combine(Path.GetTempPath(), version + ".bin");
+            byte[] firmware = Encoding.ASCII.GetBytes(version + "\nstand-in station program\n");
+            File.WriteAllBytes(file, firmware);
+            var states = new List<FirmwareUpdateState>();
+            try
+            {
+                ebs.BeginFirmwareUpdate(file, (p, state, progress) => { lock (states) states.Add(state); });
+
+                Assert.True(StandInBaseStation.WaitFor(() => { lock (states) return states.Contains(FirmwareUpdateState.UploadFirmwareComplete); }));
+                // Uploaded into ET350/, copied over the station program, and the station rebooted
+                // into it: it reports the new version.
+                Assert.True(StandInBaseStation.WaitFor(() => ebs.Connected && ebs.Version == version, 60));
+                Assert.Equal(firmware, File.ReadAllBytes(Path.Combine(Home, "ET350_linux", "lib_cpp", "ET350")));
+            }
+            finally
+            {
+                EslNetworkController.RemoveBaseStation(ebs);
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void WrongPasswordIsReportedAndTheStationStaysListedUnconnected()
+        {
+            var logged = new List<string>();
+            EventHandler<EslLogEventArgs> log = (s, e) => { lock (logged) logged.Add(e.Message); };
+            EslNetworkController.MessageLogged += log;
+            EslNetworkController.SshPassword = "not-" + Password;
+            EslBaseStation ebs = null;
+            try
+            {
+                ebs = EslNetworkController.AddBaseStation(IPAddress.Loopback, null, 22, EslBaseStationVariant.TBS350);
+
+                lock (logged)
+                {
+                    Assert.Contains(logged, m => m.StartsWith("Exception:") && m.Contains("Permission denied"));
+                    Assert.Contains(logged, m => m.StartsWith("Exception:") && m.Contains("Connection attempt failed (127.0.0.1)"));
+                }
+                Assert.False(ebs.Connected);
+                Assert.Contains(ebs, EslNetworkController.BaseStations);
+            }
+            finally
+            {
+                EslNetworkController.MessageLogged -= log;
+                if (ebs != null) EslNetworkController.RemoveBaseStation(ebs);
+                EslNetworkController.SshPassword = "";
+            }
+        }
+    }
+}
