@@ -42,6 +42,8 @@
 //     periph mac= cmd= data=                      (last LED/sound/NFC/input... command kept)
 //     nfc mac= bytes= hex=
 //     (pan, lan, info values and data are hex; image ids and counts decimal)
+//   "input <MAC> <hex>" -> the label sends INPUT_EVENT with those bytes (a button press or NFC
+//     read on the label), answered "sent" or "none".
 //   "image <MAC> <id>" -> the image's bytes in hex (payload after the packet headers, in
 //     sequence order; id decimal, 0x80 masks as 128+); "firmware" -> the firmware bytes in hex.
 // Every event is also logged on stdout, one line each.
@@ -897,6 +899,13 @@ namespace EbsStandIn
         static string Inspect(string req)
         {
             string[] w = req.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            if (w.Length == 3 && w[0] == "input")
+            {
+                var l = Labels.FirstOrDefault(x => x.Mac.ToString("X16") == w[1].ToUpperInvariant());
+                if (l == null || !l.Associated) return "none\n";
+                SendE(l, 0x05, Enumerable.Range(0, w[2].Length / 2).Select(i => Convert.ToByte(w[2].Substring(i * 2, 2), 16)).ToArray());
+                return "sent\n";
+            }
             if (w.Length == 1 && w[0] == "firmware")
                 return Hex(Firmware.SelectMany(b => b).ToArray()) + "\n";
             if (w.Length == 3 && w[0] == "image")

@@ -96,16 +96,13 @@ namespace MivanixEslControl.Tests
 
             using (var standIn = new StandInBaseStation(mac.ToString("X16")))
             {
-                var ebs = (EbsBaseStation)EslNetworkController.AddBaseStation(IPAddress.Loopback, null, (ushort)standIn.Port, EslBaseStationVariant.EBS30);
+                var ebs = EslNetworkController.AddBaseStation(IPAddress.Loopback, null, (ushort)standIn.Port, EslBaseStationVariant.EBS30);
                 try
                 {
                     Assert.Equal(new[] { "EslAssociated", "B1600001", "EE290" }, WaitForOutput(3));
 
-                    // The stand-in sends no INPUT_EVENT, so the station raises the label's input
-                    // event here as it does for one: button 2.
-                    EslLabel esl = null;
-                    Assert.True(StandInBaseStation.WaitFor(() => { lock (EslNetworkController.EslList) return EslNetworkController.EslList.TryGetValue(mac, out esl); }));
-                    ebs.OnInputEvent((RfEslLabel)esl, new byte[] { 2 });
+                    // Button 2 pressed on the label.
+                    Assert.Equal("sent", standIn.Inspect("input " + mac.ToString("X16") + " 02").Trim());
 
                     Assert.Equal(new[] { "EslAssociated", "B1600001", "EE290", "ButtonPressed", "B1600001", "2" }, WaitForOutput(6));
                 }
