@@ -46,7 +46,7 @@ namespace Mivanix.EslControl
 			{
 			VariantInfo info = EslVariantInfo.Info(Variant);
 			// Unknown variants resolve to None and give no reading.
-			if (info.Variant == EslVariant.None)
+			if (info.Variant == EslVariant.UNKNOWN)
 				return BatteryLevels.Unknown;   // This is a default error value indicating lack of data, common on models without IR hardware
 			if (!BatteryThresholdsPerType.ContainsKey(info.BatteryType))
 				return BatteryLevels.Unknown;

@@ -181,7 +181,6 @@ namespace Mivanix.EslControl
         SLINE_MLINE = 0x1c0000,
 
         UNKNOWN = 0x00,
-        None = UNKNOWN,
         BootMode = 0x200000,
         EE150 = 0x14,
         EE150R = EE150 | HAS_RED,  // Red

@@ -66,8 +66,6 @@ namespace Mivanix.EslControl
         private SSHClientPortComm comm;
         private ET350_SFTPClient sftpClient;
         private EslVariant EslVariant;
-        // Folder and program names: Mono writes a [Flags] EslVariant as "UNKNOWN, ET350" (two names for 0).
-        private string EslVariantName => Enum.GetName(typeof(EslVariant), EslVariant);
         public FirmwareUpdateProgress UpdateProgressCallBack = null;
         public FirmwareUpdateParams UpdateParams = null;
 
@@ -159,7 +157,7 @@ namespace Mivanix.EslControl
 
                 // An uploaded file whose name starts with the software code plus "V" is treated as
                 // a pending station software update and is installed before anything else.
-                if (SendAndWaitForResponse("ls ./" + EslVariantName + "/" + SoftwareCode + "*", SoftwareCode + "V", "No such file", out response))
+                if (SendAndWaitForResponse("ls ./" + EslVariant.ToString() + "/" + SoftwareCode + "*", SoftwareCode + "V", "No such file", out response))
                 {
                     // The file name runs from the first match up to the first CR, LF or NUL in the
                     // ls output. The upper-cased index is applied to the original text, so the
@@ -168,7 +166,7 @@ namespace Mivanix.EslControl
                     // The filesystem is switched to read-write for the copy and switched back with
                     // "ro" only if the copy fails. On success the reboot takes care of it.
                     SendAndWaitForResponse("rw", "(rw)", null, out response);
-                    SendAndWaitForResponse("sudo chmod a+x ./" + EslVariantName + "/" + filename, "(rw)", "No such file", out response);
+                    SendAndWaitForResponse("sudo chmod a+x ./" + EslVariant.ToString() + "/" + filename, "(rw)", "No such file", out response);
                     bool File_Sent = false;
                     // A broadcaster image replaces the broadcaster binary, and the running process
                     // is killed first. Any other file replaces the main station program.
@@ -178,19 +176,19 @@ namespace Mivanix.EslControl
                         {
                             // The target folder is tried first with the variant name as written,
                             // then again in lower case.
-                            File_Sent = SendAndWaitForResponse("sudo cp ./" + EslVariantName + "/" + filename + " /home/pi/" + Variant + "_linux/Broadcaster/broadcaster", "(rw)", "No such file", out response);
+                            File_Sent = SendAndWaitForResponse("sudo cp ./" + EslVariant + "/" + filename + " /home/pi/" + Variant + "_linux/Broadcaster/broadcaster", "(rw)", "No such file", out response);
                             if (!File_Sent)
                             {
-                                File_Sent = SendAndWaitForResponse("sudo cp ./" + EslVariantName + "/" + filename + " /home/pi/" + Variant.ToString().ToLower() + "_linux/Broadcaster/broadcaster", "(rw)", "No such file", out response);
+                                File_Sent = SendAndWaitForResponse("sudo cp ./" + EslVariant + "/" + filename + " /home/pi/" + Variant.ToString().ToLower() + "_linux/Broadcaster/broadcaster", "(rw)", "No such file", out response);
                             }
                         }
                     }
                     else
                     {
-                        File_Sent = SendAndWaitForResponse("sudo cp ./" + EslVariantName + "/" + filename + " /home/pi/" + EslVariantName + "_linux/lib_cpp/" + EslVariantName, "(rw)", "No such file", out response);
+                        File_Sent = SendAndWaitForResponse("sudo cp ./" + EslVariant.ToString() + "/" + filename + " /home/pi/" + EslVariant + "_linux/lib_cpp/" + EslVariant.ToString(), "(rw)", "No such file", out response);
                         if (!File_Sent)
                         {
-                            File_Sent = SendAndWaitForResponse("sudo cp ./" + EslVariantName + "/" + filename + " /home/pi/" + EslVariantName.ToLower() + "_linux/lib_cpp/" + EslVariantName, "(rw)", "No such file", out response);
+                            File_Sent = SendAndWaitForResponse("sudo cp ./" + EslVariant.ToString() + "/" + filename + " /home/pi/" + EslVariant.ToString().ToLower() + "_linux/lib_cpp/" + EslVariant.ToString(), "(rw)", "No such file", out response);
                         }
                     }
                     if (File_Sent)
@@ -211,7 +209,7 @@ namespace Mivanix.EslControl
 
                 // This launches the station program. The echoed command line ending in CRLF counts
                 // as success.
-                if (!SendAndWaitForResponse("./" + EslVariantName +  "/" + "lib_cpp/" + EslVariantName, "lib_cpp/" + EslVariantName + "\r\n", "No such file", out response))
+                if (!SendAndWaitForResponse("./" + EslVariant +  "/" + "lib_cpp/" + EslVariant.ToString(), "lib_cpp/" + EslVariant + "\r\n", "No such file", out response))
                 {
                     throw new BaseStationException("Could not start base station: " + response, this);
                 }
@@ -1817,7 +1815,7 @@ namespace Mivanix.EslControl
                 return;
             }
 
-            sftpClient.UploadFiles(Directory.GetFiles(filepath), EslVariantName + "/Images/" + esl.MAC.ToLongString() + "/", esl);
+            sftpClient.UploadFiles(Directory.GetFiles(filepath), EslVariant.ToString() + "/Images/" + esl.MAC.ToLongString() + "/", esl);
         }
 
         internal void UploadFirmwareFile(FirmwareUpdateParams Params)
@@ -1894,7 +1892,7 @@ namespace Mivanix.EslControl
                 return;
             }
             _FirmwareLoaded = null;
-            sftpClient.UploadFiles(new string[] { Params.FileName }, EslVariantName + "/", null);
+            sftpClient.UploadFiles(new string[] { Params.FileName }, EslVariant + "/", null);
         }
 
         #endregion Firmware
