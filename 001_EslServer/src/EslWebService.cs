@@ -30,7 +30,7 @@ namespace EslServer
                     host = new WebServiceHost(typeof(ServiceXml), new Uri("http://localhost:"+Mivanix.EslControl.Properties.Settings.Default.WebServicePort));
                     // The empty relative address puts the endpoint at the base address; incoming
                     // messages over the size setting are rejected.
-                    host.AddServiceEndpoint(typeof(IServiceXml), new WebHttpBinding() { MaxReceivedMessageSize = Mivanix.EslControl.Properties.Settings.Default.WebApiMaxReceivedMessageSize }, "");
+                    MonoWebHost.LiteralsFirst(host.AddServiceEndpoint(typeof(IServiceXml), new WebHttpBinding() { MaxReceivedMessageSize = Mivanix.EslControl.Properties.Settings.Default.WebApiMaxReceivedMessageSize }, ""));
                     host.Open();
 
                     var binding = new WebHttpBinding();
@@ -44,7 +44,7 @@ namespace EslServer
                 else
                 {
                     host = new WebServiceHost(typeof(ServiceJson), new Uri("http://localhost:" + Mivanix.EslControl.Properties.Settings.Default.WebServicePort));
-                    host.AddServiceEndpoint(typeof(IServiceJson), new WebHttpBinding() { MaxReceivedMessageSize = Mivanix.EslControl.Properties.Settings.Default.WebApiMaxReceivedMessageSize }, "");
+                    MonoWebHost.LiteralsFirst(host.AddServiceEndpoint(typeof(IServiceJson), new WebHttpBinding() { MaxReceivedMessageSize = Mivanix.EslControl.Properties.Settings.Default.WebApiMaxReceivedMessageSize }, ""));
                     host.Open();
 
                     var binding = new WebHttpBinding();

@@ -398,7 +398,7 @@ namespace EslServer
 
             if (!Enum.TryParse(name, true, out DatabaseHelper.LoggingTables log))
             {
-                throw new WebFaultException<string>("Unknown log '" + name + "', available options are EventLog, ChangeLog, LogMessages, LabelStatus and BaseStationStatus", HttpStatusCode.NotFound);
+                throw MonoWebHost.Fault("Unknown log '" + name + "', available options are EventLog, ChangeLog, LogMessages, LabelStatus and BaseStationStatus", HttpStatusCode.NotFound);
             }
 
             DataTable output;
@@ -426,7 +426,7 @@ namespace EslServer
                     break;
 
                 default:
-                    throw new WebFaultException<string>("Unable to retrieve log " + name + ", unknown error", HttpStatusCode.NotFound);
+                    throw MonoWebHost.Fault("Unable to retrieve log " + name + ", unknown error", HttpStatusCode.NotFound);
             }
 
             if (output != null)
@@ -442,12 +442,12 @@ namespace EslServer
                 catch (Exception e)
                 {
                     EslController.LogException("API XML-request for log " + name + " failed. Error: " + e.Message);
-                    throw new WebFaultException<string>("Outputting the log as XML failed. Error: " + e.Message, HttpStatusCode.ServiceUnavailable);
+                    throw MonoWebHost.Fault("Outputting the log as XML failed. Error: " + e.Message, HttpStatusCode.ServiceUnavailable);
                 }
             }
             else
             {
-                throw new WebFaultException(HttpStatusCode.NoContent);
+                throw MonoWebHost.Fault(HttpStatusCode.NoContent);
             }
         }
     }
