@@ -522,9 +522,9 @@ namespace EslServer
                 {
                     view.Rows[e.RowIndex].ErrorText = "";
                     var s = ((string)e.FormattedValue).Trim();
-                    EslVariant variant = EslVariant.Unknown;
+                    EslVariant variant = EslVariant.UNKNOWN;
                     if (s.Length == 1) variant = EslVariantInfo.Info(s).Variant;
-                    if (variant == EslVariant.Unknown)
+                    if (variant == EslVariant.UNKNOWN)
                     {
                         e.Cancel = true;
                         view.Rows[e.RowIndex].ErrorText = "Wrong label variant!";

@@ -695,7 +695,7 @@ namespace EslServer
                     (EslInfo.DynamicPollInterval ? System.Drawing.Color.LightGreen : System.Drawing.Color.LimeGreen);
                 lvi.SubItems[COLUMNS[6].Name].Text = EslInfo.PollTimeout == 0 ? "-" : EslInfo.PollTimeout.ToString();
                 lvi.SubItems[COLUMNS[7].Name].Text = EslInfo.AssociateInterval == 0 ? "-" : EslInfo.AssociateInterval.ToString();
-                lvi.SubItems[COLUMNS[12].Name].Text = EslInfo.Variant == EslVariant.Invalid ? "-" : EslInfo.Variant.ToString();
+                lvi.SubItems[COLUMNS[12].Name].Text = EslInfo.Variant == EslVariant.UNKNOWN ? "-" : EslInfo.Variant.ToString();
                 lvi.SubItems[COLUMNS[12].Name].ForeColor = VariantToColor(EslInfo);
                 lvi.SubItems[COLUMNS[8].Name].Text = EslInfo.Channel == null ? "-" : EslInfo.Channel.ToString();
                 lvi.SubItems[COLUMNS[9].Name].Text = EslInfo.ScanChannels == EslScanChannelType.None ? "-" : EslInfo.ScanChannels.ToString();

@@ -179,6 +179,21 @@ namespace Mivanix.EslControl
         /// SLINE, MLINE and SLINE_B together make 0x1C0000.
         /// </summary>
         SLINE_MLINE = 0x1c0000,
+        /// <summary>
+        /// Feature bits the label screens test; no label reports them yet.
+        /// </summary>
+        HasLed = 0x0400,
+        HasET1002 = 0x0800,
+        HasPowerSaving = 0x1000,
+        /// <summary>
+        /// Models the label screens and the factory dialog name; none of today's labels reports
+        /// them, so each has a bit of its own (an alias of a model would rename that model).
+        /// </summary>
+        EtIxxV4 = 0x400000,
+        EtIxxV8 = 0x800000,
+        EtIxxV9 = 0x1000000,
+        EtIxxV12 = 0x2000000,
+        IL0015 = 0x4000000,
 
         UNKNOWN = 0x00,
         BootMode = 0x200000,

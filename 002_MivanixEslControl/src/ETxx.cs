@@ -137,16 +137,20 @@ namespace Mivanix.EslControl
         /// UNKNOWN is -1, so it is not the default 0, which is ASSOCIATED.
         /// </summary>
         UNKNOWN = -1,
+        Invalid = UNKNOWN,
         ASSOCIATED = 0x00,
         POLLING = 0x01,
         INFO_RECEIVED = 0x02,
         DISASSOCIATED = 0x03,
         COMMAND_COMPLETED = 0x04,
+        Completed = COMMAND_COMPLETED,
         COMMAND_NOT_ACCEPTED = 0x05,
         POLL_TIMEOUT = 0x06,
         COMMAND_TIMEOUT = 0x07,
         ADDRESS_CHANGED = 0x08,
+        ChgAddrCmd = ADDRESS_CHANGED,
         DEACTIVATED = 0x09,
+        Deactivated = DEACTIVATED,
         IMAGE_UPDATE_COMPLETED = 0x0a,
         IMAGE_UPDATE_FAILED = 0x0b,
         FIRMWARE_UPDATE_COMPLETED = 0x0c,
@@ -157,7 +161,12 @@ namespace Mivanix.EslControl
         DELETED = 0x11,
         IMAGE_PROCESSING = 0x12,
         COMMAND_PENDING = 0x13,
+        Busy = COMMAND_PENDING,
         ADDRESS_REJECTED = 0x14,
+        /// <summary>
+        /// The label list colours a command status of Success; no label reports it yet.
+        /// </summary>
+        Success = 0x15,
     }
 
     public enum EslInfoIds

@@ -439,7 +439,7 @@ namespace Mivanix.EslControl
             if (data != null)
                 Array.Copy(data, 0, event_data, 1, data.Length); // convert sub cmd data
 
-            EslEventArgs a = new EslEventArgs() { esl = e, CommandTimeout = false, InfoChanged = true, data = event_data };
+            EslEventArgs a = new EslEventArgs() { esl = e, CommandTimeout = false, CommandCompleted = true, InfoChanged = true, data = event_data };
             if (EslCommandEvent != null)
                 EslCommandEvent(this, a);
 

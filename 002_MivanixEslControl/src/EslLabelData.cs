@@ -11,6 +11,10 @@ namespace Mivanix.EslControl
     {
         Unknown = 0,
         None = 1,
+        /// <summary>
+        /// The factory dialog's name for a mains-powered label (no battery to save).
+        /// </summary>
+        Primary = None,
         AAA = 2,
         AA = 3,
         CR = 4,
@@ -35,6 +39,8 @@ namespace Mivanix.EslControl
         Unknown = 0x0020,
         OK = 0x0040,
         Node_Failure = 0x0080,
+        MainsConnected = 0x0100,
+        Charging = 0x0200,
     }
 
     // dram image update stuff
@@ -86,12 +92,14 @@ namespace Mivanix.EslControl
         /// </summary>
         NORMAL = 0x00,
         FLIPPED = 0x01,
+        Flipped = FLIPPED,
 
         // FLAGS, all mixable with normal or flipped
         NO_DISPLAY = 0x02,
         FLIPPED_EBS = 0x04,
         LUT_FROM_FLASH = 0x08, // use embedded flash LUT
         REFRESH = 0x10,
+        Rotated = 0x20,
     }
 
     /// <summary>
@@ -368,6 +376,11 @@ namespace Mivanix.EslControl
         DEFAULT_IMAGE = 0x02,       // factory default wireless settings + remove dram image
         FACTORY_DEFAULT = 0x03,     // reset all in-flash
         DEACTIVATE = 0x04,          // put in super low power mode
+        /// <summary>
+        /// The factory dialog's names: eslReset deactivates, clearDisplay shows the default image.
+        /// </summary>
+        eslReset = DEACTIVATE,
+        clearDisplay = DEFAULT_IMAGE,
     }
     #endregion Delegates
     #region Enumerators / Masks
@@ -378,7 +391,9 @@ namespace Mivanix.EslControl
         /// <summary>
         /// Channel N maps to bit N, so CH11 = 1 &lt;&lt; 11 = 0x0800 and CH28 = 1 &lt;&lt; 28.
         /// </summary>
+        None = 0,
         CH11 = 0x0800,
+        Channel11 = CH11,
         CH12 = 0x1000,
         CH13 = 0x2000,
         CH14 = 0x4000,
@@ -396,6 +411,7 @@ namespace Mivanix.EslControl
         CH26 = 0x04000000,
         CH27 = 0x08000000,
         CH28 = 0x10000000,
+        Channel28 = CH28,
     }
     #endregion Enumerators / Masks
 }

@@ -14,6 +14,7 @@ namespace Mivanix.EslControl
         RESET = 0x03,
         DISASSOCIATE = 0x01,
         LED = 0x0B,
+        SUB_UPDATE_CFG = LED,
         SOUND = 0x1B,
         MIDI_SOUND = 0x24,
         NFC = 0x28
