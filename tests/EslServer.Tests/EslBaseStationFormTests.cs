@@ -235,6 +235,7 @@ namespace EslServer.Tests
         {
             lock (EslNetworkController.BaseStations)
                 before = EslNetworkController.BaseStations.ToList();
+            UiThread.Invoke(() => 0);
             var shown = new ManualResetEventSlim();
             thread = new Thread(() =>
             {

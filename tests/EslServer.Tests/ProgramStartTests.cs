@@ -30,22 +30,18 @@ namespace EslServer.Tests
         [Fact]
         public void MainWindowOpensWithItsSixTabsAndClosingDisposesIt()
         {
-            var form = new MainForm(Controller());
-            form.Show();
-            var pages = form.Controls.OfType<TabControl>().Single().TabPages.Cast<TabPage>().ToList();
+            var form = UiThread.Invoke(() => { var f = new MainForm(Controller()); f.Show(); return f; });
+            var pages = UiThread.Invoke(() => form.Controls.OfType<TabControl>().Single().TabPages.Cast<TabPage>().ToList());
 
             Assert.Equal(6, pages.Count);
             Assert.IsType<LogForm>(pages[4].Controls[0]);
             Assert.IsType<ConfigForm>(pages[5].Controls[0]);
 
-            form.Close();
+            UiThread.Invoke(() => { form.Close(); return 0; });
             DateTime until = DateTime.Now.AddSeconds(30);
-            while (!form.IsDisposed && DateTime.Now < until)
-            {
-                Application.DoEvents();
-                Thread.Sleep(10);
-            }
-            Assert.True(form.IsDisposed);
+            while (!UiThread.Invoke(() => form.IsDisposed) && DateTime.Now < until)
+                Thread.Sleep(100);
+            Assert.True(UiThread.Invoke(() => form.IsDisposed));
         }
 
         [Fact]
