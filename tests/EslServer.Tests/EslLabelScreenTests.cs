@@ -139,109 +139,124 @@ namespace EslServer.Tests
         [Fact]
         public void TheEslsTabListsALabelOfTheBaseStationWithItsColumns()
         {
-            using (var host = new Form())
+            UiThread.Run(() =>
             {
-                var tab = new EslLabelForm(null) { Dock = DockStyle.Fill };
-                host.Controls.Add(tab);
-                host.Show();
-                Ui.Wait(() => EslImageUpdater.EslList.ContainsKey(new MAC_Address(LabelStandIn.List)));
-                // The user types part of the MAC into the filter box.
-                Ui.Get<TextBox>(tab, "textBoxFilterValue").Text = "1600011";
-                var list = Ui.Get<ListViewEx>(tab, "lvEslLabels");
-                Ui.Wait(() => list.VirtualListSize == 1);
-                ListViewItem row = list.Items[0];
-                Assert.Equal("B1600011", row.SubItems[(int)ESL_COLUMNS.MacAddress].Text);
-                Assert.EndsWith("EE290", row.SubItems[(int)ESL_COLUMNS.Variant].Text);
-                Assert.Equal("<Label Not Linked>", row.SubItems[(int)ESL_COLUMNS.Description].Text);
+                using (var host = new Form())
+                {
+                    var tab = new EslLabelForm(null) { Dock = DockStyle.Fill };
+                    host.Controls.Add(tab);
+                    host.Show();
+                    Ui.Wait(() => EslImageUpdater.EslList.ContainsKey(new MAC_Address(LabelStandIn.List)));
+                    // The user types part of the MAC into the filter box.
+                    Ui.Get<TextBox>(tab, "textBoxFilterValue").Text = "1600011";
+                    var list = Ui.Get<ListViewEx>(tab, "lvEslLabels");
+                    Ui.Wait(() => list.VirtualListSize == 1);
+                    ListViewItem row = list.Items[0];
+                    Assert.Equal("B1600011", row.SubItems[(int)ESL_COLUMNS.MacAddress].Text);
+                    Assert.EndsWith("EE290", row.SubItems[(int)ESL_COLUMNS.Variant].Text);
+                    Assert.Equal("<Label Not Linked>", row.SubItems[(int)ESL_COLUMNS.Description].Text);
 
-                // The header menu shows or hides the variant column; the tab stores the columns shown.
-                string shown = Settings.Default.EslVisibleColumns;
-                var variant = list.Columns[(int)ESL_COLUMNS.Variant];
-                bool wasVisible = variant.Visible;
-                list.ColumnMenu().MenuItems[(int)ESL_COLUMNS.Variant].PerformClick();
-                Assert.NotEqual(wasVisible, variant.Visible);
-                Assert.Equal(variant.Visible, Settings.Default.EslVisibleColumns.Split(',').Contains(variant.ColumnID.ToString()));
-                Settings.Default.EslVisibleColumns = shown;
-                Settings.Default.Save();
-                tab.EslLabelForm_Closing();
-            }
+                    // The header menu shows or hides the variant column; the tab stores the columns shown.
+                    string shown = Settings.Default.EslVisibleColumns;
+                    var variant = list.Columns[(int)ESL_COLUMNS.Variant];
+                    bool wasVisible = variant.Visible;
+                    list.ColumnMenu().MenuItems[(int)ESL_COLUMNS.Variant].PerformClick();
+                    Assert.NotEqual(wasVisible, variant.Visible);
+                    Assert.Equal(variant.Visible, Settings.Default.EslVisibleColumns.Split(',').Contains(variant.ColumnID.ToString()));
+                    Settings.Default.EslVisibleColumns = shown;
+                    Settings.Default.Save();
+                    tab.EslLabelForm_Closing();
+                }
+            });
         }
 
         [Fact]
         public void ReactivateBoxReactivatesADeactivatedLabel()
         {
-            string[] mac = { new MAC_Address(LabelStandIn.Reactivate).ToString() };
-            Assert.Empty(EslAction.Action(ESL_ACTION.ESL_ACTION_DEACTIVATE, mac, null).Errors);
-            Ui.Wait(() => standIn.Line("label", LabelStandIn.Reactivate, " state=deactivated ") != null);
-
-            var start = new MAC_Address(LabelStandIn.Reactivate);
-            using (var box = new ReactivateBox(standIn.Ebs, start, start, EslVariant.EE290))
+            UiThread.Run(() =>
             {
-                box.Show();
-                Ui.Get<Button>(box, "buttonStart").PerformClick();
-                Assert.Equal("Reactivation started", Ui.Get<Label>(box, "labelStatus").Text);
-                Ui.Wait(() => Ui.Get<ListBox>(box, "listBoxReactivated").Items.Contains(mac[0]));
-                Ui.Wait(() => standIn.Line("label", LabelStandIn.Reactivate, " state=associated ") != null);
-            }
+                string[] mac = { new MAC_Address(LabelStandIn.Reactivate).ToString() };
+                Assert.Empty(EslAction.Action(ESL_ACTION.ESL_ACTION_DEACTIVATE, mac, null).Errors);
+                Ui.Wait(() => standIn.Line("label", LabelStandIn.Reactivate, " state=deactivated ") != null);
+
+                var start = new MAC_Address(LabelStandIn.Reactivate);
+                using (var box = new ReactivateBox(standIn.Ebs, start, start, EslVariant.EE290))
+                {
+                    box.Show();
+                    Ui.Get<Button>(box, "buttonStart").PerformClick();
+                    Assert.Equal("Reactivation started", Ui.Get<Label>(box, "labelStatus").Text);
+                    Ui.Wait(() => Ui.Get<ListBox>(box, "listBoxReactivated").Items.Contains(mac[0]));
+                    Ui.Wait(() => standIn.Line("label", LabelStandIn.Reactivate, " state=associated ") != null);
+                }
+            });
         }
 
         [Fact]
         public void EnterMacBoxRefusesAMalformedMacAndTheLabelTakesAValidOne()
         {
-            var esl = LabelStandIn.Label(LabelStandIn.Factory);
-            using (var answer = Ui.Answer(DialogResult.Yes))
-            using (var box = new EnterMacBox("Enter new MAC address", esl))
+            UiThread.Run(() =>
             {
-                box.Show();
-                var text = Ui.Get<TextBox>(box, "textBoxMacAddress");
-                var ok = Ui.Get<Button>(box, "buttonOk");
-                text.Text = "Z1234567";
-                ok.PerformClick();
-                Assert.Null(box.MAC);
-                Assert.True(box.Visible);
+                var esl = LabelStandIn.Label(LabelStandIn.Factory);
+                using (var answer = Ui.Answer(DialogResult.Yes))
+                using (var box = new EnterMacBox("Enter new MAC address", esl))
+                {
+                    box.Show();
+                    var text = Ui.Get<TextBox>(box, "textBoxMacAddress");
+                    var ok = Ui.Get<Button>(box, "buttonOk");
+                    text.Text = "Z1234567";
+                    ok.PerformClick();
+                    Assert.Null(box.MAC);
+                    Assert.True(box.Visible);
 
-                text.Text = "B1600019";
-                ok.PerformClick();
-                Assert.Equal(0x3889DC0001600019UL, box.MAC.Int64);
-                Assert.False(box.Visible);
-                Assert.Empty(EslAction.Action(ESL_ACTION.ESL_ACTION_PROGRAM_MAC, new[] { esl.MAC.ToString() }, new[] { box.MAC.ToString() }).Errors);
-            }
-            Ui.Wait(() => standIn.Line("label", "3889DC0001600019") != null);
+                    text.Text = "B1600019";
+                    ok.PerformClick();
+                    Assert.Equal(0x3889DC0001600019UL, box.MAC.Int64);
+                    Assert.False(box.Visible);
+                    Assert.Empty(EslAction.Action(ESL_ACTION.ESL_ACTION_PROGRAM_MAC, new[] { esl.MAC.ToString() }, new[] { box.MAC.ToString() }).Errors);
+                }
+                Ui.Wait(() => standIn.Line("label", "3889DC0001600019") != null);
+            });
         }
 
         [Fact]
         public void RfTestDialogRunsATransmitTestOnALabel()
         {
-            Settings.Default.RfTestChannel = 11;
-            using (var dialog = new RfTestDialog(LabelStandIn.Label(LabelStandIn.RfTest)))
+            UiThread.Run(() =>
             {
-                dialog.Show();
-                Ui.Get<RadioButton>(dialog, "radioButtonTx").Checked = true;
-                Ui.Get<NumericUpDown>(dialog, "numericUpDownDuration").Value = 5;
-                Ui.Get<Button>(dialog, "btnStartEcho").PerformClick();
-                // Channel 11, 5 s, mode 0 (transmit).
-                Ui.Wait(() => standIn.Line("periph", LabelStandIn.RfTest, " cmd=RF_TEST data=0B000500") != null);
-                var status = Ui.Get<ToolStripStatusLabel>(dialog, "toolStripStatusLabel");
-                Ui.Wait(() => status.Text == Strings.LabelTestStarted);
-            }
+                Settings.Default.RfTestChannel = 11;
+                using (var dialog = new RfTestDialog(LabelStandIn.Label(LabelStandIn.RfTest)))
+                {
+                    dialog.Show();
+                    Ui.Get<RadioButton>(dialog, "radioButtonTx").Checked = true;
+                    Ui.Get<NumericUpDown>(dialog, "numericUpDownDuration").Value = 5;
+                    Ui.Get<Button>(dialog, "btnStartEcho").PerformClick();
+                    // Channel 11, 5 s, mode 0 (transmit).
+                    Ui.Wait(() => standIn.Line("periph", LabelStandIn.RfTest, " cmd=RF_TEST data=0B000500") != null);
+                    var status = Ui.Get<ToolStripStatusLabel>(dialog, "toolStripStatusLabel");
+                    Ui.Wait(() => status.Text == Strings.LabelTestStarted);
+                }
+            });
         }
 
         [Fact]
         public void DeactivateBoxDeactivatesThePollingLabelsOfItsRangeAndCountsThem()
         {
-            // The deactivation run goes by poll events; the barcode scanner ports (part b) are
-            // the ones the system lists, so a pseudo-terminal cannot stand in for one here.
-            Settings.Default.DeactivateRangeStart = Settings.Default.DeactivateRangeEnd = new MAC_Address(LabelStandIn.Deactivate).ToString();
-            using (var answer = Ui.Answer(DialogResult.Yes))
-            using (var box = new DeactivateBox())
+            UiThread.Run(() =>
             {
-                box.Show();
-                Ui.Get<Button>(box, "startDeactivateButton").PerformClick();
-                Ui.Wait(() => standIn.Line("label", LabelStandIn.Deactivate, " state=deactivated ") != null);
-                Ui.Wait(() => Ui.Get<TextBox>(box, "textBoxDeactivated").Text == "1");
-                Assert.NotNull(standIn.Line("label", LabelStandIn.List, " state=associated "));
-                box.Close();
-            }
+                // The deactivation run goes by poll events; the barcode scanner ports (part b) are
+                // the ones the system lists, so a pseudo-terminal cannot stand in for one here.
+                Settings.Default.DeactivateRangeStart = Settings.Default.DeactivateRangeEnd = new MAC_Address(LabelStandIn.Deactivate).ToString();
+                using (var answer = Ui.Answer(DialogResult.Yes))
+                using (var box = new DeactivateBox())
+                {
+                    box.Show();
+                    Ui.Get<Button>(box, "startDeactivateButton").PerformClick();
+                    Ui.Wait(() => standIn.Line("label", LabelStandIn.Deactivate, " state=deactivated ") != null);
+                    Ui.Wait(() => Ui.Get<TextBox>(box, "textBoxDeactivated").Text == "1");
+                    Assert.NotNull(standIn.Line("label", LabelStandIn.List, " state=associated "));
+                    box.Close();
+                }
+            });
         }
     }
 }

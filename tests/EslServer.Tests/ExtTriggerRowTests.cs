@@ -22,18 +22,21 @@ namespace EslServer.Tests
             };
 
             // Shown in a form as in the Settings tab, the row's lists must not select other values.
-            using (var form = new Form())
+            UiThread.Run(() =>
             {
-                var row = new ExtTriggerRow(DatabaseHelper.TriggerTable.Rows[0]);
-                form.Controls.Add(row);
-                form.Show();
+                using (var form = new Form())
+                {
+                    var row = new ExtTriggerRow(DatabaseHelper.TriggerTable.Rows[0]);
+                    form.Controls.Add(row);
+                    form.Show();
 
-                Assert.Equal((TriggerSource.ButtonEvent, ActionEvent.ButtonPressed, true, condition, "run.bat", "%MAC% %VALUE% "),
-                    (row.Trigger, row.TriggerEvent, row.Enabled, row.Condition, row.Action, row.Parameters));
-            }
-            // The condition editor opens the condition in rows and gives the same text back.
-            using (var editor = new ConditionBuildBox("Condition editor", condition, false))
-                Assert.Equal(condition, editor.Condition);
+                    Assert.Equal((TriggerSource.ButtonEvent, ActionEvent.ButtonPressed, true, condition, "run.bat", "%MAC% %VALUE% "),
+                        (row.Trigger, row.TriggerEvent, row.Enabled, row.Condition, row.Action, row.Parameters));
+                }
+                // The condition editor opens the condition in rows and gives the same text back.
+                using (var editor = new ConditionBuildBox("Condition editor", condition, false))
+                    Assert.Equal(condition, editor.Condition);
+            });
         }
     }
 }

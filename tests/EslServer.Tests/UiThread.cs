@@ -42,5 +42,9 @@ namespace EslServer.Tests
             ready.Wait();
             return (T)marshal.Invoke(f);
         }
+
+        /// <summary>Runs a test's window work on this thread: a window made on another thread can
+        /// wait forever on X events that this thread's loop takes.</summary>
+        internal static void Run(Action a) => Invoke(() => { a(); return 0; });
     }
 }
