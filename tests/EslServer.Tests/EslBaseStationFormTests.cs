@@ -10,6 +10,7 @@ using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using Mivanix.EslControl;
+using MivanixEslControl.Tests;
 using Xunit;
 
 namespace EslServer.Tests
@@ -22,16 +23,21 @@ namespace EslServer.Tests
     {
         const int Ip = (int)EBS_COLUMN.IP, Mac = (int)EBS_COLUMN.MAC, Name = (int)EBS_COLUMN.NAME, Lan = (int)EBS_COLUMN.LAN_ID,
             Pan = (int)EBS_COLUMN.PAN_ID, Channel = (int)EBS_COLUMN.CHANNEL, Version = (int)EBS_COLUMN.VERSION, Status = (int)EBS_COLUMN.CONNECTED;
+        static int stations;
+
+        /// <summary>A stand-in base station with one label and a MAC of its own: the list has a row per MAC.</summary>
+        static StandInBaseStation StandIn(params string[] options) =>
+            new StandInBaseStation(new[] { "--mac", string.Format("3889DC0000E0{0:X4}", ++stations), "--labels", "3889DC00016E0001" }.Concat(options).ToArray());
 
         [Fact]
         public void StationAddedByAddressIsListedAndItsStatusFollowsTheStandIn()
         {
-            using (var standIn = new EbsStandInRun("--name", "Aisle7", "--channel", "20", "--pan", "4A21", "--lan", "0007"))
+            using (var standIn = StandIn("--mac", "3889DC0000E07A07", "--name", "Aisle7", "--channel", "20", "--pan", "4A21", "--lan", "0007"))
             using (var tab = new TabHost())
             {
                 tab.Add("127.0.0.1", standIn.Port);
                 string[] cells = tab.WaitForCells(c => c[Name] == "Aisle7" && c[Lan] != "" && c[Pan] != "");
-                Assert.Equal(new[] { "127.0.0.1", standIn.MacText, "IBMV0064", "20", "4A21", "0007", "Connected" },
+                Assert.Equal(new[] { "127.0.0.1", "38.89.DC.E0.7A.07", "IBMV0064", "20", "4A21", "0007", "Connected" },
                     new[] { cells[Ip], cells[Mac], cells[Version], cells[Channel], cells[Pan], cells[Lan], cells[Status] });
 
                 standIn.Stop();
@@ -44,7 +50,7 @@ namespace EslServer.Tests
         [Fact]
         public void AppliedNameIdsAndChannelReachTheStandInAndTheList()
         {
-            using (var standIn = new EbsStandInRun())
+            using (var standIn = StandIn())
             using (var tab = new TabHost())
             {
                 tab.Add("127.0.0.1", standIn.Port);
@@ -60,8 +66,7 @@ namespace EslServer.Tests
 
                 string[] cells = tab.WaitForCells(c => c[Name] == "Checkout" && c[Channel] == "22" && c[Pan] == "0B0C" && c[Lan] == "0102", 30);
                 Assert.Equal(new[] { "Checkout", "22", "0B0C", "0102" }, new[] { cells[Name], cells[Channel], cells[Pan], cells[Lan] });
-                var station = standIn.Record("station");
-                Assert.Equal(new[] { "Checkout", "22", "0B0C", "0102" }, new[] { station["name"], station["channel"], station["pan"], station["lan"] });
+                Assert.Equal(new[] { "Checkout", "22", "0B0C", "0102" }, new[] { "name", "channel", "pan", "lan" }.Select(key => standIn.Value("station ", key)));
             }
         }
 
@@ -69,7 +74,7 @@ namespace EslServer.Tests
         public void ResetEnergyScanRfTestAndReactivationRunFromTheTab()
         {
             Mivanix.EslControl.Properties.Settings.Default.EnableRfTestMode = true;
-            using (var standIn = new EbsStandInRun())
+            using (var standIn = StandIn())
             using (var tab = new TabHost())
             {
                 tab.Add("127.0.0.1", standIn.Port);
@@ -86,22 +91,22 @@ namespace EslServer.Tests
                 tab.Ui(() => scan.Close());
                 Assert.Equal(Enumerable.Range(11, 16).Select(ch => ch.ToString()), rows.Select(r => r[0]));
                 Assert.All(rows, r => Assert.True(byte.TryParse(r[1], out _)));
-                Assert.StartsWith("00", standIn.Record("scan")["data"]);
+                Assert.StartsWith("00", standIn.Value("scan ", "data"));
 
                 // RF test: start, then stop (the tab stops it with a reset).
                 tab.Click("RfTestButton");
                 RfTestDialog rfTest = tab.WaitForForm<RfTestDialog>();
                 tab.Ui(() => ((Button)rfTest.Controls.Find("btnStartEcho", true)[0]).PerformClick());
-                Assert.Equal("1", tab.WaitFor(() => standIn.Record("rftest")["active"] == "1" ? "1" : null, 10));
+                Assert.Equal("1", tab.WaitFor(() => standIn.Value("rftest ", "active") == "1" ? "1" : null, 10));
                 tab.Ui(() => ((Button)rfTest.Controls.Find("btnStartEcho", true)[0]).PerformClick());
-                Assert.Equal("1", tab.WaitFor(() => standIn.Record("commands").TryGetValue("RESET", out string n) ? n : null, 10));
+                Assert.Equal("1", tab.WaitFor(() => standIn.Value("commands ", "RESET"), 10));
                 tab.Ui(() => rfTest.Close());
 
                 // Reset, once the station is back from the one above.
                 tab.WaitForCells(c => c[Status] == "Disconnected", 15);
                 tab.WaitForCells(c => c[Status] == "Connected", 30);
                 tab.Ui(() => tab.Find<Button>("buttonReset").PerformClick());
-                Assert.Equal("2", tab.WaitFor(() => standIn.Record("commands").TryGetValue("RESET", out string n) && n == "2" ? n : null, 10));
+                Assert.Equal("2", tab.WaitFor(() => standIn.Value("commands ", "RESET") == "2" ? "2" : null, 10));
 
                 // Reactivation opens its dialog for the selected station.
                 tab.Click("ReactivateButton");
@@ -117,7 +122,7 @@ namespace EslServer.Tests
             File.WriteAllLines(hex, IntelHex(0x800, Enumerable.Range(0, 0x1000).Select(i => (byte)i).ToArray(), 0x890, "IBMV0065"));
             try
             {
-                using (var standIn = new EbsStandInRun())
+                using (var standIn = StandIn())
                 using (var tab = new TabHost())
                 {
                     tab.Add("127.0.0.1", standIn.Port);
@@ -136,7 +141,7 @@ namespace EslServer.Tests
                         return value == 100 ? "done" : null;
                     }, 60, 20);
                     Assert.Contains(seen, v => v > 0 && v < 100);
-                    Assert.Equal(new[] { "1", "IBMV0065" }, new[] { standIn.Record("firmware")["executed"], standIn.Record("station")["version"] });
+                    Assert.Equal(new[] { "1", "IBMV0065" }, new[] { standIn.Value("firmware ", "executed"), standIn.Value("station ", "version") });
                 }
             }
             finally { File.Delete(hex); }
@@ -147,7 +152,7 @@ namespace EslServer.Tests
         {
             // Discovery broadcasts on every interface, so it runs only between two network
             // namespaces made here: the tab in A, the library's Locator answering in B.
-            using (var standIn = new EbsStandInRun("--name", "Aisle9"))
+            using (var standIn = StandIn("--name", "Aisle9"))
             using (var net = new Netns())
             {
                 var relay = net.Relay(standIn.Port);
@@ -178,7 +183,7 @@ namespace EslServer.Tests
         [Fact]
         public void AddressThatIsNoIpIsRefusedAndTheStationIsRemoved()
         {
-            using (var standIn = new EbsStandInRun())
+            using (var standIn = StandIn())
             using (var tab = new TabHost())
             {
                 int stations = EslNetworkController.BaseStations.Count;
@@ -197,7 +202,7 @@ namespace EslServer.Tests
                 Assert.DoesNotContain(ebs, EslNetworkController.BaseStations);
                 Thread.Sleep(1500);
                 Assert.Equal(0, tab.Ui(() => tab.List.Items.Count));
-                Assert.Equal("0", standIn.Record("station")["connected"]);
+                Assert.Equal("0", standIn.Value("station ", "connected"));
             }
         }
 
@@ -412,99 +417,6 @@ namespace EslServer.Tests
         {
             foreach (var l in listeners) l.Stop();
             try { Ip("netns del " + A); } finally { Ip("netns del " + B); }
-        }
-    }
-
-    /// <summary>
-    /// The stand-in base station as a child process on a free port, with a MAC of its own.
-    /// </summary>
-    internal sealed class EbsStandInRun : IDisposable
-    {
-        public readonly int Port = FreePort(), InspectPort = FreePort();
-        private readonly string[] options;
-        private Process process;
-
-        public EbsStandInRun(params string[] options)
-        {
-            this.options = options;
-            Start();
-        }
-
-        /// <summary>The MAC as the list shows it.</summary>
-        public string MacText => string.Format("38.89.DC.E0.{0:X2}.{1:X2}", Port >> 8, Port & 0xFF);
-
-        static int FreePort()
-        {
-            var l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            int port = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
-            return port;
-        }
-
-        static string Exe()
-        {
-            for (var dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
-            {
-                string bin = Path.Combine(dir.FullName, "stubs", "EbsStandIn", "bin");
-                if (Directory.Exists(bin))
-                    foreach (string exe in Directory.GetFiles(bin, "EbsStandIn.exe", SearchOption.AllDirectories))
-                        return exe;
-            }
-            throw new FileNotFoundException("EbsStandIn.exe not built (dotnet build stubs/EbsStandIn)");
-        }
-
-        public void Start()
-        {
-            var args = new List<string> { Exe(), "--port", Port.ToString(), "--inspect", InspectPort.ToString(),
-                "--mac", string.Format("3889DC0000E0{0:X4}", Port), "--labels", "3889DC00016E0001" };
-            args.AddRange(options);
-            // Stdin stays a pipe: the stand-in ends when it closes, also if this process dies.
-            process = Process.Start(new ProcessStartInfo("mono", string.Join(" ", args))
-            {
-                UseShellExecute = false,
-                RedirectStandardInput = true,
-                RedirectStandardOutput = true,
-            });
-            var ready = new ManualResetEventSlim();
-            process.OutputDataReceived += (s, e) => { if (e.Data?.Contains("listening") == true) ready.Set(); };
-            process.BeginOutputReadLine();
-            if (!ready.Wait(20000)) throw new TimeoutException("stand-in did not start");
-        }
-
-        public void Stop()
-        {
-            process.Kill();
-            process.WaitForExit();
-        }
-
-        /// <summary>The first inspect record of a kind ("station", "scan", "commands" ...), as key=value.</summary>
-        public Dictionary<string, string> Record(string kind)
-        {
-            var values = new Dictionary<string, string>();
-            using (var client = new TcpClient("127.0.0.1", InspectPort))
-            using (var reader = new StreamReader(client.GetStream()))
-            {
-                var request = Encoding.ASCII.GetBytes("status\n");
-                client.GetStream().Write(request, 0, request.Length);
-                for (string line; (line = reader.ReadLine()) != null;)
-                {
-                    if (!line.StartsWith(kind + " ")) continue;
-                    foreach (string pair in line.Substring(kind.Length + 1).Split(' '))
-                    {
-                        int eq = pair.IndexOf('=');
-                        if (eq > 0) values[pair.Substring(0, eq)] = pair.Substring(eq + 1);
-                    }
-                    break;
-                }
-            }
-            return values;
-        }
-
-        public void Dispose()
-        {
-            if (!process.HasExited) Stop();
-            process.Dispose();
         }
     }
 }

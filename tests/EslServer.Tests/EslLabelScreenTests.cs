@@ -11,6 +11,7 @@ using System.Windows.Forms;
 using Mivanix.EslControl;
 using Mivanix.EslControl.Languages;
 using Mivanix.EslControl.Properties;
+using MivanixEslControl.Tests;
 using Xunit;
 
 namespace EslServer.Tests
@@ -23,39 +24,14 @@ namespace EslServer.Tests
     {
         public const string List = "3889DC0001600011", Factory = "00124B1600000012", RfTest = "3889DC0001600013",
             Deactivate = "3889DC0001600014", Reactivate = "3889DC0001600015";
-        readonly Process process;
-        readonly int inspectPort;
+        readonly StandInBaseStation standIn = new StandInBaseStation("--poll", "2", "--labels", string.Join(",", List, Factory, RfTest, Deactivate, Reactivate));
         public readonly EslBaseStation Ebs;
 
         public LabelStandIn()
         {
-            var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
-            while (!File.Exists(Path.Combine(dir.FullName, "EslServer.slnx")))
-                dir = dir.Parent;
-            string exe = Path.Combine(dir.FullName, "stubs", "EbsStandIn", "bin", "Debug", "net48", "EbsStandIn.exe");
-            int port = FreePort();
-            inspectPort = FreePort();
-            string args = $"--port {port} --inspect {inspectPort} --poll 2 --labels {List},{Factory},{RfTest},{Deactivate},{Reactivate}";
-            bool mono = Type.GetType("Mono.Runtime") != null;
-            process = Process.Start(new ProcessStartInfo(mono ? "mono" : exe, mono ? "\"" + exe + "\" " + args : args)
-            {
-                UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true,
-            });
-            process.OutputDataReceived += (s, e) => { };
-            process.BeginOutputReadLine();
-            Ui.Wait(() => { try { return Inspect().Contains("end"); } catch (SocketException) { return false; } });
-            Ebs = EslNetworkController.AddBaseStation(IPAddress.Loopback, new MAC_Address(0x3889DC00000000AB), (ushort)port, EslBaseStationVariant.EBS30);
+            Ebs = EslNetworkController.AddBaseStation(IPAddress.Loopback, new MAC_Address(0x3889DC00000000AB), (ushort)standIn.Port, EslBaseStationVariant.EBS30);
             foreach (string mac in new[] { List, Factory, RfTest, Deactivate, Reactivate })
                 Ui.Wait(() => Label(mac)?.HasInfo == true);
-        }
-
-        static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
         }
 
         public static EslLabel Label(string mac)
@@ -64,35 +40,19 @@ namespace EslServer.Tests
                 return EslNetworkController.EslList.TryGetValue(new MAC_Address(mac).Int64, out EslLabel esl) ? esl : null;
         }
 
-        public string Inspect()
-        {
-            using (var client = new TcpClient("127.0.0.1", inspectPort))
-            {
-                var stream = client.GetStream();
-                var bytes = Encoding.ASCII.GetBytes("status\n");
-                stream.Write(bytes, 0, bytes.Length);
-                return new StreamReader(stream).ReadToEnd();
-            }
-        }
-
-        /// <summary>The stand-in's line of a kind ("label", "periph") for a label, holding a text.</summary>
-        public string Line(string kind, string mac, string contains = "")
-        {
-            return Inspect().Split('\n').FirstOrDefault(l => l.StartsWith(kind + " mac=" + mac + " ") && l.Contains(contains));
-        }
+        public string Line(string kind, string mac, string contains = "") => standIn.Line(kind, mac, contains);
 
         public void Dispose()
         {
             EslNetworkController.RemoveBaseStation(Ebs);
-            process.Kill();
-            process.Dispose();
+            standIn.Dispose();
         }
     }
 
     [CollectionDefinition("LabelStandIn", DisableParallelization = true)]
     public class LabelStandInCollection : ICollectionFixture<LabelStandIn> { }
 
-    /// <summary>Drives forms on the test's thread, as a user would.</summary>
+    /// <summary>Drives forms as a user would, on the thread that made them.</summary>
     static class Ui
     {
         /// <summary>Keeps the thread's messages flowing until the condition holds.</summary>

@@ -8,6 +8,7 @@ using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using Mivanix.EslControl;
+using MivanixEslControl.Tests;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -16,98 +17,6 @@ using Settings = Mivanix.EslControl.Properties.Settings;
 namespace EslServer.Tests
 {
     /// <summary>
-    /// A stand-in base station (stubs/EbsStandIn) on 127.0.0.1, run as a child process.
-    /// </summary>
-    public sealed class StandInStation : IDisposable
-    {
-        public readonly int Port = FreePort();
-        private readonly int inspectPort = FreePort();
-        private readonly Process process;
-
-        public StandInStation(string mac, string labels)
-        {
-            string dir = AppDomain.CurrentDomain.BaseDirectory;
-            while (!Directory.Exists(Path.Combine(dir, "stubs", "EbsStandIn")))
-                dir = Path.GetDirectoryName(dir);
-            string exe = Directory.GetFiles(Path.Combine(dir, "stubs", "EbsStandIn", "bin"), "EbsStandIn.exe", SearchOption.AllDirectories)
-                .OrderByDescending(File.GetLastWriteTimeUtc).First();
-            string arguments = "--port " + Port + " --inspect " + inspectPort + " --mac " + mac + " --labels " + labels + " --poll 1";
-            bool mono = Type.GetType("Mono.Runtime") != null;
-            process = Process.Start(new ProcessStartInfo(mono ? "mono" : exe, mono ? "\"" + exe + "\" " + arguments : arguments)
-            {
-                UseShellExecute = false,
-                RedirectStandardInput = true,
-                RedirectStandardOutput = true,
-            });
-            process.OutputDataReceived += (s, e) => { };
-            process.BeginOutputReadLine();
-            WaitFor(() => Inspect("status").Contains("\nend"), "the stand-in to listen");
-        }
-
-        /// <summary>
-        /// How many base station commands of this name the stand-in received.
-        /// </summary>
-        public int Count(string command)
-        {
-            string line = Inspect("status").Split('\n').First(l => l.StartsWith("commands "));
-            string count = line.Split(' ').Select(c => c.Split('=')).Where(c => c[0] == command).Select(c => c[1]).FirstOrDefault();
-            return count == null ? 0 : int.Parse(count);
-        }
-
-        public static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
-        }
-
-        public string Inspect(string line)
-        {
-            try
-            {
-                using (var client = new TcpClient("127.0.0.1", inspectPort))
-                using (var stream = client.GetStream())
-                {
-                    var request = Encoding.ASCII.GetBytes(line + "\n");
-                    stream.Write(request, 0, request.Length);
-                    return new StreamReader(stream).ReadToEnd();
-                }
-            }
-            catch (SocketException)
-            {
-                return "";
-            }
-        }
-
-        public static void WaitFor(Func<bool> condition, string what, int seconds = 30)
-        {
-            var until = DateTime.Now.AddSeconds(seconds);
-            while (!condition())
-            {
-                if (DateTime.Now > until)
-                    throw new TimeoutException("waited in vain for " + what);
-                Thread.Sleep(200);
-            }
-        }
-
-        public void Dispose()
-        {
-            try
-            {
-                process.StandardInput.Close();
-                if (!process.WaitForExit(5000))
-                    process.Kill();
-            }
-            catch (InvalidOperationException)
-            {
-            }
-            process.Dispose();
-        }
-    }
-
-    /// <summary>
     /// The web service as the program starts it (EslWebService.Start with the settings), a
     /// stand-in base station with one EE290 label, and product data from a CSV file.
     /// </summary>
@@ -115,9 +24,9 @@ namespace EslServer.Tests
     {
         public const string Label = "B1600001";
         public const string Station = "3889DC0000AA";
-        public readonly StandInStation Ebs = new StandInStation("3889DC00000000AA", "3889DC0001600001");
+        public readonly StandInBaseStation Ebs = new StandInBaseStation("--labels", "3889DC0001600001");
         public readonly string DataFolder = Path.Combine(Path.GetTempPath(), "eslweb-" + Guid.NewGuid().ToString("N"));
-        public readonly int Port = StandInStation.FreePort();
+        public readonly int Port = StandInBaseStation.FreePort();
 
         public WebServiceFixture()
         {
@@ -166,7 +75,7 @@ namespace EslServer.Tests
         /// </summary>
         public void WaitForLabel()
         {
-            StandInStation.WaitFor(() => Ebs.Inspect("status").Contains("connected=1 configured=1") && Ebs.Inspect("status").Contains("state=associated")
+            StandInBaseStation.WaitFor(() => Ebs.Inspect("status").Contains("connected=1 configured=1") && Ebs.Inspect("status").Contains("state=associated")
                 && EslNetworkController.FindBaseStation(new MAC_Address(Station)) is EslBaseStation ebs && ebs.Connected && ebs.Count == 1
                 && EslImageUpdater.EslList.ContainsKey(new MAC_Address(Label)) && EslImageUpdater.EslList.GetItem(new MAC_Address(Label)).Esl != null, "the label to report");
         }
@@ -253,6 +162,9 @@ namespace EslServer.Tests
             web = fixture;
         }
 
+        /// <summary>How many base station commands of this name the stand-in received.</summary>
+        private int Count(string command) => int.Parse(web.Ebs.Value("commands ", command) ?? "0");
+
         [Fact]
         public void ServerInfoAndLabelReads()
         {
@@ -288,17 +200,17 @@ namespace EslServer.Tests
             // Poll interval 2 (seconds) is INFO tag 04 with 0002, which the stand-in's label then
             // holds and polls by.
             Assert.Equal("OK", web.Result("POST", "ESL/" + WebServiceFixture.Label + "/PollInterval/2"));
-            StandInStation.WaitFor(() => web.Ebs.Inspect("status").Contains(",04:0002,"), "the label to get the poll interval");
+            StandInBaseStation.WaitFor(() => web.Ebs.Inspect("status").Contains(",04:0002,"), "the label to get the poll interval");
 
             Assert.Equal("OK", web.Result("POST", "Links/" + WebServiceFixture.Label + "/1001"));
-            StandInStation.WaitFor(() => web.Json("GET", "Links/" + WebServiceFixture.Label).Any(), "the link");
+            StandInBaseStation.WaitFor(() => web.Json("GET", "Links/" + WebServiceFixture.Label).Any(), "the link");
             Assert.Equal("OK", web.Result("DELETE", "ESL/" + WebServiceFixture.Label + "/LINK"));
-            StandInStation.WaitFor(() => !web.Json("GET", "Links/" + WebServiceFixture.Label).Any(), "the link to go");
+            StandInBaseStation.WaitFor(() => !web.Json("GET", "Links/" + WebServiceFixture.Label).Any(), "the link to go");
 
             Assert.Equal("OK", web.Result("POST", "Links/" + WebServiceFixture.Label + "/1001"));
-            StandInStation.WaitFor(() => web.Json("GET", "Links/" + WebServiceFixture.Label).Any(), "the link");
+            StandInBaseStation.WaitFor(() => web.Json("GET", "Links/" + WebServiceFixture.Label).Any(), "the link");
             Assert.Equal("OK", web.Result("POST", "ESL/" + WebServiceFixture.Label + "/UNLINK"));
-            StandInStation.WaitFor(() => !web.Json("GET", "Links/" + WebServiceFixture.Label).Any(), "the link to go");
+            StandInBaseStation.WaitFor(() => !web.Json("GET", "Links/" + WebServiceFixture.Label).Any(), "the link to go");
         }
 
         [Fact]
@@ -309,14 +221,14 @@ namespace EslServer.Tests
             Assert.Equal("127.0.0.1", (string)web.Json("GET", station)["IP"]);
             Assert.Equal(web.Ebs.Port.ToString(), (string)web.Json("GET", station + "/PORT"));
 
-            int activations = web.Ebs.Count("ACTIVATE");
+            int activations = Count("ACTIVATE");
             Assert.Equal("OK", web.Result("POST", station + "/REACTIVATE_START/10"));
             Assert.Equal("OK", web.Result("POST", station + "/REACTIVATE_STOP"));
-            Assert.Equal(activations + 2, web.Ebs.Count("ACTIVATE"));
+            Assert.Equal(activations + 2, Count("ACTIVATE"));
 
-            int resets = web.Ebs.Count("RESET");
+            int resets = Count("RESET");
             Assert.Equal("OK", web.Result("POST", station + "/RESET"));
-            StandInStation.WaitFor(() => web.Ebs.Count("RESET") == resets + 1, "the reset");
+            StandInBaseStation.WaitFor(() => Count("RESET") == resets + 1, "the reset");
             web.WaitForLabel();
 
             // Removed and added again, the station and its label come back.
@@ -371,15 +283,15 @@ namespace EslServer.Tests
         public void LinkGivesTheLabelItsProduct()
         {
             Assert.Equal("OK", web.Result("POST", "Links/" + WebServiceFixture.Label + "/1001"));
-            StandInStation.WaitFor(() => web.Json("GET", "Links").Any(link => (string)link["UniqueId"] == "1001"), "the link");
+            StandInBaseStation.WaitFor(() => web.Json("GET", "Links").Any(link => (string)link["UniqueId"] == "1001"), "the link");
             Assert.Single(web.Json("GET", "Links/1001"));
-            StandInStation.WaitFor(() => web.Result("GET", "ESL/" + WebServiceFixture.Label + "/Id") == "1001"
+            StandInBaseStation.WaitFor(() => web.Result("GET", "ESL/" + WebServiceFixture.Label + "/Id") == "1001"
                 && web.Result("GET", "ESL/" + WebServiceFixture.Label + "/Note") == "Apple juice 1L"
                 && web.Result("GET", "ESL/" + WebServiceFixture.Label + "/ImageStatus") == "Completed", "the label's image");
             Assert.Contains(web.Ebs.Inspect("status").Split('\n'), line => line.StartsWith("image mac=3889DC0001600001 ") && line.Contains(" complete=1 "));
 
             Assert.Equal("OK", web.Result("DELETE", "Links/1001"));
-            StandInStation.WaitFor(() => !web.Json("GET", "Links/" + WebServiceFixture.Label).Any(), "the link to go");
+            StandInBaseStation.WaitFor(() => !web.Json("GET", "Links/" + WebServiceFixture.Label).Any(), "the link to go");
         }
 
         [Fact]
@@ -394,10 +306,10 @@ namespace EslServer.Tests
             Assert.Equal("OK", web.Result("POST", "Upload/label.hex", hex));
             Assert.True(File.Exists(Path.Combine(EslService.UploadFolder, "label.hex")));
             Assert.Equal("OK", web.Result("POST", "EBS/" + WebServiceFixture.Station + "/FIRMWARE_UPDATE/label.hex"));
-            StandInStation.WaitFor(() => EslNetworkController.FindBaseStation(new MAC_Address(WebServiceFixture.Station)).FirmwareUpdateStatus == "100% Completed", "the firmware update");
+            StandInBaseStation.WaitFor(() => EslNetworkController.FindBaseStation(new MAC_Address(WebServiceFixture.Station)).FirmwareUpdateStatus == "100% Completed", "the firmware update");
             Assert.Contains("firmware name=IEVV0065 blocks=2 bytes=200", web.Ebs.Inspect("status"));
 
-            StandInStation.WaitFor(() => web.Call("GET", "Logs/ChangeLog").Contains("label.hex"), "the upload in the change log");
+            StandInBaseStation.WaitFor(() => web.Call("GET", "Logs/ChangeLog").Contains("label.hex"), "the upload in the change log");
             Assert.Equal("OK", web.Result("DELETE", "Upload/label.hex"));
             Assert.False(File.Exists(Path.Combine(EslService.UploadFolder, "label.hex")));
             Assert.StartsWith("Error:", web.Result("POST", "EBS/" + WebServiceFixture.Station + "/FIRMWARE_UPDATE/label.hex"));

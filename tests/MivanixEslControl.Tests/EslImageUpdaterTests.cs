@@ -16,7 +16,7 @@ namespace MivanixEslControl.Tests
     public sealed class StandInStation : IDisposable
     {
         public const string L1 = "3889DC0001600001", L2 = "3889DC0001600002", L3 = "3889DC0003600003", L4 = "3889DC0001600004";
-        readonly StandInBaseStation standIn = new StandInBaseStation(L1, L2, L3 + ":N", L4);
+        readonly StandInBaseStation standIn = new StandInBaseStation("--labels", string.Join(",", L1, L2, L3 + ":N", L4));
         public readonly EslBaseStation Ebs;
 
         public StandInStation()
@@ -39,11 +39,7 @@ namespace MivanixEslControl.Tests
             return info;
         }
 
-        /// <summary>The stand-in's line of a kind ("label", "image", "nfc") for a label, holding a text.</summary>
-        public string Line(string kind, string mac, string contains = "")
-        {
-            return standIn.Inspect().Split('\n').FirstOrDefault(l => l.StartsWith(kind + " mac=" + mac + " ") && l.Contains(contains));
-        }
+        public string Line(string kind, string mac, string contains = "") => standIn.Line(kind, mac, contains);
 
         public void Dispose()
         {

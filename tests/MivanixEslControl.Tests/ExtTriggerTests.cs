@@ -94,7 +94,7 @@ namespace MivanixEslControl.Tests
             DatabaseHelper.SaveTriggerTable();
             EslController.StartTriggers();
 
-            using (var standIn = new StandInBaseStation(mac.ToString("X16")))
+            using (var standIn = new StandInBaseStation("--labels", mac.ToString("X16")))
             {
                 var ebs = EslNetworkController.AddBaseStation(IPAddress.Loopback, null, (ushort)standIn.Port, EslBaseStationVariant.EBS30);
                 try

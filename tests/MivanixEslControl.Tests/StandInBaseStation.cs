@@ -9,36 +9,50 @@ using System.Threading;
 namespace MivanixEslControl.Tests
 {
     /// <summary>
-    /// Runs stubs/EbsStandIn on free 127.0.0.1 ports and reads back what it holds.
+    /// Runs stubs/EbsStandIn on free 127.0.0.1 ports, which it keeps when stopped and started
+    /// again, and reads back what it holds. Both test projects use this one file.
     /// </summary>
     public sealed class StandInBaseStation : IDisposable
     {
         public const string StationMac = "3889DC00000000AA";
-        private readonly Process process;
-        private readonly int inspectPort;
+        private readonly string options;
+        private readonly int inspectPort = FreePort();
+        private Process process;
 
-        public int Port { get; }
+        public int Port { get; } = FreePort();
 
-        public StandInBaseStation(params string[] labels)
+        /// <param name="options">the stand-in's options ("--labels", "3889DC0001600001", ...); they
+        /// override its station MAC StationMac and its poll of 1 s</param>
+        public StandInBaseStation(params string[] options)
         {
-            Port = FreePort();
-            inspectPort = FreePort();
+            this.options = string.Join(" ", options);
+            Start();
+        }
+
+        public void Start()
+        {
             string dir = AppDomain.CurrentDomain.BaseDirectory;
             while (!File.Exists(Path.Combine(dir, "EslServer.slnx"))) dir = Path.GetDirectoryName(dir);
             string exe = Path.Combine(dir, "stubs", "EbsStandIn", "bin", "Debug", "net48", "EbsStandIn.exe");
-            process = Process.Start(new ProcessStartInfo("mono", $"\"{exe}\" --port {Port} --inspect {inspectPort} --poll 1 --mac {StationMac}" +
-                (labels.Length > 0 ? " --labels " + string.Join(",", labels) : ""))
+            // Stdin stays a pipe: the stand-in ends when it closes, also if this process dies.
+            Process started = process = Process.Start(new ProcessStartInfo("mono", $"\"{exe}\" --port {Port} --inspect {inspectPort} --poll 1 --mac {StationMac} {options}")
             {
                 UseShellExecute = false,
                 RedirectStandardInput = true,
                 RedirectStandardOutput = true,
             });
             string line;
-            while ((line = process.StandardOutput.ReadLine()) != null && !line.Contains("inspect ")) { }
-            new Thread(() => process.StandardOutput.ReadToEnd()) { IsBackground = true }.Start();
+            while ((line = started.StandardOutput.ReadLine()) != null && !line.Contains("inspect ")) { }
+            new Thread(() => started.StandardOutput.ReadToEnd()) { IsBackground = true }.Start();
         }
 
-        /// <summary>One inspect request ("status", "image MAC ID", "firmware"), answered as text.</summary>
+        public void Stop()
+        {
+            process.Kill();
+            process.WaitForExit();
+        }
+
+        /// <summary>One inspect request ("status", "image MAC ID", "firmware", "input MAC HEX"), answered as text.</summary>
         public string Inspect(string request = "status")
         {
             using (var client = new TcpClient("127.0.0.1", inspectPort))
@@ -57,6 +71,12 @@ namespace MivanixEslControl.Tests
             return record?.Split(' ').Select(f => f.Split(new[] { '=' }, 2)).FirstOrDefault(kv => kv[0] == key)?[1];
         }
 
+        /// <summary>The status record of a kind ("label", "periph", "image") for a label, holding a text.</summary>
+        public string Line(string kind, string mac, string contains = "")
+        {
+            return Inspect().Split('\n').FirstOrDefault(l => l.StartsWith(kind + " mac=" + mac + " ") && l.Contains(contains));
+        }
+
         public static bool WaitFor(Func<bool> condition, int seconds = 30)
         {
             var until = DateTime.Now.AddSeconds(seconds);
@@ -68,7 +88,12 @@ namespace MivanixEslControl.Tests
             return true;
         }
 
-        private static int FreePort()
+        public static void WaitFor(Func<bool> condition, string what)
+        {
+            if (!WaitFor(condition)) throw new TimeoutException("waited in vain for " + what);
+        }
+
+        public static int FreePort()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
@@ -79,8 +104,12 @@ namespace MivanixEslControl.Tests
 
         public void Dispose()
         {
-            process.StandardInput.Close();
-            if (!process.WaitForExit(5000)) process.Kill();
+            if (!process.HasExited)
+            {
+                process.StandardInput.Close();
+                if (!process.WaitForExit(5000)) process.Kill();
+            }
+            process.Dispose();
         }
     }
 }

@@ -56,7 +56,7 @@ namespace MivanixEslControl.Tests
         [Fact]
         public void PollingLabelsAppearWithTheirVariantAndLeaveWithTheStation()
         {
-            using (var standIn = new StandInBaseStation(Ee290.ToString("X16"), "3889DC0003600002"))
+            using (var standIn = new StandInBaseStation("--labels", Ee290.ToString("X16") + ",3889DC0003600002"))
             {
                 var ebs = Connect(standIn);
                 Assert.Equal(EslVariant.EE290, WaitForLabel(Ee290).StatusInfo.Variant & ~EslVariant.FEATURE_MASK);
@@ -71,7 +71,7 @@ namespace MivanixEslControl.Tests
         [Fact]
         public void ImageSentToALabelCompletesAndTheLabelHoldsItsBytes()
         {
-            using (var standIn = new StandInBaseStation(Ee290.ToString("X16")))
+            using (var standIn = new StandInBaseStation("--labels", Ee290.ToString("X16")))
             {
                 var ebs = Connect(standIn);
                 try
@@ -106,7 +106,7 @@ namespace MivanixEslControl.Tests
         [Fact]
         public void LabelSettingsLedAndResetReachTheLabel()
         {
-            using (var standIn = new StandInBaseStation(Ee290.ToString("X16")))
+            using (var standIn = new StandInBaseStation("--labels", Ee290.ToString("X16")))
             {
                 var ebs = Connect(standIn);
                 try
@@ -135,7 +135,7 @@ namespace MivanixEslControl.Tests
         [Fact]
         public void StationOperationsRunOnTheStation()
         {
-            using (var standIn = new StandInBaseStation(Ee290.ToString("X16")))
+            using (var standIn = new StandInBaseStation("--labels", Ee290.ToString("X16")))
             {
                 var ebs = Connect(standIn);
                 try
