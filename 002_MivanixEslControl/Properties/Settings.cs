@@ -430,7 +430,7 @@ namespace Mivanix.EslControl.Properties
         }
 
         [UserScopedSetting]
-        [DefaultSettingValue("True")]
+        [DefaultSettingValue("False")]
         public bool ReadOnlyProductTable
         {
             get { return (bool)this[nameof(ReadOnlyProductTable)]; }
