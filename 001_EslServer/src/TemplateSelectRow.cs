@@ -43,19 +43,19 @@ namespace EslServer
         {
             Template = template;
             SuspendLayout();
-            Size = new Size(430, 22);
-            checkBoxEnabled = new CheckBox { Location = new Point(0, 1), Size = new Size(210, 20), Text = template.FileName, Checked = enabled, AutoEllipsis = true };
+            Size = new Size(324, 22);
+            checkBoxEnabled = new CheckBox { Location = new Point(0, 1), Size = new Size(108, 20), Text = template.FileName, Checked = enabled, AutoEllipsis = true };
             Controls.Add(checkBoxEnabled);
-            buttonEdit = AddButton("Edit", 210, (s, e) => EditTemplateRowEvent?.Invoke(Template));
-            AddButton("Preview", 265, (s, e) => PreviewTemplateRowEvent?.Invoke(Template));
-            AddButton("Down", 320, (s, e) => MoveTemplateRowDownEvent?.Invoke(this));
-            AddButton("Remove", 375, (s, e) => RemoveTemplateRowEvent?.Invoke(Template));
+            buttonEdit = AddButton("Edit", 108, (s, e) => EditTemplateRowEvent?.Invoke(Template));
+            AddButton("Preview", 162, (s, e) => PreviewTemplateRowEvent?.Invoke(Template));
+            AddButton("Down", 216, (s, e) => MoveTemplateRowDownEvent?.Invoke(this));
+            AddButton("Remove", 270, (s, e) => RemoveTemplateRowEvent?.Invoke(Template));
             ResumeLayout(false);
         }
 
         Button AddButton(string text, int x, EventHandler click)
         {
-            var button = new Button { Location = new Point(x, 0), Size = new Size(54, 21), Text = text, FlatStyle = FlatStyle.Flat };
+            var button = new Button { Location = new Point(x, 0), Size = new Size(54, 22), Text = text, FlatStyle = FlatStyle.Flat };
             button.Click += click;
             Controls.Add(button);
             return button;

@@ -117,7 +117,11 @@ namespace Mivanix.EslControl
                     Queue(info, false);
             }
             if (added)
+            {
+                // A label deleted from the list and reported again takes its link back.
+                Interlocked.Exchange(ref linksChanged, 1);
                 EslList.Rebuild();
+            }
             return info;
         }
 
@@ -418,6 +422,14 @@ namespace Mivanix.EslControl
                 // The label code may free the bitmap it is given, so it gets a copy.
                 var image = info.Image.Clone();
                 image.ImgBitmap = info.Image.ImgBitmap.Copy();
+                // An ET350 station is sent a folder by SFTP: the image file and slshow.txt naming it.
+                if (esl is ET350_Label && info.Content != null)
+                {
+                    image.ImagePath = Path.Combine(Settings.Default.ImageFolder, info.MAC.ToString());
+                    Directory.CreateDirectory(image.ImagePath);
+                    File.Copy(Path.Combine(Settings.Default.ImageFolder, info.Content), Path.Combine(image.ImagePath, info.Content), true);
+                    File.WriteAllText(Path.Combine(image.ImagePath, "slshow.txt"), info.Content + "\n");
+                }
                 esl.AddImage(image);
                 esl.StartImageUpdate(true);
                 info.ImageStatus = UpdateFlags.Queued | (forced ? UpdateFlags.Forced : UpdateFlags.Unknown);

@@ -1,14 +1,13 @@
 #!/usr/bin/env bash
 # Starts the ET350 base station stand-in: Debian's OpenSSH server on 127.0.0.1 port 22 (the port
-# the library's SSH client always uses) with the station's user "pi" (password in PASSWORD below),
-# whose login shell is station.py beside this file, and SFTP for the upload folders. The user's
+# the library's SSH client always uses) with the station's user "pi" and the empty password, the
+# login that EslNetworkController hands to the station (SshLoginName, SshPassword), whose login shell is station.py beside this file, and SFTP for the upload folders. The user's
 # home is laid anew with the station's folders, its MAC and name, the installed station program
 # and the labels it holds (see station.py). Needs root. Safe to run again: sshd is restarted.
 set -euo pipefail
 export DEBIAN_FRONTEND=noninteractive
 
 USER_NAME=pi
-PASSWORD=et350standin
 HOME_DIR=/home/$USER_NAME
 LIB=/usr/local/lib/et350-standin
 CONFIG=$LIB/sshd_config
@@ -29,7 +28,7 @@ if ! id "$USER_NAME" >/dev/null 2>&1; then
     useradd -m -d "$HOME_DIR" -s "$LIB/station.py" "$USER_NAME"
 fi
 usermod -s "$LIB/station.py" "$USER_NAME" >/dev/null 2>&1 || true
-echo "$USER_NAME:$PASSWORD" | chpasswd
+passwd -d "$USER_NAME" >/dev/null
 
 # The station as it comes: upload folder with lib_cpp and Images, the installed program
 # (version IBCV0100), its MAC and name, and two ET350 labels (variant 0x13) without an image.
@@ -53,6 +52,7 @@ PidFile $PIDFILE
 AllowUsers $USER_NAME
 PermitRootLogin no
 PasswordAuthentication yes
+PermitEmptyPasswords yes
 KbdInteractiveAuthentication no
 PubkeyAuthentication no
 UsePAM no

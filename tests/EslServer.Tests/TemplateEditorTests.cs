@@ -72,6 +72,18 @@ namespace EslServer.Tests
         }
 
         [Fact]
+        public void EveryButtonOfATemplateRowIsInsideTheListBesideItsScrollBar()
+        {
+            EslImgLayout.SaveTemplates(Path.Combine(folder, "t.xml"), new List<EslTemplate> { new EslTemplate { Name = "Product_1", Variant = "V", Width = 296, Height = 128 } });
+            using (var form = new XmlTemplateForm())
+            {
+                int width = Field<Panel>(form, "panelFoundTemplates").ClientSize.Width - SystemInformation.VerticalScrollBarWidth;
+                TemplateSelectRow row = Assert.Single(form.FoundTemplates);
+                Assert.All(row.Controls.OfType<Button>(), b => Assert.True(row.Parent.Left + row.Left + b.Right <= width, b.Text + " ends at " + (row.Parent.Left + row.Left + b.Right) + " of " + width));
+            }
+        }
+
+        [Fact]
         public void TheSettingsBoxShowsTheVariantOfAnExistingTemplate()
         {
             var templates = new List<EslTemplate> { new EslTemplate { Name = "Product_1", Variant = "S", Width = 480, Height = 320 } };

@@ -234,5 +234,16 @@ namespace MivanixEslControl.Tests
             Assert.False(EslImageUpdater.EslList.ContainsKey(info.MAC));
             Assert.Equal("not reported by any base station", EslAction.Action(ESL_ACTION.ESL_ACTION_RESET, new[] { "B7654321" }, null).Errors["B7654321"]);
         }
+
+        [Fact]
+        public void ADeletedLinkedLabelShowsItsLinkWhenReportedAgain()
+        {
+            using (new ImageScope())
+            {
+                ImageDone(StandInStation.L1, "Apple juice 1L");
+                Assert.Empty(EslAction.Action(ESL_ACTION.ESL_ACTION_DELETE, new[] { StandInStation.Active(StandInStation.L1).MAC.ToString() }, null).Errors);
+                StandInStation.Wait(() => EslImageUpdater.EslList.GetItem(new MAC_Address(StandInStation.L1))?.Id == "1001");
+            }
+        }
     }
 }

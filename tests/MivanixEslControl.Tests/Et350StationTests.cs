@@ -1,11 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using Mivanix.EslControl;
+using Mivanix.EslControl.Properties;
 using Xunit;
 
 namespace MivanixEslControl.Tests
@@ -18,7 +20,6 @@ namespace MivanixEslControl.Tests
     [Collection("EslNetworkController")]
     public class Et350StationTests
     {
-        private const string Password = "et350standin";   // set by stubs/Et350StandIn/start.sh
         private const string Home = "/home/pi";
 
         private static string Held(string file) => File.ReadAllText(Path.Combine(Home, "ET350_linux", file));
@@ -31,6 +32,19 @@ namespace MivanixEslControl.Tests
 
         private static string InstalledVersion() => Held("lib_cpp/ET350").Split('\n')[0];
 
+        /// <summary>Sets the stand-in user's password (as root, as .ci/run runs), or empties it.</summary>
+        private static void SetPassword(string password)
+        {
+            var info = new ProcessStartInfo(password == null ? "passwd" : "chpasswd", password == null ? "-d pi" : "") { UseShellExecute = false, RedirectStandardInput = true };
+            using (Process process = Process.Start(info))
+            {
+                process.StandardInput.WriteLine("pi:" + password);
+                process.StandardInput.Close();
+                process.WaitForExit();
+                Assert.Equal(0, process.ExitCode);
+            }
+        }
+
         private static EslBaseStation Connect()
         {
             using (var probe = new TcpClient())
@@ -38,7 +52,6 @@ namespace MivanixEslControl.Tests
                 try { probe.Connect(IPAddress.Loopback, 22); }
                 catch (SocketException) { Assert.Fail("no ET350 stand-in on 127.0.0.1:22: run stubs/Et350StandIn/start.sh"); }
             }
-            EslNetworkController.SshPassword = Password;
             var ebs = EslNetworkController.AddBaseStation(IPAddress.Loopback, null, 22, EslBaseStationVariant.TBS350);
             Assert.True(StandInBaseStation.WaitFor(() => ebs.Connected && ebs.MAC != null && ebs.Name != null && ebs.Version != null));
             return ebs;
@@ -97,6 +110,44 @@ namespace MivanixEslControl.Tests
         }
 
         [Fact]
+        public void ALinkedLabelsProductImageIsUploadedWithItsSlideShow()
+        {
+            var saved = new[] { "TemplateFolder", "ImageFolder" }.ToDictionary(n => n, n => Settings.Default[n]);
+            var ebs = Connect();
+            try
+            {
+                using (var data = new DataScope())
+                {
+                    Settings.Default.TemplateFolder = data.Folder;
+                    Settings.Default.ImageFolder = Path.Combine(data.Folder, "images");
+                    var text = new EslImgLayout.TextPart { Content = "{2}", ShrinkToFit = 1 };
+                    string file = Path.Combine(data.Folder, "et350.xml");
+                    EslImgLayout.SaveTemplates(file, new List<EslTemplate> { new EslTemplate { Name = "Product_1", Variant = "S", Width = 480, Height = 320,
+                        Objects = { new EslImgLayout.EslObject { X = 0, Y = 0, Width = 480, Height = 64, Text = text } } } });
+                    Template.SaveTemplateSelectionFile(new List<(EslTemplate, bool)> { (new EslImgLayout(file).Templates[0], true) });
+                    DatabaseHelper.ApplyConnectionSettings();
+
+                    var mac = new MAC_Address(Held("labels").Split('\n')[0].Split(' ')[0]);
+                    Assert.True(StandInBaseStation.WaitFor(() => EslImageUpdater.EslList.GetItem(mac) != null));
+                    var linked = DateTime.UtcNow.AddSeconds(-1);
+                    EslLink.LinkEsl("1002", null, mac, null, false);
+
+                    // Uploaded now (the folder may hold an earlier upload): the image and slshow.txt naming it.
+                    string folder = Path.Combine(Home, "ET350", "Images", mac.ToLongString());
+                    Assert.True(StandInBaseStation.WaitFor(() => new[] { mac + ".png", "slshow.txt" }.All(f => File.GetLastWriteTimeUtc(Path.Combine(folder, f)) > linked)));
+                    Assert.Equal(mac + ".png", File.ReadAllText(Path.Combine(folder, "slshow.txt")).Trim());
+                    EslLink.LinkEsl(null, null, mac, null, true);
+                }
+            }
+            finally
+            {
+                EslNetworkController.RemoveBaseStation(ebs);
+                foreach (var pair in saved)
+                    Settings.Default[pair.Key] = pair.Value;
+            }
+        }
+
+        [Fact]
         public void FirmwareFileIsUploadedAndTheStationLoadsIt()
         {
             var ebs = Connect();
@@ -128,7 +179,8 @@ namespace MivanixEslControl.Tests
             var logged = new List<string>();
             EventHandler<EslLogEventArgs> log = (s, e) => { lock (logged) logged.Add(e.Message); };
             EslNetworkController.MessageLogged += log;
-            EslNetworkController.SshPassword = "not-" + Password;
+            // The station's password is no longer the (empty) one the program hands over.
+            SetPassword("changed");
             EslBaseStation ebs = null;
             try
             {
@@ -146,7 +198,7 @@ namespace MivanixEslControl.Tests
             {
                 EslNetworkController.MessageLogged -= log;
                 if (ebs != null) EslNetworkController.RemoveBaseStation(ebs);
-                EslNetworkController.SshPassword = "";
+                SetPassword(null);
             }
         }
     }
