@@ -60,15 +60,16 @@ namespace MivanixEslControl.Tests
         readonly DataScope data = new DataScope();
         readonly Dictionary<string, object> saved = new[] { "TemplateFolder", "ImageFolder", "DefaultImageOnUnlink" }.ToDictionary(n => n, n => Settings.Default[n]);
 
-        public ImageScope()
+        /// <param name="variant">the variant group letter of the template, with its size</param>
+        public ImageScope(string variant = "V", ushort width = 296, ushort height = 128)
         {
             Settings.Default.TemplateFolder = data.Folder;
             Settings.Default.ImageFolder = Path.Combine(data.Folder, "images");
             Settings.Default.DefaultImageOnUnlink = true;
             var text = new EslImgLayout.TextPart { Content = "{2}", ShrinkToFit = 1 };
             string file = Path.Combine(data.Folder, "labels.xml");
-            EslImgLayout.SaveTemplates(file, new List<EslTemplate> { new EslTemplate { Name = "Product_1", Variant = "V", Width = 296, Height = 128,
-                Objects = { new EslImgLayout.EslObject { X = 0, Y = 0, Width = 296, Height = 64, Text = text } } } });
+            EslImgLayout.SaveTemplates(file, new List<EslTemplate> { new EslTemplate { Name = "Product_1", Variant = variant, Width = width, Height = height,
+                Objects = { new EslImgLayout.EslObject { X = 0, Y = 0, Width = (short)width, Height = 64, Text = text } } } });
             Template.SaveTemplateSelectionFile(new List<(EslTemplate, bool)> { (new EslImgLayout(file).Templates[0], true) });
             DatabaseHelper.ApplyConnectionSettings();
         }

@@ -7,7 +7,6 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using Mivanix.EslControl;
-using Mivanix.EslControl.Properties;
 using Xunit;
 
 namespace MivanixEslControl.Tests
@@ -112,21 +111,11 @@ namespace MivanixEslControl.Tests
         [Fact]
         public void ALinkedLabelsProductImageIsUploadedWithItsSlideShow()
         {
-            var saved = new[] { "TemplateFolder", "ImageFolder" }.ToDictionary(n => n, n => Settings.Default[n]);
             var ebs = Connect();
             try
             {
-                using (var data = new DataScope())
+                using (new ImageScope("S", 480, 320))
                 {
-                    Settings.Default.TemplateFolder = data.Folder;
-                    Settings.Default.ImageFolder = Path.Combine(data.Folder, "images");
-                    var text = new EslImgLayout.TextPart { Content = "{2}", ShrinkToFit = 1 };
-                    string file = Path.Combine(data.Folder, "et350.xml");
-                    EslImgLayout.SaveTemplates(file, new List<EslTemplate> { new EslTemplate { Name = "Product_1", Variant = "S", Width = 480, Height = 320,
-                        Objects = { new EslImgLayout.EslObject { X = 0, Y = 0, Width = 480, Height = 64, Text = text } } } });
-                    Template.SaveTemplateSelectionFile(new List<(EslTemplate, bool)> { (new EslImgLayout(file).Templates[0], true) });
-                    DatabaseHelper.ApplyConnectionSettings();
-
                     var mac = new MAC_Address(Held("labels").Split('\n')[0].Split(' ')[0]);
                     Assert.True(StandInBaseStation.WaitFor(() => EslImageUpdater.EslList.GetItem(mac) != null));
                     var linked = DateTime.UtcNow.AddSeconds(-1);
@@ -142,8 +131,6 @@ namespace MivanixEslControl.Tests
             finally
             {
                 EslNetworkController.RemoveBaseStation(ebs);
-                foreach (var pair in saved)
-                    Settings.Default[pair.Key] = pair.Value;
             }
         }
 
