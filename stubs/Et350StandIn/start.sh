@@ -1,9 +1,10 @@
 #!/usr/bin/env bash
 # Starts the ET350 base station stand-in: Debian's OpenSSH server on 127.0.0.1 port 22 (the port
-# the library's SSH client always uses) with the station's user "pi" and the empty password, the
-# login that EslNetworkController hands to the station (SshLoginName, SshPassword), whose login shell is station.py beside this file, and SFTP for the upload folders. The user's
-# home is laid anew with the station's folders, its MAC and name, the installed station program
-# and the labels it holds (see station.py). Needs root. Safe to run again: sshd is restarted.
+# the library's SSH client always uses) with the station's user "pi" and the empty password (the
+# login that EslNetworkController hands to the station: SshLoginName, SshPassword), whose login
+# shell is station.py beside this file, and SFTP for the upload folders. The user's home is laid
+# anew with the station's folders, its MAC and name, the installed station program and the labels
+# it holds (see station.py). Needs root. Safe to run again: sshd is restarted.
 set -euo pipefail
 export DEBIAN_FRONTEND=noninteractive
 
