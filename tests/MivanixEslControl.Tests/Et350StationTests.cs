@@ -31,10 +31,11 @@ namespace MivanixEslControl.Tests
 
         private static string InstalledVersion() => Held("lib_cpp/ET350").Split('\n')[0];
 
-        /// <summary>Sets the stand-in user's password (as root, as .ci/run runs), or empties it.</summary>
+        /// <summary>Sets the stand-in user's password (as root, as .ci/run runs); "" empties it.</summary>
         private static void SetPassword(string password)
         {
-            var info = new ProcessStartInfo(password == null ? "passwd" : "chpasswd", password == null ? "-d pi" : "") { UseShellExecute = false, RedirectStandardInput = true };
+            // With -e chpasswd stores the field as given, and an empty field is the empty password.
+            var info = new ProcessStartInfo("chpasswd", password == "" ? "-e" : "") { UseShellExecute = false, RedirectStandardInput = true };
             using (Process process = Process.Start(info))
             {
                 process.StandardInput.WriteLine("pi:" + password);
@@ -185,7 +186,7 @@ namespace MivanixEslControl.Tests
             {
                 EslNetworkController.MessageLogged -= log;
                 if (ebs != null) EslNetworkController.RemoveBaseStation(ebs);
-                SetPassword(null);
+                SetPassword("");
             }
         }
     }
