@@ -1208,8 +1208,10 @@ namespace EslServer
             try
             {
                 // Paste target: the press point while the mouse is down or the context menu is
-                // open. Otherwise it is the pointer when over the canvas, or else the origin.
+                // open. Otherwise it is the pointer when over the canvas, or else the origin. It is
+                // taken from screen pixels to template pixels, as moving does.
                 Point pos = MousePressed || contextMenuEditor.Visible ? MousePressedPosition : _PictureBoxHasFocus ? MouseMovePosition : new Point(0,0);
+                pos = new Point((int)(pos.X / ZoomLevel), (int)(pos.Y / ZoomLevel));
                 ImgObjectClipboard CurrentClipboard = TemplateEditor.Clipboard;
                 List<EslImgLayout.EslObject> ObjectsToSelect = new List<EslImgLayout.EslObject>();
                 if (!CurrentClipboard.IsCutAction)

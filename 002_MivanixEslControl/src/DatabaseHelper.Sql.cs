@@ -21,6 +21,7 @@ namespace Mivanix.EslControl
         static bool lastTestResult;
         static string lastTestError = "No connection tested";
         static string lastTestConnectionString;
+        static DBaseType lastTestType;
 
         /// <summary>
         /// The format of the last tested connection; for ODBC the database behind the DSN, as far
@@ -37,6 +38,10 @@ namespace Mivanix.EslControl
         {
             lastTestResult = false;
             lastTestConnectionString = null;
+            lastTestType = type;
+            // The Data tab saves an SQLite data file's name with ".sqlite3", as it is tested here.
+            if (type == DBaseType.SQLite && !string.IsNullOrWhiteSpace(database) && !database.ToLower().EndsWith(".sqlite3"))
+                database += ".sqlite3";
             try
             {
                 string missing = MissingField(server, database, type);
@@ -114,6 +119,8 @@ namespace Mivanix.EslControl
         {
             if (!lastTestResult)
                 throw new InvalidOperationException(lastTestError);
+            if (type != lastTestType)
+                throw new InvalidOperationException("No " + type + " connection tested");
             DbConnection connection = NewConnection(type, lastTestConnectionString);
             connection.Open();
             return connection;

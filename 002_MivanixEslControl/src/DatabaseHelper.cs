@@ -60,7 +60,7 @@ namespace Mivanix.EslControl
         }
 
         /// <summary>
-        /// Hooks the log tables to the library's log and loads links, products and the other tables
+        /// Hooks the log tables to the library's log and loads products, links and the other tables
         /// from the source the settings name. Errors are logged; the tables stay empty then.
         /// </summary>
         public static void Start()
@@ -88,8 +88,8 @@ namespace Mivanix.EslControl
 
         /// <summary>
         /// Takes the data settings in force: for an SQL format tests the connection they describe
-        /// (throwing with the reason when it fails), then reloads links, products and the other
-        /// tables.
+        /// (throwing with the reason when it fails), then reloads products, links (which find their
+        /// products) and the other tables.
         /// </summary>
         public static void ApplyConnectionSettings()
         {
@@ -101,8 +101,8 @@ namespace Mivanix.EslControl
                 if (!SqlConnectionResult(out string error))
                     throw new InvalidOperationException("SQL connection failed: " + error);
             }
-            ReloadLinks();
             ReloadProductData();
+            ReloadLinks();
             ReadStatusTables();
         }
 

@@ -1331,8 +1331,8 @@ namespace Mivanix.EslControl
         #endregion Encryption
 
         /// <summary>
-        /// Threads are interrupted so that blocking waits end, and then awaited. The SFTP thread
-        /// gets only a single short sleep.
+        /// Threads are interrupted so that blocking waits end, and then awaited. The SFTP worker
+        /// is told to stop and gets only a single short sleep.
         /// </summary>
         public void Stop()
         {
@@ -1348,7 +1348,7 @@ namespace Mivanix.EslControl
 
             StopThreads = true;
 
-            sftpClient?.SftpSessionThread?.Interrupt();
+            sftpClient?.SftpClient_Stop();
             RxEventThread?.Interrupt();
             ESLCommThread?.Interrupt();
 

@@ -41,6 +41,8 @@ namespace Mivanix.EslControl
 
         /// <summary>Labels to draw, with whether to send even an unchanged image.</summary>
         private static readonly ConcurrentDictionary<ulong, bool> requests = new ConcurrentDictionary<ulong, bool>();
+        /// <summary>The label whose image is being drawn and sent now, out of requests meanwhile.</summary>
+        private static volatile EslImageInfo drawing;
         private static readonly AutoResetEvent wake = new AutoResetEvent(false);
         private static readonly HashSet<EslBaseStation> stations = new HashSet<EslBaseStation>();
         private static int linksChanged = 1, productsChanged;
@@ -85,7 +87,11 @@ namespace Mivanix.EslControl
                     foreach (ulong mac in requests.Keys.ToList())
                     {
                         if (requests.TryRemove(mac, out bool forced) && EslList.GetItem(new MAC_Address(mac)) is EslImageInfo info)
-                            Process(info, forced);
+                        {
+                            drawing = info;
+                            try { Process(info, forced); }
+                            finally { drawing = null; }
+                        }
                     }
                 }
                 catch (Exception ex)
@@ -129,8 +135,8 @@ namespace Mivanix.EslControl
         {
             if (e.esl == null) return;
             var info = Seen(e.esl);
-            // An image made while the label was away goes out now that it polls.
-            if (info.ImageStatus == UpdateFlags.Pending && info.Image != null && !requests.ContainsKey(info.MAC64))
+            // An image made while the label was away goes out now that it polls; one being drawn goes out anyway.
+            if (info.ImageStatus == UpdateFlags.Pending && info.Image != null && !requests.ContainsKey(info.MAC64) && info != drawing)
                 Queue(info, false);
             EslList.Changed(info);
             wake.Set();

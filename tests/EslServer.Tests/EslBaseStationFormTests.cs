@@ -80,7 +80,9 @@ namespace EslServer.Tests
                 tab.Add("127.0.0.1", standIn.Port);
                 tab.Select(c => c[Channel] != "");
 
-                // Energy scan: a modal dialog lists a value per channel.
+                // Energy scan: a modal dialog lists what the stand-in measures per channel, its one
+                // label on its own channel.
+                tab.WaitFor(() => standIn.Value("label ", "state") == "associated" ? "1" : null, 10);
                 tab.Click("buttonScan");
                 RfScan scan = tab.WaitForForm<RfScan>();
                 string[][] rows = tab.WaitFor(() => tab.Ui(() =>
@@ -89,8 +91,8 @@ namespace EslServer.Tests
                     return lv.Items.Count == 0 ? null : lv.Items.Cast<ListViewItem>().Select(i => new[] { i.Text, i.SubItems[1].Text }).ToArray();
                 }), 10);
                 tab.Ui(() => scan.Close());
-                Assert.Equal(Enumerable.Range(11, 16).Select(ch => ch.ToString()), rows.Select(r => r[0]));
-                Assert.All(rows, r => Assert.True(byte.TryParse(r[1], out _)));
+                string channel = standIn.Value("station ", "channel");
+                Assert.Equal(Enumerable.Range(11, 16).Select(ch => ch + " " + (ch.ToString() == channel ? 8 + 16 : 8)), rows.Select(r => r[0] + " " + r[1]));
                 Assert.StartsWith("00", standIn.Value("scan ", "data"));
 
                 // RF test: start, then stop (the tab stops it with a reset).
@@ -108,9 +110,17 @@ namespace EslServer.Tests
                 tab.Ui(() => tab.Find<Button>("buttonReset").PerformClick());
                 Assert.Equal("2", tab.WaitFor(() => standIn.Value("commands ", "RESET") == "2" ? "2" : null, 10));
 
-                // Reactivation opens its dialog for the selected station.
+                // Reactivation from its dialog for the selected station: EE290 labels for 5 minutes.
                 tab.Click("ReactivateButton");
                 Form reactivate = tab.WaitFor(() => tab.Ui(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "ReactivateBox")), 10);
+                tab.Ui(() =>
+                {
+                    ((ComboBox)reactivate.Controls.Find("comboBoxVariant", true)[0]).SelectedItem = "EE290";
+                    ((NumericUpDown)reactivate.Controls.Find("numericUpDownTime", true)[0]).Value = 5;
+                    ((Button)reactivate.Controls.Find("buttonStart", true)[0]).PerformClick();
+                });
+                Assert.Equal("1", tab.WaitFor(() => standIn.Value("reactivate ", "active") == "1" ? "1" : null, 10));
+                Assert.StartsWith("0556", standIn.Value("reactivate ", "data"));
                 tab.Ui(() => reactivate.Close());
             }
         }

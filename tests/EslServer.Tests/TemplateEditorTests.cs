@@ -123,12 +123,16 @@ namespace EslServer.Tests
             field = editor.ActiveEditorField;
             field.SelectedObject = field.Template.Objects.Single(o => o.Barcode != null);
             Assert.True(Key(editor, Keys.Control | Keys.C));
+            // Pasted where the pointer is, at (170, 30) on the screen: (85, 15) on the template at 200%.
+            Field<ToolStripComboBox>(editor, "zoomComboBox").SelectedItem = "200%";
+            Call(editor.ActiveEditorField, "pictureBoxEditor_MouseMove", null, new MouseEventArgs(MouseButtons.None, 0, 170, 30, 0));
             Assert.True(Key(editor, Keys.Control | Keys.V));
             Assert.True(Key(editor, Keys.Control | Keys.S));
 
             List<EslImgLayout.EslObject> saved = new EslImgLayout(Path.Combine(folder, "t.xml")).Templates[0].Objects;
             Assert.Equal(new[] { "Text: Text", "Barcode: 12345678", "Image: logo.png", "Barcode: 12345678" }, saved.Select(o => o.ToString()));
             Assert.Equal((30, 15, 140, 30), (saved[0].X, saved[0].Y, saved[0].Width, saved[0].Height));
+            Assert.Equal((85, 15), (saved[3].X, saved[3].Y));
             Assert.False(editor.TemplateModified);
         }
     }

@@ -63,8 +63,11 @@ namespace MivanixEslControl.Tests
                         command.ExecuteNonQuery();
                     }
                 }
-                DatabaseHelper.SqlTestConnection("", file, "", "", DBaseType.SQLite);
+                // Tested by its bare name, as the Data tab saves it with ".sqlite3".
+                DatabaseHelper.SqlTestConnection("", file.Substring(0, file.Length - ".sqlite3".Length), "", "", DBaseType.SQLite);
                 Assert.True(DatabaseHelper.SqlConnectionResult(out error), error);
+                // A format switched to after the test has no tested connection.
+                Assert.Equal("No MSSQL connection tested", Assert.Throws<InvalidOperationException>(() => DatabaseHelper.GetSqlSchema(DBaseType.MSSQL, "Tables")).Message);
                 AssertLoads(DBaseType.SQLite, "Products", "Links", "ID", () => Settings.Default.SqlDatabase = file);
             }
             finally
@@ -93,7 +96,13 @@ namespace MivanixEslControl.Tests
                 Settings.Default.SqlIdField = idField;
                 Settings.Default.SqlDescriptionField = idField == "id" ? "description" : "DESCRIPTION";
                 Settings.Default.LoadOnlyLinkedProducts = false;
-                DatabaseHelper.ApplyConnectionSettings();
+                // The links come in when their products are there.
+                DataTable productsForLinks = null;
+                EslControllerEventHandler linked = e => productsForLinks = DatabaseHelper.ProductTable;
+                EslController.LinkDataChangedEvent += linked;
+                try { DatabaseHelper.ApplyConnectionSettings(); }
+                finally { EslController.LinkDataChangedEvent -= linked; }
+                Assert.Same(DatabaseHelper.ProductTable, productsForLinks);
 
                 Assert.Equal(3, DatabaseHelper.ProductTable.Rows.Count);
                 Assert.Equal("Whole milk 1L", Assert.Single(DatabaseHelper.GetProductData("1003", false))[DatabaseHelper.DescriptionField]);

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Text.RegularExpressions;
+using System.Threading;
 using Mivanix.EslControl;
 using Mivanix.EslControl.Properties;
 using Xunit;
@@ -172,6 +174,37 @@ namespace MivanixEslControl.Tests
                 DatabaseHelper.IndexedIDs["1001"].Values[0][2] = "Apple juice 2L";
                 DatabaseHelper.SaveData();
                 Assert.NotEqual(first, ImageDone(StandInStation.L1, "Apple juice 2L"));
+            }
+        }
+
+        [Fact]
+        public void ALabelThatPollsWhileItsImageIsDrawnGetsTheImageOnce()
+        {
+            using (new ImageScope())
+            {
+                var info = StandInStation.Active(StandInStation.L1);
+                ImageDone(StandInStation.L1, "Apple juice 1L");
+                int Refreshes() => int.Parse(Regex.Match(standIn.Line("label", StandInStation.L1), " refreshes=(\\d+) ").Groups[1].Value);
+                int before = Refreshes();
+
+                // A template file that cannot be read holds the first drawing (at its log line) while the label polls.
+                File.WriteAllText(Path.Combine(Settings.Default.TemplateFolder, "Broken.xml"), "<Templates");
+                bool held = false;
+                EventHandler<EslLogEventArgs> slow = (s, e) => { if (e.Message.Contains("Broken.xml") && !held) { held = true; Thread.Sleep(3000); } };
+                EslNetworkController.MessageLogged += slow;
+                try
+                {
+                    // As the ESLs tab applies a flipped display: a new image is drawn.
+                    Assert.True(EslAction.DisplayOptionsChanged(info.Esl, (info.Esl.DisplayOptions ?? 0) ^ EslDisplayOptionType.FLIPPED));
+                    EslImageUpdater.RefreshImage(info, false);
+                    StandInStation.Wait(() => info.ImageStatus == UpdateFlags.Completed && Refreshes() > before);
+                }
+                finally
+                {
+                    EslNetworkController.MessageLogged -= slow;
+                }
+                Thread.Sleep(2000);
+                Assert.Equal(before + 1, Refreshes());
             }
         }
 

@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Text;
 using Mivanix.EslControl;
 using Xunit;
@@ -58,9 +59,10 @@ namespace MivanixEslControl.Tests
         }
 
         [Fact]
-        public void AddedStationConnectsAndReportsItsMacNameAndVersion()
+        public void AddedStationConnectsAndReportsItsMacNameAndVersionAndItsUploadWorkerEndsWhenRemoved()
         {
             var ebs = Connect();
+            var uploads = (ET350_SFTPClient)typeof(ET350_BaseStation).GetField("sftpClient", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ebs);
             try
             {
                 Assert.Equal(HeldConf("mac"), ebs.MAC.ToLongString());
@@ -69,6 +71,7 @@ namespace MivanixEslControl.Tests
                 Assert.Contains(ebs, EslNetworkController.BaseStations);
             }
             finally { EslNetworkController.RemoveBaseStation(ebs); }
+            Assert.True(StandInBaseStation.WaitFor(() => !uploads.SftpSessionThread.IsAlive, 5));
         }
 
         [Fact]
