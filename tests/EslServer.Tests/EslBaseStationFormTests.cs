@@ -109,8 +109,10 @@ namespace EslServer.Tests
                 tab.WaitForCells(c => c[Status] == "Connected", 30);
                 tab.Ui(() => tab.Find<Button>("buttonReset").PerformClick());
                 Assert.Equal("2", tab.WaitFor(() => standIn.Value("commands ", "RESET") == "2" ? "2" : null, 10));
+                tab.WaitForCells(c => c[Status] == "Disconnected", 15);
+                tab.WaitForCells(c => c[Status] == "Connected", 30);
 
-                // Reactivation from its dialog for the selected station: EE290 labels for 5 minutes.
+                // Reactivation, once the station is back, from its dialog for the selected station: EE290 labels for 5 minutes.
                 tab.Click("ReactivateButton");
                 Form reactivate = tab.WaitFor(() => tab.Ui(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "ReactivateBox")), 10);
                 tab.Ui(() =>
