@@ -43,7 +43,10 @@ namespace Mivanix.EslControl
         {
             try
             {
-                if (string.IsNullOrEmpty(folder) || !Directory.Exists(folder))
+                // No folder: no web application is used.
+                if (string.IsNullOrEmpty(folder))
+                    return;
+                if (!Directory.Exists(folder))
                 {
                     LogException("PHP config: folder \"" + folder + "\" does not exist");
                     return;

@@ -43,6 +43,25 @@ namespace MivanixEslControl.Tests
         }
 
         [Fact]
+        public void NoWebAppFolderLogsNothingAndAMissingOneIsLogged()
+        {
+            string log = "";
+            EventHandler<EslLogEventArgs> logged = (sender, e) => log += e.Message + "\n";
+            EslNetworkController.MessageLogged += logged;
+            try
+            {
+                EslController.UpdatePhpConfigFiles("");
+                EslController.UpdatePhpConfigFiles(Path.Combine(Path.GetTempPath(), "no-php-" + Guid.NewGuid()));
+            }
+            finally
+            {
+                EslNetworkController.MessageLogged -= logged;
+            }
+            Assert.DoesNotContain("folder \"\"", log);
+            Assert.Contains("PHP config: folder", log);
+        }
+
+        [Fact]
         public void PhpConfigHoldsTheSqlSettingsAsPhpStrings()
         {
             string[] names = { "OdbcFormat", "SqlServer", "SqlDatabase", "SqlPassword", "SqlProductTable" };
