@@ -47,7 +47,7 @@ namespace MivanixEslControl.Tests
             Directory.Delete(Folder, true);
         }
 
-        static string RepoRoot()
+        internal static string RepoRoot()
         {
             var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
             while (!File.Exists(Path.Combine(dir.FullName, "EslServer.slnx")))

@@ -20,9 +20,7 @@ namespace MivanixEslControl.Tests
             string[] names = { "NfcServerAddress", "NfcUserName", "NfcPassword", "NfcRedirectURL" };
             var saved = names.ToDictionary(n => n, n => Settings.Default[n]);
             int port = StandInBaseStation.FreePort();
-            string dir = AppDomain.CurrentDomain.BaseDirectory;
-            while (!File.Exists(Path.Combine(dir, "EslServer.slnx"))) dir = Path.GetDirectoryName(dir);
-            var server = Process.Start(new ProcessStartInfo("python3", $"\"{Path.Combine(dir, "stubs", "NfcStandIn", "nfc_server.py")}\" {port} shop secret")
+            var server = Process.Start(new ProcessStartInfo("python3", $"\"{Path.Combine(DataScope.RepoRoot(), "stubs", "NfcStandIn", "nfc_server.py")}\" {port} shop secret")
             {
                 UseShellExecute = false,
                 RedirectStandardOutput = true,
