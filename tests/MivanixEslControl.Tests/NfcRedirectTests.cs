@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Threading;
 using Mivanix.EslControl;
 using Mivanix.EslControl.Properties;
 using Xunit;
