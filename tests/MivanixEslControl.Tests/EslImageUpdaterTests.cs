@@ -183,6 +183,8 @@ namespace MivanixEslControl.Tests
             using (new ImageScope())
             {
                 var info = StandInStation.Active(StandInStation.L1);
+                // The scope's data is taken in first: the image is made again (sent only if changed).
+                EslImageUpdater.RefreshImage(info, false);
                 ImageDone(StandInStation.L1, "Apple juice 1L");
                 int Refreshes() => int.Parse(Regex.Match(standIn.Line("label", StandInStation.L1), " refreshes=(\\d+) ").Groups[1].Value);
                 int before = Refreshes();
@@ -219,6 +221,9 @@ namespace MivanixEslControl.Tests
                 Assert.Null(info.Image);
                 Assert.Null(standIn.Line("image", StandInStation.L2));
                 EslLink.LinkEsl(null, null, info.MAC, null, true);
+                // Unlinked, the label is reset to its default image: it leaves and joins again.
+                StandInStation.Wait(() => !info.IsActive);
+                StandInStation.Active(StandInStation.L2);
             }
         }
 
