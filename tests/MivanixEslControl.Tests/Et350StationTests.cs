@@ -122,6 +122,8 @@ namespace MivanixEslControl.Tests
                 {
                     var mac = new MAC_Address(Held("labels").Split('\n')[0].Split(' ')[0]);
                     Assert.True(StandInBaseStation.WaitFor(() => EslImageUpdater.EslList.GetItem(mac) != null));
+                    // A description of this run only: the station cannot show its image from an earlier run.
+                    DatabaseHelper.IndexedIDs["1002"].Values[0][2] = "Orange juice " + Guid.NewGuid().ToString("N");
                     var linked = DateTime.UtcNow.AddSeconds(-1);
                     EslLink.LinkEsl("1002", null, mac, null, false);
 
