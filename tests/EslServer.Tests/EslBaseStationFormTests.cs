@@ -277,7 +277,10 @@ namespace EslServer.Tests
         public void Ui(Action a) => window.Invoke(a);
 
         /// <summary>Clicks without waiting, for a button that opens a modal dialog.</summary>
-        public void Click(string button) => window.BeginInvoke((Action)(() => Find<Button>(button).PerformClick()));
+        public void Click(string button) => clicks.Add(window.BeginInvoke((Action)(() => Find<Button>(button).PerformClick())));
+
+        /// <summary>The clicks made; the window is closed once their dialogs have returned, or its thread keeps running.</summary>
+        private readonly List<IAsyncResult> clicks = new List<IAsyncResult>();
 
         public T WaitFor<T>(Func<T> f, int seconds, int pollMs = 100) where T : class
         {
@@ -328,6 +331,8 @@ namespace EslServer.Tests
 
         public void Dispose()
         {
+            foreach (var click in clicks)
+                click.AsyncWaitHandle.WaitOne(10000);
             Ui(() =>
             {
                 foreach (EslBaseStation ebs in EslNetworkController.BaseStations.Except(before).ToList())
@@ -335,7 +340,8 @@ namespace EslServer.Tests
                 Tab.EslBaseStationForm_Closing();
                 window.Close();
             });
-            thread.Join(10000);
+            if (!thread.Join(10000))
+                throw new TimeoutException("the tab's window thread still runs");
         }
     }
 
