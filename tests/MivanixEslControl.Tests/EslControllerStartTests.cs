@@ -45,20 +45,13 @@ namespace MivanixEslControl.Tests
         [Fact]
         public void NoWebAppFolderLogsNothingAndAMissingOneIsLogged()
         {
-            string log = "";
-            EventHandler<EslLogEventArgs> logged = (sender, e) => log += e.Message + "\n";
-            EslNetworkController.MessageLogged += logged;
-            try
+            using (var log = new LoggedMessages())
             {
                 EslController.UpdatePhpConfigFiles("");
                 EslController.UpdatePhpConfigFiles(Path.Combine(Path.GetTempPath(), "no-php-" + Guid.NewGuid()));
+                Assert.DoesNotContain(log.ToList(), m => m.Contains("folder \"\""));
+                Assert.Contains(log.ToList(), m => m.Contains("PHP config: folder"));
             }
-            finally
-            {
-                EslNetworkController.MessageLogged -= logged;
-            }
-            Assert.DoesNotContain("folder \"\"", log);
-            Assert.Contains("PHP config: folder", log);
         }
 
         [Fact]

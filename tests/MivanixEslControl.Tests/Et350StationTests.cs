@@ -169,29 +169,26 @@ namespace MivanixEslControl.Tests
         [Fact]
         public void WrongPasswordIsReportedAndTheStationStaysListedUnconnected()
         {
-            var logged = new List<string>();
-            EventHandler<EslLogEventArgs> log = (s, e) => { lock (logged) logged.Add(e.Message); };
-            EslNetworkController.MessageLogged += log;
-            // The station's password is no longer the (empty) one the program hands over.
-            SetPassword("changed");
-            EslBaseStation ebs = null;
-            try
+            using (var log = new LoggedMessages())
             {
-                ebs = EslNetworkController.AddBaseStation(IPAddress.Loopback, null, 22, EslBaseStationVariant.TBS350);
-
-                lock (logged)
+                // The station's password is no longer the (empty) one the program hands over.
+                SetPassword("changed");
+                EslBaseStation ebs = null;
+                try
                 {
+                    ebs = EslNetworkController.AddBaseStation(IPAddress.Loopback, null, 22, EslBaseStationVariant.TBS350);
+
+                    var logged = log.ToList();
                     Assert.Contains(logged, m => m.StartsWith("Exception:") && m.Contains("Permission denied"));
                     Assert.Contains(logged, m => m.StartsWith("Exception:") && m.Contains("Connection attempt failed (127.0.0.1)"));
+                    Assert.False(ebs.Connected);
+                    Assert.Contains(ebs, EslNetworkController.BaseStations);
                 }
-                Assert.False(ebs.Connected);
-                Assert.Contains(ebs, EslNetworkController.BaseStations);
-            }
-            finally
-            {
-                EslNetworkController.MessageLogged -= log;
-                if (ebs != null) EslNetworkController.RemoveBaseStation(ebs);
-                SetPassword("");
+                finally
+                {
+                    if (ebs != null) EslNetworkController.RemoveBaseStation(ebs);
+                    SetPassword("");
+                }
             }
         }
     }

@@ -133,20 +133,12 @@ namespace MivanixEslControl.Tests
             AddTrigger(TriggerSource.UserAction, ActionEvent.UserActionLogged, true, "%MESSAGE%~link", script, "%USER% %MESSAGE% %VALUE%");
             DatabaseHelper.SaveTriggerTable();
             EslController.StartTriggers();
-            var log = new List<string>();
-            EventHandler<EslLogEventArgs> logged = (s, e) => { lock (log) log.Add(e.Message); };
-            EslNetworkController.MessageLogged += logged;
-            try
+            using (var log = new LoggedMessages())
             {
                 EslController.LogUserAction("anna", "Linked ESL", "", "4711");
 
                 Assert.Equal(new[] { "anna", "Linked ESL", "4711" }, WaitForOutput(3));
-                lock (log)
-                    Assert.Single(log, line => line.StartsWith("Exception: ") && line.EndsWith("script file not found: " + missing));
-            }
-            finally
-            {
-                EslNetworkController.MessageLogged -= logged;
+                Assert.Single(log.ToList(), line => line.StartsWith("Exception: ") && line.EndsWith("script file not found: " + missing));
             }
         }
     }

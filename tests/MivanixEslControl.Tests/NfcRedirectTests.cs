@@ -24,9 +24,7 @@ namespace MivanixEslControl.Tests
                 UseShellExecute = false,
                 RedirectStandardOutput = true,
             });
-            string log = "";
-            EventHandler<EslLogEventArgs> logged = (sender, e) => log += e.Message + "\n";
-            EslNetworkController.MessageLogged += logged;
+            var log = new LoggedMessages();
             try
             {
                 server.StandardOutput.ReadLine();
@@ -41,7 +39,7 @@ namespace MivanixEslControl.Tests
 
                     Settings.Default.NfcPassword = SecureStringExt.ToSecureString(null, "wrong").EncryptString();
                     EslDatabaseWatcher.UploadNfcRedirectLinks(links, null, true);
-                    Assert.True(StandInBaseStation.WaitFor(() => log.Contains("NFC server login failed")));
+                    Assert.True(StandInBaseStation.WaitFor(() => log.ToList().Any(m => m.Contains("NFC server login failed"))));
                     Assert.Equal("", new WebClient().DownloadString(address));
 
                     Settings.Default.NfcPassword = SecureStringExt.ToSecureString(null, "secret").EncryptString();
@@ -53,7 +51,7 @@ namespace MivanixEslControl.Tests
             }
             finally
             {
-                EslNetworkController.MessageLogged -= logged;
+                log.Dispose();
                 server.Kill();
                 foreach (var setting in saved)
                     Settings.Default[setting.Key] = setting.Value;

@@ -64,19 +64,12 @@ namespace MivanixEslControl.Tests
             Write("good.xml", "V");
             File.WriteAllText(Path.Combine(folder, "broken.xml"), "<Templates><Template Name=");
             Write("novariant.xml", "");
-            var logged = new List<string>();
-            EventHandler<EslLogEventArgs> log = (s, e) => logged.Add(e.Message);
-            EslNetworkController.MessageLogged += log;
-            try
+            using (var log = new LoggedMessages())
             {
                 Assert.Equal(new[] { "good.xml" }, Template.InitTemplateSelector().Select(t => t.Item1.FileName));
+                Assert.Contains(log.ToList(), m => m.Contains("\"broken.xml\" cannot be read"));
+                Assert.Contains(log.ToList(), m => m.Contains("\"novariant.xml\" cannot be read"));
             }
-            finally
-            {
-                EslNetworkController.MessageLogged -= log;
-            }
-            Assert.Contains(logged, m => m.Contains("\"broken.xml\" cannot be read"));
-            Assert.Contains(logged, m => m.Contains("\"novariant.xml\" cannot be read"));
         }
 
         [Fact]
