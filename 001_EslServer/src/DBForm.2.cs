@@ -242,11 +242,18 @@ namespace EslServer
                 EslControl.Properties.Settings.Default.WebAppFolderSql = textBoxWebAppFolder.Text;
                 EslControl.Properties.Settings.Default.WebAppURL = textBoxURL.Text;
 
-                // Redirect links are uploaded before Save, so a failure here is logged and the
-                // settings are not saved.
+                // Redirect links are uploaded before Save; a failure here is logged and the
+                // settings are still saved.
                 if (EslControl.Properties.Settings.Default.NfcEnabled)
                 {
-                    EslDatabaseWatcher.UploadNfcRedirectLinks(null, null, true);
+                    try
+                    {
+                        EslDatabaseWatcher.UploadNfcRedirectLinks(null, null, true);
+                    }
+                    catch (Exception uploadEx)
+                    {
+                        EslController.LogException("SaveSettings: " + uploadEx.Message);
+                    }
                 }
                 // Any exception in this method is only logged, so a failure before this line
                 // leaves the settings unsaved without telling the user.
