@@ -16,6 +16,10 @@ namespace EslServer
         private volatile bool running = false;
 
         List<EbsInfo> DiscoveredList;
+        // Completed list handed from the worker to the UI thread; never modified after hand-over.
+        private volatile List<EbsInfo> ReadyList = null;
+        // List currently shown in the list box; only touched on the UI thread.
+        List<EbsInfo> ShownList = null;
         public EbsInfo SelectedItem = null;
 
         delegate void UpdateTextDelegate();
@@ -57,6 +61,7 @@ namespace EslServer
 
                         if (DiscoveredList.Count > 0 && IsHandleCreated && !this.IsDisposed)
                         {
+                            this.ReadyList = DiscoveredList;
                             // The list box may only be touched on the UI thread, and BeginInvoke
                             // needs a created handle.
                             BeginInvoke(new UpdateTextDelegate(UpdateText));
@@ -92,7 +97,7 @@ namespace EslServer
             {
                 // A station is skipped when an entry with the same IP string is already listed, so
                 // stations found by discovery are not shown twice.
-                if (this.DiscoveredList.Find(obj => !ebs.PanId.HasValue || obj.IP.Equals(ebs.IpAddress.ToString())) == null)
+                if (this.DiscoveredList.Find(obj => obj.IP.Equals(ebs.IpAddress.ToString())) == null)
                 {
                     DataRow dr = DatabaseHelper.ReadBaseStationRow(ebs.MAC, false);
                     this.DiscoveredList.Add(new EbsInfo(dr));
@@ -109,8 +114,9 @@ namespace EslServer
             // Keep old selected item
             string selItem = discoverListBox.SelectedIndex >= 0 ? discoverListBox.Items[discoverListBox.SelectedIndex].ToString() : null;
 
+            this.ShownList = this.ReadyList;
             discoverListBox.Items.Clear();
-            foreach (EbsInfo e in this.DiscoveredList)
+            foreach (EbsInfo e in this.ShownList)
             {
                 discoverListBox.Items.Add(String.Format("{0}:{1} ({2}) {3} ", e.IP, e.PORT, e.LOCAL_NAME, (e.CHANNEL == 0 ? "(!)" : "")));
             }
@@ -147,11 +153,11 @@ namespace EslServer
 
         private void OnSelectButtonClicked(object sender, EventArgs e)
         {
-            // List box rows follow the order of DiscoveredList, which the worker may replace at
-            // any time, so the index is bounds-checked.
-            if (discoverListBox.SelectedIndex >= 0 && discoverListBox.SelectedIndex < DiscoveredList.Count)
+            // List box rows follow the order of ShownList, which only the UI thread replaces,
+            // and the index is bounds-checked.
+            if (discoverListBox.SelectedIndex >= 0 && discoverListBox.SelectedIndex < ShownList.Count)
             {
-                SelectedItem = DiscoveredList[discoverListBox.SelectedIndex];
+                SelectedItem = ShownList[discoverListBox.SelectedIndex];
                 Close();
             }
         }
