@@ -181,7 +181,8 @@ namespace EslServer
             {
                 Cursor = crossCursor(new Pen(Color.Gray, ZoomLevel < 1 ? 1 : (int)ZoomLevel), Brushes.Gray, "", (int)(10 * ZoomLevel), (int)(10 * ZoomLevel));
             }
-            hoverObject = null;
+            if (fObject == null)
+                hoverObject = null;
         }
 
         private void picBoxEditor_SetCursorStyleOnSelectedObject(EslImgLayout.EslObject fObject)
@@ -470,6 +471,7 @@ namespace EslServer
                     using (var stream = new MemoryStream())
                     {
                         skimg.SaveTo(stream);
+                        stream.Position = 0;
                         Bitmap picBitmap = (Bitmap)Image.FromStream(stream);
                         e.Graphics.DrawImage(picBitmap, 0, 0, (int)(Template.Width * ZoomLevel), (int)(Template.Height * ZoomLevel));
                         picBitmap.Dispose();
