@@ -1107,7 +1107,8 @@ namespace EslServer
                 !Convert.IsDBNull(DatabaseHelper.ImagesTable.Rows.Find(EslInfo.MAC.ToString())["IMAGE"]))
             {
                 using (MemoryStream m = new MemoryStream((byte[])DatabaseHelper.ImagesTable.Rows.Find(EslInfo.MAC.ToString())["IMAGE"]))
-                    picturePreview.Image = Image.FromStream(m);
+                using (Image img = Image.FromStream(m))
+                    picturePreview.Image = new Bitmap(img);
             }
             else
             {
@@ -1123,7 +1124,8 @@ namespace EslServer
                     {
                         using (FileStream fstream = File.Open(imageFilePath, FileMode.Open, FileAccess.Read))
                         {
-                            picturePreview.Image = Image.FromStream(fstream);
+                            using (Image img = Image.FromStream(fstream))
+                                picturePreview.Image = new Bitmap(img);
                             fstream.Close();
                         }
                     }
@@ -1715,7 +1717,7 @@ namespace EslServer
                 if (DatabaseHelper.IndexedLinksByMac.ContainsKey(m.MAC64))
                     return DatabaseHelper.IndexedLinksByMac[m.MAC64];
                 else
-                    return new List<EslLink>() { new EslLink(new object[] { m.Id, ((char)m.Variant).ToString() ?? "", m.MAC.ToString() }, 0) };
+                    return new List<EslLink>() { new EslLink(new object[] { m.Id, m.Variant.ToShortString() ?? "", m.MAC.ToString() }, 0) };
             })
                 .SelectMany((a) => a).ToList();
             #endregion
