@@ -472,7 +472,7 @@ namespace EslServer
         {
             if (e.ClickedItem.Text.Equals("Exit"))
             {
-                CloseForm();
+                Close();
             }
             else
             {
