@@ -270,7 +270,9 @@ namespace EslServer
 
                 DataTable newproducts = DatabaseHelper.ProductTable.Clone();
 
-                newproducts.ReadXml(fileStream);
+                DataSet uploadSet = new DataSet();
+                uploadSet.Tables.Add(newproducts);
+                uploadSet.ReadXml(fileStream, XmlReadMode.IgnoreSchema);
 
                 return MainService.PostProducts(newproducts);
             }
@@ -291,7 +293,9 @@ namespace EslServer
             {
                 DataTable newproducts = DatabaseHelper.ProductTable.Clone();
 
-                newproducts.ReadXml(fileStream);
+                DataSet uploadSet = new DataSet();
+                uploadSet.Tables.Add(newproducts);
+                uploadSet.ReadXml(fileStream, XmlReadMode.IgnoreSchema);
 
                 return MainService.DeleteProducts(newproducts);
             }
@@ -307,7 +311,9 @@ namespace EslServer
             {
                 DataTable newproducts = DatabaseHelper.ProductTable.Clone();
 
-                newproducts.ReadXml(fileStream);
+                DataSet uploadSet = new DataSet();
+                uploadSet.Tables.Add(newproducts);
+                uploadSet.ReadXml(fileStream, XmlReadMode.IgnoreSchema);
 
                 return MainService.PutProducts(newproducts);
             }
