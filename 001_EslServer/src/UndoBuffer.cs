@@ -32,6 +32,7 @@ namespace EslServer
                 {
                     undoStack.Push(_Text);
                     _Text = redoStack.Pop();
+                    Modified = true;
                     return (true);
                 }
             }
