@@ -473,13 +473,13 @@ namespace EslServer
             if (Template.FileName is null) return;
 
             int Index = FoundTemplates.IndexOf(TemplateRow);
-            // InsertIndex is the first disabled row of the same group, minus one, so enabled rows
-            // stay above disabled ones. With no disabled row, the row can go to the end of the
-            // list.
-            int InsertIndex = FoundTemplates.FindIndex(obj => obj.Enabled == false && obj.Template.Variant[0] == TemplateRow.Template.Variant[0]);
+            // For an enabled row, InsertIndex is the first disabled row of the same group, minus
+            // one, so enabled rows stay above disabled ones. With no disabled row, or for a
+            // disabled row, the row can go to the end of the list.
+            int InsertIndex = FoundTemplates.FindIndex(obj => TemplateRow.Enabled && obj.Enabled == false && obj.Template.Variant[0] == TemplateRow.Template.Variant[0]);
 
             if (InsertIndex == -1)
-                InsertIndex = FoundTemplates.Count;
+                InsertIndex = FoundTemplates.Count - 1;
             else
                 InsertIndex--;
 
