@@ -330,6 +330,7 @@ namespace Mivanix.EslControl
 			{
 			BalancingTimeoutTimer.Enabled = false;
 			BalancingTimeoutTimer.Dispose();
+			BalancingTimeoutTimer = null;
 			StopSearchingLQIValues();
 			}
 
@@ -452,6 +453,7 @@ namespace Mivanix.EslControl
 					LQIValueTable[i].Add(-1);  // -1 stands for empty
 					}
 				}
+			InitializeTimers();
 			foreach (EslBaseStation bs in BaseStations)
 				{
 				bs.EslPollEvent += EslPollDelegate;
@@ -477,8 +479,6 @@ namespace Mivanix.EslControl
 			// Every label is expected to report once per station; GetProgressionState divides by
 			// this, so an empty label or station list makes that division fail.
 			TotMoveEventsRequired = EslLabels.Count * BaseStations.Count;
-
-			InitializeTimers();
 			}
 
 
