@@ -205,8 +205,8 @@ namespace Mivanix.EslControl
         }
 
         /// <summary>
-        /// The broadcast bytes act as the mask here, and the last octet is never compared, so only
-        /// the first three octets decide the match.
+        /// The host bits are taken from where the local and broadcast addresses first differ, and
+        /// every octet outside them must match.
         /// </summary>
         private static bool IsInSameSubnet(IPAddress localIp, IPAddress broadcastIp, IPAddress targetIp)
         {
@@ -217,9 +217,20 @@ namespace Mivanix.EslControl
             if (localBytes.Length != targetBytes.Length)
                 return false;
 
-            for (int i = 0; i < localBytes.Length - 1; i++)
+            bool inHost = false;
+            for (int i = 0; i < localBytes.Length; i++)
             {
-                if ((localBytes[i] & broadcastBytes[i]) != (targetBytes[i] & broadcastBytes[i]))
+                int hostBits = inHost ? 0xFF : 0;
+                int diff = localBytes[i] ^ broadcastBytes[i];
+                if (!inHost && diff != 0)
+                {
+                    diff |= diff >> 1;
+                    diff |= diff >> 2;
+                    diff |= diff >> 4;
+                    hostBits = diff;
+                    inHost = true;
+                }
+                if ((localBytes[i] | hostBits) != (targetBytes[i] | hostBits))
                     return false;
             }
 
@@ -298,14 +309,13 @@ namespace Mivanix.EslControl
                 // Broadcast must be enabled or SendTo to a broadcast address fails.
                 sendSocket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.Broadcast, true);
 
-                // Bind socket to a specific port
-                sendSocket.Bind(endPoint);
-
 				// Receive timeout
                 sendSocket.ReceiveTimeout = 300;
 
 				// Discover boardinfo
                 try {
+                    // Bind socket to a specific port
+                    sendSocket.Bind(endPoint);
                     sendSocket.SendTo(txBuffer, remoteEndPoint);
                     int numBytes = -1;
                     
