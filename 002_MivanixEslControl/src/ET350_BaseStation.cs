@@ -256,7 +256,7 @@ namespace Mivanix.EslControl
         {
 
             // The timer is armed for TIMEOUT_CHECK ms. If it fires, TimeoutTimerCallback closes
-            // comm only when expectedResponses is above zero.
+            // comm when expectedResponses is above zero or a text response is still expected.
             timeoutTimer.Change(TIMEOUT_CHECK, 0);
             expectResponse = true;
             Response = "";
@@ -561,7 +561,7 @@ namespace Mivanix.EslControl
                                 // read waits in a busy loop until data arrives.
                                 for (int i = 0; i < 6; i++)
                                 {
-                                    while (!comm.DataAvailable()) { };
+                                    while (!comm.DataAvailable()) { if (bsStation.StopThreads || !comm.IsOpen()) throw new IOException("Link lost while reading packet"); };
                                     comm.Read(recieveBuff, i, 1);
                                 }
 
@@ -596,7 +596,7 @@ namespace Mivanix.EslControl
                                 // 516 characters, which the 510-byte buffer rejects just above.
                                 for (int i = 6; i < (6 + (len * 2)); i++)
                                 {
-                                    while (!comm.DataAvailable()) { };
+                                    while (!comm.DataAvailable()) { if (bsStation.StopThreads || !comm.IsOpen()) throw new IOException("Link lost while reading packet"); };
                                     comm.Read(recieveBuff, i, 1);
                                 }
 
@@ -873,8 +873,11 @@ namespace Mivanix.EslControl
 
         internal void RemoveFromLabelList(ET350_Label e)
         {
-            if (_LabelList.ContainsValue(e))
-                _LabelList.RemoveAt(_LabelList.IndexOfValue(e));
+            lock (_LabelList)
+            {
+                if (_LabelList.ContainsValue(e))
+                    _LabelList.RemoveAt(_LabelList.IndexOfValue(e));
+            }
         }
 
         internal void OnDisassociateEvent(ET350_Label e)
@@ -1636,15 +1639,15 @@ namespace Mivanix.EslControl
         }
 
         /// <summary>
-        /// The timer fires once per arming. If BS replies are still outstanding, the counter is
-        /// reset and the link is closed. The ping then sees the closed link and triggers a
-        /// reconnect.
+        /// The timer fires once per arming. If BS replies are still outstanding, or a text
+        /// response is still expected, the counter is reset and the link is closed. The ping then
+        /// sees the closed link and triggers a reconnect.
         /// </summary>
         private void TimeoutTimerCallback(object stateInfo)
         {
             txHold = false;
             timeoutTimer.Change(Timeout.Infinite, Timeout.Infinite);
-            if (expectedResponses>0)
+            if (expectedResponses>0 || expectResponse)
             {
                 expectedResponses = 0;
                 comm.Close();
@@ -1822,7 +1825,8 @@ namespace Mivanix.EslControl
         {
             if (!File.Exists(Params.FileName))
             {
-                OnEslFirmwareUpdateError(null, EslCmdError.IMAGE_CONTENT_ERROR);
+                Params.Message = Params.FileName + " doesn't exist";
+                CallUpdateProgressCallBack(Params, FirmwareUpdateState.UploadError, 0);
                 return;
             }
 
@@ -1904,8 +1908,7 @@ namespace Mivanix.EslControl
         /// </summary>
         public void Dispose()
         {
-            if (Connected)
-                Stop();
+            Stop();
         }
         #endregion
 
