@@ -134,7 +134,14 @@ namespace Mivanix.EslControl
                                 // Only the head of the lowest key's queue is taken. A failed file
                                 // goes back to that queue's tail, so the label's other files run
                                 // before its retry.
-                                c = JobQueu[key].Dequeue();
+                                if (JobQueu[key].Count == 0)
+                                {
+                                    JobQueu.Remove(key);
+                                }
+                                else
+                                {
+                                    c = JobQueu[key].Dequeue();
+                                }
                             }
                         }
                         if (c?.GetType() == typeof(UploadFileInfo))
@@ -149,7 +156,8 @@ namespace Mivanix.EslControl
                                 {
                                     JobQueu.Remove(key);
                                 }
-                                break;
+                                Event.Set();
+                                continue;
                             }
 
                             SftpClientConnect();
@@ -205,6 +213,7 @@ namespace Mivanix.EslControl
                     // Connection and directory errors land here. The session is dropped so the
                     // next job reconnects, and the file taken this round is not queued again.
                     EslNetworkController.LogException("SFTPClient: " + ex.Message);
+                    Event.Set();
 
                     try
                     {
@@ -241,25 +250,29 @@ namespace Mivanix.EslControl
             {
                 EslLabel esl = fileinfo.Esl;
                 UInt64 mac = (UInt64)(esl == null ? 0 : esl.MAC.Int64);
-                if (JobQueu.ContainsKey(mac))
+                bool complete = false;
+                lock (JobQueu)
                 {
-                    if (uploaded != 0xFFFF)
+                    if (JobQueu.ContainsKey(mac))
                     {
-                        if (JobQueu[mac].Count == 0)
+                        if (uploaded != 0xFFFF)
                         {
-                            JobQueu.Remove(mac);
-                            OnUploadComplete(fileinfo.SourcePath, fileinfo.Esl);
+                            if (JobQueu[mac].Count == 0)
+                            {
+                                JobQueu.Remove(mac);
+                                complete = true;
+                            }
                         }
-                    }
-                    else
-                    {
-                        lock (JobQueu)
+                        else
                         {
                             JobQueu[mac].Enqueue(fileinfo);
                         }
-                    }
 
+                    }
                 }
+                // Raised outside the lock, as its handlers may queue files or stop the station.
+                if (complete)
+                    OnUploadComplete(fileinfo.SourcePath, fileinfo.Esl);
                 EslNetworkController.LogMessage("Callback UploadFile: " + fileinfo.SourcePath);
                 Event.Set();
             }
