@@ -717,7 +717,7 @@ namespace Mivanix.EslControl
                         // budget, matching the cost used in ImageUpdateRequest.
                         UInt32 c = (UInt32)(2 + e.Images.PacketCount);
 
-                        MemoryLeft -= c;
+                        MemoryLeft = c < MemoryLeft ? MemoryLeft - c : 0;
                     }
 
                     if (ImageUpdateList.ContainsKey(e.MAC64) == false)
@@ -1362,8 +1362,8 @@ namespace Mivanix.EslControl
             int index = 0;
 
             BaseStationCmd Cmd;
-            // On/off times are only sent when turning the test off and both are non-zero.
-            if (mode != RfTestMode.Off || on_time == 0 || off_time == 0)
+            // On/off times are only sent for an active test mode when both are non-zero.
+            if (mode == RfTestMode.Off || on_time == 0 || off_time == 0)
             {
                 Cmd = new BaseStationCmd(BsCmdId.RF_TEST, 4);
                 BinArray.WriteByte(Cmd.Data, (byte)channel, ref index);
@@ -1427,7 +1427,7 @@ namespace Mivanix.EslControl
             if (Port == 68)
                 return true;
             if (!Connected)
-                return true;
+                return false;
 
             EslNetworkController.LogMessage(this, "BaseStationFirmwareUpdate()");
             BaseStationCmd Cmd = new BaseStationCmd(BsCmdId.SOFTWARE_EXECUTE);
