@@ -224,9 +224,9 @@ namespace Mivanix.EslControl
 			}
 			else if (b.Length - offset == 6)
 			{
-				// This branch always writes from index 0 and ignores offset, and it runs only when
+				// This branch writes from offset, and it runs only when
 				// exactly 6 bytes remain.
-				int i = 0;
+				int i = offset;
 				b[i++] = (byte)(_MAC >> 56);
 				b[i++] = (byte)(_MAC >> 48);
 				b[i++] = (byte)(_MAC >> 40);
@@ -266,6 +266,7 @@ namespace Mivanix.EslControl
 			set
 			{
 				_MAC = value;
+				_MacString = null;
 			}
 		}
 
