@@ -3743,7 +3743,8 @@ namespace Mivanix.EslControl
 
                             canvas.DrawBitmap(Image, 0, 0);
                         }
-                        Image.Dispose();
+                        if (Image != img.ImgBitmap)
+                            Image.Dispose();
 
                         Image = rotatedBmp;
                     }
@@ -3770,7 +3771,8 @@ namespace Mivanix.EslControl
                     canvas.RotateDegrees(90 + 180);
                     canvas.DrawBitmap(Image, new SKPoint(8, 4));
                 }
-                Image.Dispose();
+                if (Image != img.ImgBitmap)
+                    Image.Dispose();
                 Image = rotatedBmp;
                 img.Width = 104;
                 img.Height = 212;
@@ -3800,7 +3802,8 @@ namespace Mivanix.EslControl
                     canvas.RotateDegrees(90 + 180);
                     canvas.DrawBitmap(Image, 0, 0);
                 }
-                Image.Dispose();
+                if (Image != img.ImgBitmap)
+                    Image.Dispose();
                 Image = rotatedBmp;
                 // These models store pixels column-wise, so position and size are swapped along
                 // with the bitmap.
