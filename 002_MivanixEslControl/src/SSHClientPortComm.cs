@@ -42,7 +42,7 @@ namespace Mivanix.EslControl
         {
             try
             {
-                sshClient = new SshClient(Ip.ToString(), Login, Pass);
+                sshClient = new SshClient(Ip.ToString(), Port, Login, Pass);
                 sshClient.Connect();
 
                 // The terminal type passed is the IP text, with an 80x24 character and 800x600
