@@ -94,6 +94,7 @@ namespace Mivanix.EslControl
 					}
 				catch (Exception ex)
 					{
+					connecting = false;
 					if (ReportErrors)
 						{
 						ReportErrors = false;
@@ -223,7 +224,10 @@ namespace Mivanix.EslControl
 					// We have to do lots of little reads and build up a return value until we get count bytes
 					// As far as I can tell, we have to repeatedly attempt a read until we get all of 'count'
 					// This is probably because the networks sends it in chunks, respects the receive buffer, etc
-					received += Tcp.GetStream().Read(buffer, offset + received, (count - received));
+					Int32 n = Tcp.GetStream().Read(buffer, offset + received, (count - received));
+					if (n == 0)
+						throw new IOException("TCP connection closed by peer");
+					received += n;
 					}
 				}
 			catch (Exception)
