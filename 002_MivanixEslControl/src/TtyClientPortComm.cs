@@ -72,8 +72,8 @@ namespace Mivanix.EslControl
 		// Open port. 
 		public void Open()
 			{
-			// The port name is fixed, so ttyName is only reported by GetName and never opened.
-			port = new SerialPort("COM1")
+			// The port opened is the one named by ttyName, which GetName also reports.
+			port = new SerialPort(ttyName)
 			{ BaudRate = 115200 };
 			port.Open();
 			ttyPort = port.BaseStream;
@@ -197,7 +197,7 @@ namespace Mivanix.EslControl
 				try
 					{
 					// Send & Rx
-					len = tty.ttyPort.Read(buffer, 0, buffer.Length);
+					len = tty.port.BytesToRead > 0 ? tty.ttyPort.Read(buffer, 0, buffer.Length) : 0;
 					if (len > 0)
 						{
 						// The poll-info timer is armed only when a read starts after a quiet
