@@ -547,7 +547,7 @@ namespace Mivanix.EslControl {
             int Progress = (int)(this.uiBlockNum * 512 * 100 / pucFileData.Length);
 
             /// 100 is reserved for the acknowledgement of the last file chunk
-            if (Progress == 100) {
+            if (Progress >= 100) {
                 return 99;
             }
 
