@@ -135,7 +135,7 @@ namespace Mivanix.EslControl
 
                 PingTimer = new Timer(PingCallback, this, PING_CHECK, PING_CHECK);
                 comm = new SSHClientPortComm(_IpAddress, _port, _loginname, _password);
-                sftpClient = new ET350_SFTPClient(_IpAddress.ToString(), _loginname, _password);
+                sftpClient = new ET350_SFTPClient(_IpAddress.ToString(), _port, _loginname, _password);
                 sftpClient.UploadCompleteEvent += UploadComplete;
                 timeoutTimer = new Timer(TimeoutTimerCallback, this, Timeout.Infinite, Timeout.Infinite);
 

@@ -44,11 +44,11 @@ namespace Mivanix.EslControl
             public Int64 FileSize;
             public int RetryCount;
         }
-        public ET350_SFTPClient(String ip, String user, String pass)
+        public ET350_SFTPClient(String ip, int port, String user, String pass)
         {
             try
             {
-                sftpClient = new SftpClient(ip, user, pass);
+                sftpClient = new SftpClient(ip, port, user, pass);
             }
             catch (Exception ex)
             {
