@@ -1,6 +1,7 @@
 #!/usr/bin/env bash
-# Starts the ET350 base station stand-in: Debian's OpenSSH server on 127.0.0.1 port 22 (the port
-# the library's SSH client always uses) with the station's user "pi" and the empty password (the
+# Starts the ET350 base station stand-in: Debian's OpenSSH server on 127.0.0.1 ports 22 and 2222
+# (a station added at either port; its log, sshd.log beside the config, names the port of each
+# connection) with the station's user "pi" and the empty password (the
 # login that EslNetworkController hands to the station: SshLoginName, SshPassword), whose login
 # shell is station.py beside this file, and SFTP for the upload folders. The user's home is laid
 # anew with the station's folders, its MAC and name, the installed station program and the labels
@@ -12,6 +13,7 @@ USER_NAME=pi
 HOME_DIR=/home/$USER_NAME
 LIB=/usr/local/lib/et350-standin
 CONFIG=$LIB/sshd_config
+LOG=$LIB/sshd.log
 PIDFILE=/run/et350-standin-sshd.pid
 
 if [ ! -x /usr/sbin/sshd ] || [ ! -x /usr/bin/python3 ]; then
@@ -49,6 +51,8 @@ mkdir -p /run/sshd
 cat > "$CONFIG" <<EOF
 ListenAddress 127.0.0.1
 Port 22
+Port 2222
+LogLevel VERBOSE
 PidFile $PIDFILE
 AllowUsers $USER_NAME
 PermitRootLogin no
@@ -68,10 +72,11 @@ if [ -n "$PID" ] && grep -qs "$CONFIG" "/proc/$PID/cmdline"; then
     kill "$PID"
     for i in $(seq 50); do kill -0 "$PID" 2>/dev/null || break; sleep 0.1; done
 fi
-/usr/sbin/sshd -f "$CONFIG"
+: > "$LOG"
+/usr/sbin/sshd -f "$CONFIG" -E "$LOG"
 for i in $(seq 50); do
     if (exec 3<>/dev/tcp/127.0.0.1/22) 2>/dev/null; then
-        echo "ET350 stand-in: sshd on 127.0.0.1:22, user $USER_NAME"
+        echo "ET350 stand-in: sshd on 127.0.0.1:22 and :2222, user $USER_NAME"
         exit 0
     fi
     sleep 0.1

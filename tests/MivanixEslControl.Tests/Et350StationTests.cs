@@ -14,7 +14,7 @@ namespace MivanixEslControl.Tests
 {
     /// <summary>
     /// The ET350 (TBS350) station jobs, run through EslNetworkController against the stand-in of
-    /// stubs/Et350StandIn (sshd on 127.0.0.1:22, user pi), which .ci/run starts with its start.sh.
+    /// stubs/Et350StandIn (sshd on 127.0.0.1:22 and :2222, user pi), which .ci/run starts with its start.sh.
     /// What the station should report is read from what the stand-in holds in the user's home.
     /// </summary>
     [Collection("EslNetworkController")]
@@ -46,14 +46,14 @@ namespace MivanixEslControl.Tests
             }
         }
 
-        private static EslBaseStation Connect()
+        private static EslBaseStation Connect(ushort port = 22)
         {
             using (var probe = new TcpClient())
             {
-                try { probe.Connect(IPAddress.Loopback, 22); }
-                catch (SocketException) { Assert.Fail("no ET350 stand-in on 127.0.0.1:22: run stubs/Et350StandIn/start.sh"); }
+                try { probe.Connect(IPAddress.Loopback, port); }
+                catch (SocketException) { Assert.Fail("no ET350 stand-in on 127.0.0.1:" + port + ": run stubs/Et350StandIn/start.sh"); }
             }
-            var ebs = EslNetworkController.AddBaseStation(IPAddress.Loopback, null, 22, EslBaseStationVariant.TBS350);
+            var ebs = EslNetworkController.AddBaseStation(IPAddress.Loopback, null, port, EslBaseStationVariant.TBS350);
             Assert.True(StandInBaseStation.WaitFor(() => ebs.Connected && ebs.MAC != null && ebs.Name != null && ebs.Version != null));
             return ebs;
         }
@@ -163,6 +163,36 @@ namespace MivanixEslControl.Tests
             {
                 EslNetworkController.RemoveBaseStation(ebs);
                 File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void AStationOnAnotherPortIsLoggedIntoAndUploadedToAtThatPort()
+        {
+            // The stand-in's sshd logs each connection with the port it came to.
+            string log = "/usr/local/lib/et350-standin/sshd.log";
+            int Connections() => File.ReadAllLines(log).Count(l => l.Contains("Connection from") && l.Contains(" on 127.0.0.1 port 2222"));
+            int before = Connections();
+            var ebs = Connect(2222);
+            string file = Path.Combine(Path.GetTempPath(), "broadcaster.bin");
+            byte[] content = Encoding.ASCII.GetBytes("stand-in broadcaster " + Guid.NewGuid());
+            File.WriteAllBytes(file, content);
+            string landed = Path.Combine(Home, "ET350", "broadcaster.bin");
+            var states = new List<FirmwareUpdateState>();
+            try
+            {
+                ebs.BeginFirmwareUpdate(file, (p, state, progress) => { lock (states) states.Add(state); });
+
+                Assert.True(StandInBaseStation.WaitFor(() => { lock (states) return states.Contains(FirmwareUpdateState.UploadFirmwareComplete); }));
+                Assert.Equal(content, File.ReadAllBytes(landed));
+                // The probe of Connect, the station's shell and its SFTP session.
+                Assert.True(Connections() - before >= 3);
+            }
+            finally
+            {
+                EslNetworkController.RemoveBaseStation(ebs);
+                File.Delete(file);
+                File.Delete(landed);
             }
         }
 
