@@ -148,6 +148,9 @@ namespace MivanixEslControl.Tests
 
                     ebs.RfTestmode(20, 15, RfTestMode.ContinuousWave);
                     Assert.True(StandInBaseStation.WaitFor(() => standIn.Value("rftest", "active") == "1"));
+                    // With on and off times: channel, time, mode, then on 3 and off 4.
+                    ebs.RfTestmode(20, 15, RfTestMode.ContinuousWave, 3, 4);
+                    Assert.True(StandInBaseStation.WaitFor(() => standIn.Value("rftest", "data") == "0F0014070304"));
                     ebs.ReactivateESLs(true, 30);
                     Assert.True(StandInBaseStation.WaitFor(() => standIn.Value("reactivate", "active") == "1"));
 
