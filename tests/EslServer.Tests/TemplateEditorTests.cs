@@ -84,11 +84,39 @@ namespace EslServer.Tests
         }
 
         [Fact]
+        public void DownMovesADisabledTemplateRowBelowTheNextOne()
+        {
+            foreach (string name in new[] { "a.xml", "b.xml" })
+                EslImgLayout.SaveTemplates(Path.Combine(folder, name), new List<EslTemplate> { new EslTemplate { Name = "Product_1", Variant = "V", Width = 296, Height = 128 } });
+            using (var form = new XmlTemplateForm())
+            {
+                // Without a selection file both rows are disabled, in name order.
+                form.MoveTemplateRowDownEvent(form.FoundTemplates[0]);
+                Assert.Equal(new[] { "b.xml", "a.xml" }, form.FoundTemplates.Select(r => r.Template.FileName));
+            }
+        }
+
+        [Fact]
         public void TheSettingsBoxShowsTheVariantOfAnExistingTemplate()
         {
             var templates = new List<EslTemplate> { new EslTemplate { Name = "Product_1", Variant = "S", Width = 480, Height = 320 } };
             using (var box = new CreateTemplateBox("shelf.xml", templates))
                 Assert.Equal(Display(EslVariantGroup.ET350), Field<ComboBox>(box, "comboBoxVariants").SelectedItem);
+        }
+
+        [Fact]
+        public void AnEditUndoneAndRedoneLeavesTheTemplateModified()
+        {
+            EslImgLayout.SaveTemplates(Path.Combine(folder, "t.xml"), new List<EslTemplate> { new EslTemplate { Name = "Product_1", Variant = "V", Width = 296, Height = 128 } });
+            var editor = new EslImageEditor(null) { CurrentTemplateName = "t.xml" };
+            Assert.True(editor.LoadTemplate());
+            editor.DrawMode = DrawingMode.TEXT;
+            Drag(editor.ActiveEditorField, 10, 10, 110, 40);
+
+            Assert.True(Key(editor, Keys.Control | Keys.Z));
+            Assert.False(editor.TemplateModified);
+            Assert.True(Key(editor, Keys.Control | Keys.Y));
+            Assert.True(editor.TemplateModified);
         }
 
         [Fact]
