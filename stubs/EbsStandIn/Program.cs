@@ -2,7 +2,7 @@
 // real device.
 //
 // It plays one EBS radio base station (TCP, 127.0.0.1 only) and the labels given on the command
-// line, using the exchange that 002_MivanixEslControl (EbsBaseStation.cs, RfEslLabel.cs) writes
+// line, using the exchange that MivanixEslControl (EbsBaseStation.cs, RfEslLabel.cs) writes
 // and reads. It is written from that code only and does not reference it. What it reports comes
 // from what it was sent and what it holds: there are no recorded answers.
 //
