@@ -167,15 +167,15 @@ namespace Mivanix.EslControl
                     AdjacencyListPointer[currentVertex]++;
                     continue;
                 }
-                int tr = DepthFirstSearch(to, Math.Min(flowPushedSoFar,
+                int pushed = DepthFirstSearch(to, Math.Min(flowPushedSoFar,
                         Edges[flowEdgeId].Capacity - Edges[flowEdgeId].Flow));
-                if (tr == 0)
+                if (pushed == 0)
                 {
                     continue;
                 }
-                Edges[flowEdgeId].Flow += tr;
-                Edges[flowEdgeId ^ 1].Flow -= tr;
-                return tr;
+                Edges[flowEdgeId].Flow += pushed;
+                Edges[flowEdgeId ^ 1].Flow -= pushed;
+                return pushed;
             }
             return 0;
         }
@@ -204,12 +204,12 @@ namespace Mivanix.EslControl
                 }
                 while (true)
                 {
-                    int tr = DepthFirstSearch(Source, FLOW_INF);
-                    if (tr == 0)
+                    int pushed = DepthFirstSearch(Source, FLOW_INF);
+                    if (pushed == 0)
                     {
                         break;
                     }
-                    maxFlow += tr;
+                    maxFlow += pushed;
                 }
             }
 

@@ -72,7 +72,7 @@ namespace Mivanix.EslControl
         public delegate void UploadCompleteDelegate(string path, EslLabel esl);
         string SoftwareCode = "";
 
-        string[] s = new string[5];
+        string[] stats = new string[5];
 
 
         public EslBaseStationVariant Variant { get; set; } = EslBaseStationVariant.TBS350;
@@ -1170,7 +1170,7 @@ namespace Mivanix.EslControl
 
         public string[] GetStats()
         {
-            return s;
+            return stats;
         }
 
         internal void RequestAllSettings()
@@ -1315,7 +1315,7 @@ namespace Mivanix.EslControl
             {
                 EslNetworkController.LogException("ET350 Send reset: " + ex.Message);
             }
-            OnBaseSationResetEvent();
+            ScheduleReconnect();
 
 
         }
@@ -1762,7 +1762,7 @@ namespace Mivanix.EslControl
                         }
                         else
                         {
-                            OnBaseSationResetEvent();
+                            ScheduleReconnect();
                         }
                     }
                     catch (Exception ex) { LogException("ET350 PingCallback: " + ex.Message); }
@@ -1774,7 +1774,7 @@ namespace Mivanix.EslControl
         /// The reconnect timer is first armed here. Each tick stops the timer again before Reset
         /// runs, so slow reconnects do not overlap.
         /// </summary>
-        private void OnBaseSationResetEvent()
+        private void ScheduleReconnect()
         {
             EslNetworkController.LogMessage(this, "BaseSation Reset Event");
             if (AutoReconnectTimer != null)
@@ -1859,22 +1859,22 @@ namespace Mivanix.EslControl
                     uint Pos = 0;
                     // For a hex file, the first 9 bytes are read as the version text. The third
                     // character selects the label variant, which must be ET350, ET1002 or ET1100.
-                    var fw_encoder = new IntellHexReader(Params.FileName, 0xFFF80000);
+                    var hexReader = new IntellHexReader(Params.FileName, 0xFFF80000);
 
-                    if (fw_encoder.TopAddress < 10)
+                    if (hexReader.TopAddress < 10)
                         throw new InvalidDataException("File not for this base station");
 
                     Pos = 0;
                     var version = new StringBuilder(9);
-                    version.Append((char)fw_encoder[Pos]);
-                    version.Append((char)fw_encoder[Pos + 1]);
-                    version.Append((char)fw_encoder[Pos + 2]);
-                    version.Append((char)fw_encoder[Pos + 3]);
-                    version.Append((char)fw_encoder[Pos + 4]);
-                    version.Append((char)fw_encoder[Pos + 5]);
-                    version.Append((char)fw_encoder[Pos + 6]);
-                    version.Append((char)fw_encoder[Pos + 7]);
-                    version.Append((char)fw_encoder[Pos + 8]);
+                    version.Append((char)hexReader[Pos]);
+                    version.Append((char)hexReader[Pos + 1]);
+                    version.Append((char)hexReader[Pos + 2]);
+                    version.Append((char)hexReader[Pos + 3]);
+                    version.Append((char)hexReader[Pos + 4]);
+                    version.Append((char)hexReader[Pos + 5]);
+                    version.Append((char)hexReader[Pos + 6]);
+                    version.Append((char)hexReader[Pos + 7]);
+                    version.Append((char)hexReader[Pos + 8]);
 
                     Params.Version = version.ToString();
 

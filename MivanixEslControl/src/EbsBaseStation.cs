@@ -808,7 +808,7 @@ namespace Mivanix.EslControl
             {
                 GetRFChannel();
                 GetLocalName();
-                GetLandId();
+                GetLanId();
                 GetPanId();
                 RequestEslList();
                 // Check if poll interval command is supported
@@ -1077,7 +1077,7 @@ namespace Mivanix.EslControl
             }
         }
 
-        private void GetLandId() { SetLanId(0xffff); }
+        private void GetLanId() { SetLanId(0xffff); }
 
         private void SetLanId(UInt16 lanid)
         {
@@ -1218,7 +1218,7 @@ namespace Mivanix.EslControl
         }
         internal void Purge(RfEslLabel  esl)
         {
-            int ds = 0;
+            int pos = 0;
             Cmd Cmd = new BaseStationCmd(BsCmdId.PURGE);
 
             EslNetworkController.LogMessage(this, esl, "Purge()");
@@ -1231,7 +1231,7 @@ namespace Mivanix.EslControl
                 if (!EbsVersionCheck("0025", "0057"))
                 { 
                     Cmd.Data = new byte[8];
-                    BinArray.WriteMAC(Cmd.Data, esl.MAC, ref ds);    
+                    BinArray.WriteMAC(Cmd.Data, esl.MAC, ref pos);    
                     rxBsEvent.Reset();
                 }
                 else
@@ -1493,9 +1493,9 @@ namespace Mivanix.EslControl
             FirmwareUpdateParams p;
             try
             {
-                FirmwareUpdateThreadParams mto = (FirmwareUpdateThreadParams)param;
-                UpdateProgressCallBack = mto.UpdateProgress;
-                p = mto.Params;
+                FirmwareUpdateThreadParams threadParams = (FirmwareUpdateThreadParams)param;
+                UpdateProgressCallBack = threadParams.UpdateProgress;
+                p = threadParams.Params;
             }
             catch (Exception e)
             {
@@ -1668,9 +1668,9 @@ namespace Mivanix.EslControl
 
             try
             {
-                FirmwareUpdateThreadParams mto = (FirmwareUpdateThreadParams)param;
-                UpdateProgressCallBack = mto.UpdateProgress;
-                p = mto.Params;
+                FirmwareUpdateThreadParams threadParams = (FirmwareUpdateThreadParams)param;
+                UpdateProgressCallBack = threadParams.UpdateProgress;
+                p = threadParams.Params;
             }
             catch (Exception e)
             {
@@ -1688,24 +1688,24 @@ namespace Mivanix.EslControl
             }
             try
             {
-                FileStream fec = File.Open(p.FileName, FileMode.Open);
+                FileStream firmwareFile = File.Open(p.FileName, FileMode.Open);
                 byte[] boot_header = new byte[9];
 
                 // The boot header with the 9-character version sits at a fixed file offset that
                 // depends on the variant. Unknown variants are rejected.
                 if (Variant == EslBaseStationVariant.EBS30 || Variant == EslBaseStationVariant.EBS31)
-                    fec.Position = 0x120;
+                    firmwareFile.Position = 0x120;
                 else if( Variant == EslBaseStationVariant.EBS40 || Variant == EslBaseStationVariant.EBS41)
-                    fec.Position = 0x200;
+                    firmwareFile.Position = 0x200;
                 else
                 {
                     p.Message = "Base station variant unknown";
                     CallUpdateProgressCallBack(p, FirmwareUpdateState.UploadError, 0);
-                    fec.Close();
+                    firmwareFile.Close();
                     return;
                 }
-                fec.Read(boot_header, 0, 9);
-                fec.Close();
+                firmwareFile.Read(boot_header, 0, 9);
+                firmwareFile.Close();
                 p.Version = System.Text.Encoding.ASCII.GetString(boot_header);
             }
             catch (Exception e)
@@ -2115,7 +2115,7 @@ namespace Mivanix.EslControl
         {
             int result;
             int bytes_2_read;
-            EbsBaseStation ep = (EbsBaseStation)sender;
+            EbsBaseStation bsStation = (EbsBaseStation)sender;
             CrcTool crcGenerator = new CrcTool(CrcTool.CrcCodeTypes.Crc16);
             timeoutTimer = new System.Threading.Timer(new TimerCallback(timeoutTimerCallback), this, Timeout.Infinite, Timeout.Infinite);
 
@@ -2126,7 +2126,7 @@ namespace Mivanix.EslControl
 
             int tx_queu_count = 0;
 
-            while (ep.StopThreads == false)
+            while (bsStation.StopThreads == false)
             {
                 try
                 {
@@ -2193,30 +2193,30 @@ namespace Mivanix.EslControl
                                 // Reads payload plus two CRC bytes after the three-byte header.
                                 // Example: a length byte of 10 gives 12 more bytes, filling
                                 // current_data[3..14].
-                                int MacLength = current_data[2] + 2; // LEN + CRC Length      
+                                int payloadAndCrcLength = current_data[2] + 2; // LEN + CRC Length      
                                 result = 0;
                                 do
                                 {
                                     // A read of zero bytes means the frame is cut short. The
                                     // exception is caught below and closes the link, so the next
                                     // pass reopens it.
-                                    bytes_2_read = ip_comm.Read(current_data, 3 + result, MacLength - result);
+                                    bytes_2_read = ip_comm.Read(current_data, 3 + result, payloadAndCrcLength - result);
                                     if (bytes_2_read == 0)
                                     {
                                         throw new InvalidDataException();
                                     }
                                     result += bytes_2_read;
-                                } while (result < MacLength && bytes_2_read != 0);
+                                } while (result < payloadAndCrcLength && bytes_2_read != 0);
 
                                 // Check CRC
                                 // For base station to base station communication the byte is set to 0x0 when no CRC is calculated
-                                if (current_data[MacLength + 2] != 0x0 && current_data[MacLength + 1] != 0x0)
+                                if (current_data[payloadAndCrcLength + 2] != 0x0 && current_data[payloadAndCrcLength + 1] != 0x0)
                                 {
-                                    // The CRC covers header and payload (MacLength + 1 bytes) and
+                                    // The CRC covers header and payload (payloadAndCrcLength + 1 bytes) and
                                     // is compared low byte first, high byte second in the trailing
                                     // two bytes.
-                                    calc_crc = crcGenerator.ComputeCRC16(current_data, MacLength + 3 - 2, 0) & 0xffff;
-                                    if (current_data[MacLength + 2] != ((calc_crc & 0xff00) >> 8) || current_data[MacLength + 1] != (calc_crc & 0xff))
+                                    calc_crc = crcGenerator.ComputeCRC16(current_data, payloadAndCrcLength + 3 - 2, 0) & 0xffff;
+                                    if (current_data[payloadAndCrcLength + 2] != ((calc_crc & 0xff00) >> 8) || current_data[payloadAndCrcLength + 1] != (calc_crc & 0xff))
                                     {
                                         // A bad frame clears the pending-response count and the
                                         // hold so sending does not stall waiting for a reply that
@@ -2845,29 +2845,29 @@ namespace Mivanix.EslControl
             {
                 Monitor.Enter(_LabelList);
 
-                double p = 0;
-                double bps = 0;
+                double pollsPerSecond = 0;
+                double dataPacketsPerSecond = 0;
 
                 foreach (RfEslLabel esl in _LabelList.Values)
                 {
-                    p = p + ((float)1 / (esl.Settings.PollInterval ?? DEFAULT_POLL_INTERVAL));
+                    pollsPerSecond = pollsPerSecond + ((float)1 / (esl.Settings.PollInterval ?? DEFAULT_POLL_INTERVAL));
                     if (ImageUpdateList.ContainsKey(esl.MAC64) && esl.Status != EslStatus.IMAGE_PROCESSING)
                     {
-                        bps += PacketsPerSecond(esl, false);
+                        dataPacketsPerSecond += PacketsPerSecond(esl, false);
                     }
 
                     if (FirmwareUpdateList.ContainsKey(esl.MAC64) && _FirmwarePacketCount != 0)
                     {
-                        bps += PacketsPerSecond(esl, true);
+                        dataPacketsPerSecond += PacketsPerSecond(esl, true);
                     }
                 }
-                _DataPacketsPerSecond = bps;
+                _DataPacketsPerSecond = dataPacketsPerSecond;
 
                 // With no labels the poll rate defaults to 25 per second instead of 0.
-                if (p == 0)
+                if (pollsPerSecond == 0)
                     _PollPerSecond = (double)25;
                 else
-                    _PollPerSecond = p;
+                    _PollPerSecond = pollsPerSecond;
             }
             catch { }
             finally { Monitor.Exit(_LabelList); }

@@ -28,8 +28,8 @@ namespace Mivanix.EslControl
         private const byte TAG_STATUS = 0xFE;
         private const byte CMD_DISCOVER_TARGET = 0x02;
 
-        private static UdpClient u = new UdpClient();
-        private static UdpState s = new UdpState();
+        private static UdpClient udpClient = new UdpClient();
+        private static UdpState receiveState = new UdpState();
 
         private static EslBaseStation BaseStation
         {
@@ -175,7 +175,7 @@ namespace Mivanix.EslControl
             if (callsMade > 50) return;
             try
             {
-                u.BeginReceive(new AsyncCallback(ReceiveCallback), s);
+                udpClient.BeginReceive(new AsyncCallback(ReceiveCallback), receiveState);
             }
             catch (Exception)
             {
@@ -191,9 +191,9 @@ namespace Mivanix.EslControl
         {
             try
             {
-                UdpClient a = ((UdpState)(ar.AsyncState)).u;
-                IPEndPoint i = ((UdpState)(ar.AsyncState)).e;
-                Byte[] data = a.EndReceive(ar, ref i);
+                UdpClient client = ((UdpState)(ar.AsyncState)).u;
+                IPEndPoint sender = ((UdpState)(ar.AsyncState)).e;
+                Byte[] data = client.EndReceive(ar, ref sender);
 
                 // Only 4-byte datagrams FF 04 02 FB are answered, and the reply goes to the
                 // sender's endpoint.
@@ -201,10 +201,10 @@ namespace Mivanix.EslControl
                 {
                     if (data[0] == TAG_CMD && data[1] == 0x04 && data[2] == CMD_DISCOVER_TARGET && data[3] == 0xFB)
                     {
-                        byte[] response = SetSendData(i);
+                        byte[] response = SetSendData(sender);
                         if( response != null)
                         {
-                            a.Send(response, SEND_DATA_BYTES, i);
+                            client.Send(response, SEND_DATA_BYTES, sender);
                         }
                     }
                 }
@@ -231,9 +231,9 @@ namespace Mivanix.EslControl
                 // Binds UDP 8723 on all interfaces. If binding fails the exception is swallowed
                 // and nothing listens.
                 IPEndPoint localClient = new IPEndPoint(IPAddress.Any, 8723);
-                u = new UdpClient(localClient);
-                s.e = localClient;
-                s.u = u;
+                udpClient = new UdpClient(localClient);
+                receiveState.e = localClient;
+                receiveState.u = udpClient;
                 ReceiveData();
             }
             catch (Exception)
@@ -251,9 +251,9 @@ namespace Mivanix.EslControl
             {
                 BaseStation = ebs50;
                 IPEndPoint localClient = new IPEndPoint(IPAddress.Any, 8723);
-                u = new UdpClient(localClient);
-                s.e = localClient;
-                s.u = u;
+                udpClient = new UdpClient(localClient);
+                receiveState.e = localClient;
+                receiveState.u = udpClient;
                 ReceiveData();
             }
             catch (Exception)

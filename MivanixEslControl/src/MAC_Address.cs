@@ -67,7 +67,7 @@ namespace Mivanix.EslControl
 
 		internal string Compress(string data)
 		{
-			string[] ss = null;
+			string[] parts = null;
 
 			if (data.Length >= 10)
 			{
@@ -78,22 +78,22 @@ namespace Mivanix.EslControl
 					// without a separator is returned as is, and text shorter than 10 characters
 					// is never split.
 					data = data.Substring(0, 9) + "00:00:" + data.Substring(9);
-					ss = data.Split(':');
+					parts = data.Split(':');
 				}
 				else if (data.Contains("-"))
 				{
 					data = data.Substring(0, 9) + "00-00-" + data.Substring(9);
-					ss = data.Split('-');
+					parts = data.Split('-');
 				}
 				else if (data.Contains("."))
 				{
-					ss = data.Split('.');
+					parts = data.Split('.');
 				}
 			}
-			if (ss != null)
+			if (parts != null)
 			{
 				data = null;
-				foreach (String s in ss)
+				foreach (String s in parts)
 				{
 					data += s;
 				}

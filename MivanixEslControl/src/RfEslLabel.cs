@@ -2162,9 +2162,9 @@ namespace Mivanix.EslControl
                 case EslCmdId.RF_TEST:
                     {
                         WaitResponse &= ~EslCmdFlag.RfTransmitTest;
-                        byte[] m_aDataIn = new byte[cmd.Data.Length];
-                        cmd.Data.CopyTo(m_aDataIn, 0);
-                        _BaseStation.OnRfTestCommand(this, m_aDataIn);
+                        byte[] dataCopy = new byte[cmd.Data.Length];
+                        cmd.Data.CopyTo(dataCopy, 0);
+                        _BaseStation.OnRfTestCommand(this, dataCopy);
                     }
                     break;
                 case EslCmdId.ERROR_REPORT:
@@ -3556,13 +3556,13 @@ namespace Mivanix.EslControl
                 return;
             }
             EslNetworkController.LogMessage(this, "SendImageData(" + (ImageId & 0x7f) + ((ImageId & 0x80) != 0 ? "R" : "") + ")");
-            int json_data = 0;
+            int queuedPackets = 0;
             if (img.ClearPacketList != null)
             {
                 foreach (Cmd Cmd in img.ClearPacketList)
                 {
                     _BaseStation.EnqueueCmd((EslCmd)Cmd);
-                    json_data++;
+                    queuedPackets++;
                 }
             }
             if (img.ImagePacketList != null)
@@ -3577,11 +3577,11 @@ namespace Mivanix.EslControl
                         {
                             _BaseStation.EnqueueCmd((EslCmd)Packet);
                         }
-                        json_data++;
+                        queuedPackets++;
                     }
                 }
             }
-            if (json_data != 0)
+            if (queuedPackets != 0)
             {
                 RequestImageVerifyAction(img, IsLastImageId, incl_refresh);
                 img.IsQueued = true;
@@ -3927,9 +3927,9 @@ namespace Mivanix.EslControl
             while (i < size)
             {
                 EslCmd cmd = new EslCmd(MAC, EslCmdId.IMAGE_DATA);
-                var z = (Sequence == 0 ? 12 : 3);
-                if ((size - i) < (cmd.MaxPacketSize - z))
-                    cmd.Data = new byte[size - i + z];
+                var headerLength = (Sequence == 0 ? 12 : 3);
+                if ((size - i) < (cmd.MaxPacketSize - headerLength))
+                    cmd.Data = new byte[size - i + headerLength];
                 else
                     cmd.Data = new byte[cmd.MaxPacketSize];
                 int pos = 0;

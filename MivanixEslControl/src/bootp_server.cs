@@ -175,10 +175,10 @@ namespace Mivanix.EslControl {
             this.pucPackData[1] = 5;    /// TFTP ERROR
             this.pucPackData[2] = 0;    /// Error Code 0
             this.pucPackData[3] = 4;    /// Error Code 4
-            // The text starts after the 4-byte header, and a ends as the packet length.
-            int a = 4;
-            BinArray.WriteString(this.pucPackData, "TFTP Port Opened", ref a);
-            this.sTFTP.SendTo(this.pucPackData, a, SocketFlags.None, this.ControlEp);
+            // The text starts after the 4-byte header, and length ends as the packet length.
+            int length = 4;
+            BinArray.WriteString(this.pucPackData, "TFTP Port Opened", ref length);
+            this.sTFTP.SendTo(this.pucPackData, length, SocketFlags.None, this.ControlEp);
 
             /// Create a socket for the TFTP data transfer session,
             /// this has not been opened yet
@@ -473,9 +473,9 @@ namespace Mivanix.EslControl {
                 this.pucPackData[1] = 5;    /// TFTP ERROR
                 this.pucPackData[2] = 0;    /// Error Code 0
                 this.pucPackData[3] = 4;    /// Error Code 4
-                int a = 4;
-                BinArray.WriteString(this.pucPackData, "Only RRQ is supported!", ref a);
-                this.sTFTP.SendTo(this.pucPackData, a, SocketFlags.None, this.ControlEp);
+                int length = 4;
+                BinArray.WriteString(this.pucPackData, "Only RRQ is supported!", ref length);
+                this.sTFTP.SendTo(this.pucPackData, length, SocketFlags.None, this.ControlEp);
             } else {
                 /// close a previously opened TFTP session
                 if (this.sTFTPData != null) {
