@@ -251,7 +251,7 @@ namespace Mivanix.EslControl
 				return;
 				}
 			// Each base station would have at least approvedConnectionCount many connections.
-			Int32 approvedConnectionCount = Convert.ToInt32(consideredEslLabels.Count / BaseStations.Count + 1);
+			Int32 approvedConnectionCount = consideredEslLabels.Count / BaseStations.Count + 1;
 
 			Int32 undecidedAllowedMAXLqiThreshold;
 			Int32 lastMatchedLqiBorder;
@@ -274,7 +274,7 @@ namespace Mivanix.EslControl
 				// -1.
 				if (numberOfTrials % 5 == 0)
 					{
-					approvedConnectionCount = Convert.ToInt32(consideredEslLabels.Count / BaseStations.Count + 1);
+					approvedConnectionCount = consideredEslLabels.Count / BaseStations.Count + 1;
 					minAllowedLQIThreshold -= 5;
 					}
 				}

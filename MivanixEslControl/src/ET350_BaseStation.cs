@@ -615,7 +615,7 @@ namespace Mivanix.EslControl
                                 // outer catch logs before the next loop pass.
                                 for (int i = 0; i < text.Length; i += 2)
                                 {
-                                    recieveBuff[(int)i / 2] = Convert.ToByte(text.Substring(i, 2), 16);
+                                    recieveBuff[i / 2] = Convert.ToByte(text.Substring(i, 2), 16);
                                 }
 
                                 // Only packets whose first decoded byte is 'B' (base station) or

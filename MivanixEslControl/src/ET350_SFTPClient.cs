@@ -249,7 +249,7 @@ namespace Mivanix.EslControl
             if (fileinfo != null)
             {
                 EslLabel esl = fileinfo.Esl;
-                UInt64 mac = (UInt64)(esl == null ? 0 : esl.MAC.Int64);
+                UInt64 mac = (esl == null ? 0 : esl.MAC.Int64);
                 bool complete = false;
                 lock (JobQueu)
                 {
@@ -293,7 +293,7 @@ namespace Mivanix.EslControl
                     }
                 }
 
-                UInt64 mac = (UInt64)(eslLabel == null ? 0 : eslLabel.MAC.Int64);
+                UInt64 mac = (eslLabel == null ? 0 : eslLabel.MAC.Int64);
                 Queue<Command> q = null;
                 if (!JobQueu.ContainsKey(mac))
                 {
@@ -328,7 +328,7 @@ namespace Mivanix.EslControl
         {
             lock (JobQueu)
             {
-                UInt64 mac = (UInt64)(e == null ? 0 : e.MAC.Int64);
+                UInt64 mac = (e == null ? 0 : e.MAC.Int64);
                 if (JobQueu.ContainsKey(mac))
                 {
                     JobQueu.Remove(mac);

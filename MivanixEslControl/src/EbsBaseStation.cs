@@ -1366,15 +1366,15 @@ namespace Mivanix.EslControl
             if (mode == RfTestMode.Off || on_time == 0 || off_time == 0)
             {
                 Cmd = new BaseStationCmd(BsCmdId.RF_TEST, 4);
-                BinArray.WriteByte(Cmd.Data, (byte)channel, ref index);
-                BinArray.WriteUInt16(Cmd.Data, (UInt16)time, ref index);
+                BinArray.WriteByte(Cmd.Data, channel, ref index);
+                BinArray.WriteUInt16(Cmd.Data, time, ref index);
                 BinArray.WriteByte(Cmd.Data, (byte)mode, ref index);
             }
             else
             {
                 Cmd = new BaseStationCmd(BsCmdId.RF_TEST, 6);
-                BinArray.WriteByte(Cmd.Data, (byte)channel, ref index);
-                BinArray.WriteUInt16(Cmd.Data, (UInt16)time, ref index);
+                BinArray.WriteByte(Cmd.Data, channel, ref index);
+                BinArray.WriteUInt16(Cmd.Data, time, ref index);
                 BinArray.WriteByte(Cmd.Data, (byte)mode, ref index);
                 BinArray.WriteByte(Cmd.Data, on_time, ref index);
                 BinArray.WriteByte(Cmd.Data, off_time, ref index);
@@ -2164,7 +2164,7 @@ namespace Mivanix.EslControl
                                     // Every base station command restarts a 5 s one-shot timeout.
                                     // If replies are still owed when it fires, the link is closed
                                     // and reopened.
-                                    timeoutTimer.Change((int)(5000), 0);
+                                    timeoutTimer.Change(5000, 0);
                                     expectedResponses++;
                                 }
                                 

@@ -211,7 +211,7 @@ namespace Mivanix.EslControl
                         {
                             if (DataLength > 0)
                             {
-                                uint targetAddress = (uint)Address + ExtAddress;
+                                uint targetAddress = Address + ExtAddress;
 
                                 // Records below Offset or past the buffer end are dropped without
                                 // notice. ExtAddress 0x10000, Address 0x0200 and Offset 0x1000

@@ -160,7 +160,7 @@ namespace Mivanix.EslControl
 				// bit 27 can print the same text.
 				if (_MAC >> 40 == (ulong)0x3889dc)	// If a USI specified string
 					_MacString = String.Format("B{0:X07}", _MAC & 0xfffffff);
-				else if (_MAC >> 40 == (ulong)IMEI_OUI)    // If a factory string
+				else if (_MAC >> 40 == IMEI_OUI)    // If a factory string
 					_MacString = String.Format("A{0:X10}", _MAC & 0xffffffffff);
 				else
 					_MacString = String.Format("C{0:X07}", _MAC & 0xfffffff);
@@ -182,7 +182,7 @@ namespace Mivanix.EslControl
 		{
 			if (_MAC >> 40 == (ulong)0x3889dc)  // If a USI specified string
 				return String.Format("B000{0:X07}", _MAC & 0xfffffff);
-			else if (_MAC >> 40 == (ulong)IMEI_OUI)  // If a factory string
+			else if (_MAC >> 40 == IMEI_OUI)  // If a factory string
 				return String.Format("A{0:X10}", _MAC & 0xffffffffff);
 			else
 				return String.Format("C000{0:X07}", _MAC & 0xfffffff);

@@ -456,7 +456,7 @@ namespace Mivanix.EslControl
                 try
                 {
                     rwLock.AcquireReaderLock(100);
-                    return (EslCmdFlag)(_WaitResponse | ((PeripheralCmds.Count > 0) ? EslCmdFlag.PeripheralCmd : EslCmdFlag.None));
+                    return (_WaitResponse | ((PeripheralCmds.Count > 0) ? EslCmdFlag.PeripheralCmd : EslCmdFlag.None));
                 }
                 finally
                 {
@@ -3569,7 +3569,7 @@ namespace Mivanix.EslControl
             {
                 for (ulong Sequence = 0; Sequence < (ulong)img.ImagePacketList.Count; Sequence++)
                 {
-                    if (img.ImagePacketList.TryGetValue((ulong)Sequence, out var Packet))
+                    if (img.ImagePacketList.TryGetValue(Sequence, out var Packet))
                     {
                         // Packet 0 is enqueued twice.
                         _BaseStation.EnqueueCmd((EslCmd)Packet);
@@ -4027,7 +4027,7 @@ namespace Mivanix.EslControl
             {
                 cmd.Data = new byte[2];
                 BinArray.WriteByte(cmd.Data, 0x01, ref pos);
-                BinArray.WriteByte(cmd.Data, (byte)NrOfScans, ref pos);
+                BinArray.WriteByte(cmd.Data, NrOfScans, ref pos);
             }
             else
             {

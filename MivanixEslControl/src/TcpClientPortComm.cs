@@ -32,10 +32,9 @@ namespace Mivanix.EslControl
 			if (this != ar.AsyncState || !ar.IsCompleted) return;
 			try
 				{
-				TcpClientPortComm tcp = (TcpClientPortComm)ar.AsyncState;
 				//  Probably good but currently broken on Mac/Mono, exception message is garbled and indication of why there's no response is unavailable
-				if (tcp.Tcp.Client != null && tcp.Tcp.Connected)
-					tcp.Tcp.Client.EndConnect(ar);
+				if (Tcp.Client != null && Tcp.Connected)
+					Tcp.Client.EndConnect(ar);
 				// A successful connect re-enables error logging, so each streak of failures is
 				// logged once.
 				ReportErrors = true;

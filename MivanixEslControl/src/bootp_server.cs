@@ -64,7 +64,7 @@ namespace Mivanix.EslControl {
                 try {
                     Sock.Bind(Server);
                 } catch (SocketException SError) {
-                    Trace.WriteLine("Bound failed: " + SError.Message.ToString());
+                    Trace.WriteLine("Bound failed: " + SError.Message);
                     Sock.Close();
                     return null;
                 }
