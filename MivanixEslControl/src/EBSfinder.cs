@@ -295,7 +295,7 @@ namespace Mivanix.EslControl
         {
             // Discovery request: TAG, length 4, DISCOVER_TARGET, and a checksum byte that makes
             // the sum zero modulo 256.
-            byte[] txBuffer = { 0xFF, 0x04, 0x02, 0xFB };
+            byte[] txBuffer = { (byte)EBSfinderCmds.TAG, 0x04, (byte)EBSfinderCmds.DISCOVER_TARGET, 0xFB };
             byte[] rxBuffer = new byte[2048];
 
             // Only the default port pair binds source port 23. Otherwise port 0 lets the OS pick a

@@ -57,7 +57,7 @@ namespace Mivanix.EslControl
         /// The mask is the union of the image flags, 0x1478; any of them set means an image update
         /// is busy.
         /// </summary>
-        ImageUpdateBusy = (0x1000 | 0x0400 | 0x0040 | 0x0020 | 0x0010 | 0x0008),
+        ImageUpdateBusy = (StoreImage | VerifyImage | ClearImage | SendImage | ImageRefresh | UpdateRequest),
     }
 
     internal enum EslCmdId

@@ -869,10 +869,10 @@ namespace Mivanix.EslControl
                 // Character 2 of the loaded label firmware name gives the base variant in its low
                 // 5 bits, and character 1 adds colour/NFC/power flags. Names starting with 'M'
                 // take the variant from character 4 and skip the flags.
-                EslVariant v = (EslVariant)(_FirmwareLoaded[2] & 0x1f);
+                EslVariant v = (EslVariant)(_FirmwareLoaded[2] & (int)EslVariant.VARIANT_MASK);
                 if (_FirmwareLoaded[0] == 'M')
                 {
-                    v = (EslVariant)(_FirmwareLoaded[4] & 0x1f);
+                    v = (EslVariant)(_FirmwareLoaded[4] & (int)EslVariant.VARIANT_MASK);
                     return v;
                 }
                 switch (_FirmwareLoaded[1])
@@ -1136,7 +1136,7 @@ namespace Mivanix.EslControl
         {
             // Port 68 (BOOTP) never queries the station. The given MAC, or the stored one, is
             // returned.
-            if (Port == 68)
+            if (Port == (int)Udp_Ports.BOOTP_CLIENT_PORT)
                 return mac == null ? _mac : mac;
 
             // The first lookup tries the ARP/IP table and reports the result as a MAC command
@@ -1424,7 +1424,7 @@ namespace Mivanix.EslControl
 
         internal bool BaseStationFirmwareUpdate()
         {
-            if (Port == 68)
+            if (Port == (int)Udp_Ports.BOOTP_CLIENT_PORT)
                 return true;
             if (!Connected)
                 return false;
@@ -2100,7 +2100,7 @@ namespace Mivanix.EslControl
         private void timeoutTimerCallback(object stateInfo)
         {
             txHold = false;
-            timeoutTimer.Change(-1, -1);
+            timeoutTimer.Change(Timeout.Infinite, Timeout.Infinite);
             if (expectedResponses > 0)
             {
                 expectedResponses = 0;
@@ -2255,7 +2255,7 @@ namespace Mivanix.EslControl
                                     // base station reply arrives. A stray reply with nothing
                                     // pending also stops it.
                                     if (expectedResponses == 0 || --expectedResponses == 0)
-                                        timeoutTimer.Change(-1, -1);
+                                        timeoutTimer.Change(Timeout.Infinite, Timeout.Infinite);
 
                                     switch (((BaseStationCmd)cmd).CmdId)
                                     {

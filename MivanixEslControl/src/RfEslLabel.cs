@@ -3216,34 +3216,34 @@ namespace Mivanix.EslControl
             int pos = 0;
             if (Settings.AssociateInterval != null)
             {
-                BinArray.WriteByte(cmd.Data, 0x03, ref pos);
+                BinArray.WriteByte(cmd.Data, (byte)EslInfoIds.ASSOCIATE_INTERVAL, ref pos);
                 BinArray.WriteUInt16(cmd.Data, Settings.AssociateInterval.Value, ref pos);
             }
             if (Settings.PollInterval != null)
             {
-                BinArray.WriteByte(cmd.Data, 0x04, ref pos);
+                BinArray.WriteByte(cmd.Data, (byte)EslInfoIds.POLLING_INTERVAL, ref pos);
                 BinArray.WriteUInt16(cmd.Data, Settings.PollInterval.Value, ref pos);
             }
             if (Settings.PollTimeout != null)
             {
-                BinArray.WriteByte(cmd.Data, 0x05, ref pos);
+                BinArray.WriteByte(cmd.Data, (byte)EslInfoIds.POLLING_TIMEOUT, ref pos);
                 BinArray.WriteByte(cmd.Data, (byte)Settings.PollTimeout.Value, ref pos);
             }
             if (Settings.PollInfoRatio != null)
             {
-                BinArray.WriteByte(cmd.Data, 0x08, ref pos);
+                BinArray.WriteByte(cmd.Data, (byte)EslInfoIds.REPORT_RATIO, ref pos);
                 BinArray.WriteUInt16(cmd.Data, Settings.PollInfoRatio.Value, ref pos);
             }
             if (Settings.ScanChannels != null)
             {
                 if ((Settings.ScanChannels & (EslScanChannelType.CH27 | EslScanChannelType.CH28)) != 0)
                 {
-                    BinArray.WriteByte(cmd.Data, 0x0f, ref pos);
+                    BinArray.WriteByte(cmd.Data, (byte)EslInfoIds.CHANNEL_LIST_EXT, ref pos);
                     BinArray.WriteUInt32(cmd.Data, (uint)Settings.ScanChannels.Value, ref pos);
                 }
                 else
                 {
-                    BinArray.WriteByte(cmd.Data, 0x0b, ref pos);
+                    BinArray.WriteByte(cmd.Data, (byte)EslInfoIds.CHANNEL_LIST, ref pos);
                     // The short form sends only the bits above bit 11, the reverse of how INFO
                     // parsing stores them.
                     BinArray.WriteUInt16(cmd.Data, (ushort)((uint)Settings.ScanChannels.Value >> 11), ref pos);
@@ -3251,24 +3251,24 @@ namespace Mivanix.EslControl
             }
             if (Settings.TemperatureSetting != null)
             {
-                BinArray.WriteByte(cmd.Data, 0x0a, ref pos);
+                BinArray.WriteByte(cmd.Data, (byte)EslInfoIds.TEMPERATURE_FACT, ref pos);
                 BinArray.WriteByte(cmd.Data, Settings.TemperatureSetting.Value, ref pos);
             }
 
             if (Settings.DisplayOptions != null)
             {
 
-                BinArray.WriteByte(cmd.Data, 0x0c, ref pos);
+                BinArray.WriteByte(cmd.Data, (byte)EslInfoIds.DISPLAY_OPTIONS, ref pos);
                 BinArray.WriteByte(cmd.Data, (byte)Settings.DisplayOptions.Value, ref pos);
             }
             if (Variant == EslVariant.ET1002 && Settings.BackLight != null)
             {
-                BinArray.WriteByte(cmd.Data, 0x0d, ref pos);
+                BinArray.WriteByte(cmd.Data, (byte)EslInfoIds.BACKLIGHT, ref pos);
                 BinArray.WriteByte(cmd.Data, Settings.BackLight.Value, ref pos);
             }
             if (Settings.PowerSaving != null)
             {
-                BinArray.WriteByte(cmd.Data, 0x17, ref pos);
+                BinArray.WriteByte(cmd.Data, (byte)EslInfoIds.POWER_SAVING_MODE, ref pos);
                 BinArray.WriteByte(cmd.Data, (byte)Settings.PowerSaving.Value, ref pos);
             }
 

@@ -104,7 +104,7 @@ namespace Mivanix.EslControl
 				{
 				SafeToSend = true;
 				// Passing -1 (Timeout.Infinite) to both arguments stops the timer.
-				EslDataReadTimer.Change(-1, -1);  // disable timer.
+				EslDataReadTimer.Change(Timeout.Infinite, Timeout.Infinite);  // disable timer.
 				}
 			}
 

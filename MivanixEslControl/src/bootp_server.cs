@@ -93,7 +93,7 @@ namespace Mivanix.EslControl {
             }
 
             pcPacketData[0] = 0;    /// TFTP Header
-            pcPacketData[1] = 3;    /// TFTP Header
+            pcPacketData[1] = (byte)TFTP_Commands.TFTP_DATA;    /// TFTP Header
             // Only the low 16 bits of the block number are sent, so numbering wraps after block
             // 65535, about 32 MiB of file.
             pcPacketData[2] = (byte)((ulBlockNum >> 8) & 0xff); /// Block Number
@@ -147,7 +147,7 @@ namespace Mivanix.EslControl {
             this.sBOOTP?.Close();
 
             /// Create a socket for BOOTP (port 67) handling
-            this.sBOOTP = bootp_server.CreateSocket(this.IpLocalAddr, 67, UseBroadcast, true);
+            this.sBOOTP = bootp_server.CreateSocket(this.IpLocalAddr, (uint)Udp_Ports.BOOTP_SERVER_PORT, UseBroadcast, true);
             if (this.sBOOTP == null) {
                 Params.Message = "Cannot create BOOTP socket (port 67)";
                 return Error_Code.ERROR_BOOTPD;
@@ -159,7 +159,7 @@ namespace Mivanix.EslControl {
             Trace.WriteLine("Creating a socket for TFTP server");
 
             /// Create a socket for TFTP (port 69) handling as a server
-            this.sTFTP = bootp_server.CreateSocket(this.IpLocalAddr, 69, false, true);
+            this.sTFTP = bootp_server.CreateSocket(this.IpLocalAddr, (uint)Udp_Ports.TFTP_PORT, false, true);
             if (this.sTFTP == null) {
                 Params.Message = "Cannot create TFTP socket (port 69)";
                 this.sBOOTP.Close();
@@ -169,10 +169,10 @@ namespace Mivanix.EslControl {
             /// Send a TFTP Port Open packet to the TFTP client, this should signal
             /// the TFTP client as being ready to request a TFTP file session
             /// Build the remote end-point as IP address and port 69
-            this.ControlEp = new IPEndPoint(IpRemoteAddr, 69);
+            this.ControlEp = new IPEndPoint(IpRemoteAddr, (int)Udp_Ports.TFTP_PORT);
             /// Build a TFTP error packet
             this.pucPackData[0] = 0;    /// TFTP ERROR
-            this.pucPackData[1] = 5;    /// TFTP ERROR
+            this.pucPackData[1] = (byte)TFTP_Commands.TFTP_ERROR;    /// TFTP ERROR
             this.pucPackData[2] = 0;    /// Error Code 0
             this.pucPackData[3] = 4;    /// Error Code 4
             // The text starts after the 4-byte header, and length ends as the packet length.
@@ -339,7 +339,7 @@ namespace Mivanix.EslControl {
             BootpPacket.Deserialize(pucPackData);
 
             // Only BOOTREQUEST (op 1) for Ethernet hardware (type 1, 6-byte address) is answered.
-            if (BootpPacket.ucOp != 1 || BootpPacket.ucHType != 1 || BootpPacket.ucHLen != 6) return false;
+            if (BootpPacket.ucOp != (byte)Bootp_Commands.BOOTP_REQUEST || BootpPacket.ucHType != 1 || BootpPacket.ucHLen != 6) return false;
 
             // The whole 64-byte field is decoded with its zero padding, so a substring match is
             // needed.
@@ -377,7 +377,7 @@ namespace Mivanix.EslControl {
             // The request becomes the reply in place, so transaction id, client address, server
             // name and vendor fields are echoed back. Both addresses must be IPv4 to fill 4-byte
             // fields.
-            BootpPacket.ucOp = 0x02;
+            BootpPacket.ucOp = (byte)Bootp_Commands.BOOTP_REPLY;
             BootpPacket.uiYIAddr = this.IpRemoteAddr.GetAddressBytes();    /// IP Address To Assign To Dismounter
             BootpPacket.uiSIAddr = this.IpLocalAddr.GetAddressBytes();    /// Server Address Is Us
             BootpPacket.pucFile = System.Text.Encoding.ASCII.GetBytes("firmware.bin");    /// Filename
@@ -402,14 +402,14 @@ namespace Mivanix.EslControl {
 
             /// Send the result to the broadcast address
             if (UseBroadcast) {
-                EndPoint Broadcast = new IPEndPoint(IPAddress.Broadcast, 68);
+                EndPoint Broadcast = new IPEndPoint(IPAddress.Broadcast, (int)Udp_Ports.BOOTP_CLIENT_PORT);
                 Trace.WriteLine(DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss.fff tt") + ":Sending BOOTP response (" + this.BootUID + ")");
                 // The reply has the same length as the request just received.
                 this.sBOOTP.SendTo(pucPackData, pucPackDataLen, SocketFlags.None, Broadcast);
             }
 
             /// Send the result also to the target direct
-            EndPoint ControlEpNew = new IPEndPoint(IpRemoteAddr, 68);
+            EndPoint ControlEpNew = new IPEndPoint(IpRemoteAddr, (int)Udp_Ports.BOOTP_CLIENT_PORT);
             Trace.WriteLine(DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss.fff tt") + ":Sending BOOTP response (" + this.BootUID + ")");
             this.sBOOTP.SendTo(pucPackData, pucPackDataLen, SocketFlags.None, ControlEpNew);
 
@@ -422,8 +422,8 @@ namespace Mivanix.EslControl {
         /// </summary>
         private void SendFakeBootpReply() {
             /// Create a target only response
-            EndPoint ControlEpNew = new IPEndPoint(IpRemoteAddr, 68);
-            BootpPacket.ucOp = 0x02;
+            EndPoint ControlEpNew = new IPEndPoint(IpRemoteAddr, (int)Udp_Ports.BOOTP_CLIENT_PORT);
+            BootpPacket.ucOp = (byte)Bootp_Commands.BOOTP_REPLY;
             BootpPacket.uiYIAddr = this.IpRemoteAddr.GetAddressBytes();    /// IP Address To Assign To Dismounter
             BootpPacket.uiSIAddr = this.IpLocalAddr.GetAddressBytes();    /// Server Address Is Us
             BootpPacket.pucFile = System.Text.Encoding.ASCII.GetBytes("firmware.bin");    /// Filename
@@ -452,7 +452,7 @@ namespace Mivanix.EslControl {
             } catch {
                 /// Receive failed, recreate the server socket
                 this.sTFTP.Close();
-                this.sTFTP = bootp_server.CreateSocket(this.IpLocalAddr, 69, false, true);
+                this.sTFTP = bootp_server.CreateSocket(this.IpLocalAddr, (uint)Udp_Ports.TFTP_PORT, false, true);
                 if (this.sTFTP == null) {
                     throw new SocketException();
                 }
@@ -462,7 +462,7 @@ namespace Mivanix.EslControl {
             if (bytes == 0) { return false; }
 
             /// If the received packet is not a RRQ send an error response
-            if (this.pucPackData[0] != 0 || this.pucPackData[1] != 1) {
+            if (this.pucPackData[0] != 0 || this.pucPackData[1] != (byte)TFTP_Commands.TFTP_RRQ) {
                 // Opcode 1 is a read request. Other packets get an error sent to the station's
                 // port 69, not to the sender.
                 Trace.WriteLine("Generate ERROR packet since RRQ");
@@ -470,7 +470,7 @@ namespace Mivanix.EslControl {
 
                 /* generate an TW_ERR packet */
                 this.pucPackData[0] = 0;    /// TFTP ERROR
-                this.pucPackData[1] = 5;    /// TFTP ERROR
+                this.pucPackData[1] = (byte)TFTP_Commands.TFTP_ERROR;    /// TFTP ERROR
                 this.pucPackData[2] = 0;    /// Error Code 0
                 this.pucPackData[3] = 4;    /// Error Code 4
                 int length = 4;
@@ -494,7 +494,7 @@ namespace Mivanix.EslControl {
                 }
 
                 /// Build the remote end-point as IP address and port 13633
-                EndPoint RemoteEp = new IPEndPoint(IpRemoteAddr, 13633);
+                EndPoint RemoteEp = new IPEndPoint(IpRemoteAddr, (int)Udp_Ports.TFTP_DATA_PORT);
                 // Connecting fixes the peer: Send goes to it, and Receive accepts only its
                 // datagrams.
                 this.sTFTPData.Connect(RemoteEp);
@@ -517,7 +517,7 @@ namespace Mivanix.EslControl {
             }
 
             /* check for the received packet is an ack packet */
-            if (this.pucPackData[0] != 0 || this.pucPackData[1] != 4) {
+            if (this.pucPackData[0] != 0 || this.pucPackData[1] != (byte)TFTP_Commands.TFTP_ACK) {
                 return -1;      /// Not an ACK!
             }
 
