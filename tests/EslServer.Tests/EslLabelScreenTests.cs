@@ -203,7 +203,7 @@ namespace EslServer.Tests
         {
             UiThread.Run(() =>
             {
-                // The deactivation run goes by poll events; the barcode scanner ports (part b) are
+                // The deactivation run goes by poll events; the barcode scanner ports are
                 // the ones the system lists, so a pseudo-terminal cannot stand in for one here.
                 Settings.Default.DeactivateRangeStart = Settings.Default.DeactivateRangeEnd = new MAC_Address(LabelStandIn.Deactivate).ToString();
                 using (var answer = Ui.Answer(DialogResult.Yes))
