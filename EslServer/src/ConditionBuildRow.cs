@@ -18,8 +18,8 @@ namespace EslServer
         /// </summary>
         public (bool, string, bool, string, int) getColumns(bool Calendar = false)
         {
-            bool UseColumn1 = true;
-            bool UseColumn2 = true;
+            bool IsText1 = true;
+            bool IsText2 = true;
             string Column1 = $"{comboBoxField.Text}";
             string Column2 = $"{comboBoxField2.Text}";
             int conditionType = comboBoxMatch.SelectedIndex;
@@ -27,18 +27,18 @@ namespace EslServer
 
             if (comboBoxField.SelectedIndex > -1)
             {
-                UseColumn1 = false;
+                IsText1 = false;
                 // Works only because items were added in GetColumns key order, so index N here is
                 // entry N of Values.
                 Column1 = columns.Values.ToArray<string>()[comboBoxField.SelectedIndex];
             }
             if (comboBoxField2.SelectedIndex > -1)
             {
-                UseColumn2 = false;
+                IsText2 = false;
                 Column2 = columns.Values.ToArray<string>()[comboBoxField2.SelectedIndex];
             }
 
-            return (UseColumn1, Column1, UseColumn2, Column2, conditionType);
+            return (IsText1, Column1, IsText2, Column2, conditionType);
         }
 
         /// <summary>

@@ -176,9 +176,9 @@ namespace EslServer
                     // The old size must be read before the update loop overwrites Width and Height
                     // on every template. Otherwise ResizeContent and the scale factors would
                     // compare the new size with itself.
-                    int a_tWidth = Templates[0].Width;
-                    int a_tHeight = Templates[0].Height;
-                    bool ResizeContent = (Templates.Count > 0 && (a_tWidth != templateWidth || a_tHeight != templateHeight));
+                    int oldWidth = Templates[0].Width;
+                    int oldHeight = Templates[0].Height;
+                    bool ResizeContent = (Templates.Count > 0 && (oldWidth != templateWidth || oldHeight != templateHeight));
 
                     if (!checkBoxBackground.Checked)
                     {
@@ -201,25 +201,25 @@ namespace EslServer
                     if (checkBoxBackground.Checked)
                     {
                         bool TemplateExists = true;
-                        var a_bg = Templates.Find(obj => obj.Name?.Equals("background", StringComparison.OrdinalIgnoreCase) ?? false);
-                        if (a_bg == null)
+                        var background = Templates.Find(obj => obj.Name?.Equals("background", StringComparison.OrdinalIgnoreCase) ?? false);
+                        if (background == null)
                         {
-                            a_bg = new EslTemplate();
-                            a_bg.Objects = new List<EslImgLayout.EslObject>();
+                            background = new EslTemplate();
+                            background.Objects = new List<EslImgLayout.EslObject>();
                             TemplateExists = false;
                         }
-                        a_bg.Name = "Background";
+                        background.Name = "Background";
 
                         // A new background goes to index 0 so it comes first. An existing one
                         // keeps its place and only has its name normalised to "Background".
                         if (!TemplateExists)
-                            Templates.Insert(0, a_bg);
+                            Templates.Insert(0, background);
                     }
 
                     // The requested total counts the background layer as well as the products or
                     // events.
                     int LayersRequested = (int)numericUpDownLayers.Value + (checkBoxBackground.Checked ? 1 : 0);
-                    float ff_width = 0, ff_height = 0, ff_m = 0;
+                    float widthFactor = 0, heightFactor = 0, areaFactor = 0;
                     if (ResizeContent == true)
                     {
                         DialogResult dr = MessageBox.Show("Would you like to resize the graphical content to fit the new dimensions?", Strings.MessageWarning, MessageBoxButtons.YesNoCancel);
@@ -231,13 +231,13 @@ namespace EslServer
                         else if (dr == DialogResult.Yes)
                         {
                             // These factors scale existing objects from the old size to the new
-                            // size. For example, going from 200x100 to 100x200 gives ff_width 0.5,
-                            // ff_height 2 and area ratio ff_m 1. Single-line text that isn't
+                            // size. For example, going from 200x100 to 100x200 gives widthFactor 0.5,
+                            // heightFactor 2 and area ratio areaFactor 1. Single-line text that isn't
                             // shrink-to-fit uses the smaller axis factor (0.5), so it can't
                             // outgrow its box. Other text uses the area ratio.
-                            ff_width = (float)templateWidth / (float)a_tWidth;
-                            ff_height = (float)templateHeight / (float)a_tHeight;
-                            ff_m = (float)(templateWidth * templateHeight) / (float)(a_tWidth * a_tHeight);
+                            widthFactor = (float)templateWidth / (float)oldWidth;
+                            heightFactor = (float)templateHeight / (float)oldHeight;
+                            areaFactor = (float)(templateWidth * templateHeight) / (float)(oldWidth * oldHeight);
                         }
                         else
                             ResizeContent = false;
@@ -274,18 +274,18 @@ namespace EslServer
                             {
                                 foreach (var so in t.Objects)
                                 {
-                                    so.X = (short)Math.Round(so.X * ff_width);
-                                    so.Y = (short)Math.Round(so.Y * ff_height);
-                                    so.Width = (short)Math.Round(so.Width * ff_width);
-                                    so.Height = (short)Math.Round(so.Height * ff_height);
+                                    so.X = (short)Math.Round(so.X * widthFactor);
+                                    so.Y = (short)Math.Round(so.Y * heightFactor);
+                                    so.Width = (short)Math.Round(so.Width * widthFactor);
+                                    so.Height = (short)Math.Round(so.Height * heightFactor);
 
-                                    float ff_min = Math.Min(ff_width, ff_height);
+                                    float minFactor = Math.Min(widthFactor, heightFactor);
                                     if (so.Text?.Font != null)
-                                        so.Text.Font.Size = (ushort)Math.Round(so.Text.Font.Size * (so.Text.Lines == 1 && so.Text.ShrinkToFit != 1 ? ff_min : ff_m));
+                                        so.Text.Font.Size = (ushort)Math.Round(so.Text.Font.Size * (so.Text.Lines == 1 && so.Text.ShrinkToFit != 1 ? minFactor : areaFactor));
                                     if (so.Barcode?.Font != null)
-                                        so.Barcode.Font.Size = (ushort)Math.Round(so.Barcode.Font.Size * ff_min);
+                                        so.Barcode.Font.Size = (ushort)Math.Round(so.Barcode.Font.Size * minFactor);
                                     if (so.LastUpdate?.Font != null)
-                                        so.LastUpdate.Font.Size = (ushort)Math.Round(so.LastUpdate.Font.Size * (so.LastUpdate.Lines == 1 && so.LastUpdate.ShrinkToFit != 1 ? ff_min : ff_m));
+                                        so.LastUpdate.Font.Size = (ushort)Math.Round(so.LastUpdate.Font.Size * (so.LastUpdate.Lines == 1 && so.LastUpdate.ShrinkToFit != 1 ? minFactor : areaFactor));
                                 }
                             }
                             catch (Exception)

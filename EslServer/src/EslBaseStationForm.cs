@@ -14,7 +14,7 @@ namespace EslServer
     {
         private Thread BaseStationListThread;
         private volatile bool running;
-        private EslBaseStation FirmwareUpdateBusy;
+        private EslBaseStation FirmwareUpdateStation;
         private DiscoverBox Discover;
         private RfScan Scan;
         private ReactivateBox ReactivateBox;
@@ -451,7 +451,7 @@ namespace EslServer
                     // order has to match the slots built in AddListViewRow.
                     foreach (var column in EbsController.ColumnProperty.Keys)
                     {
-                        var value = (string)null;
+                        string value = null;
                         var property = column.ToString();
                         switch (column)
                         {
@@ -766,7 +766,7 @@ namespace EslServer
         public delegate void DoUpdateBarDelegate(int progress, FirmwareUpdateParams p, FirmwareUpdateState state);
 
         /// <summary>
-        /// A failure or success clears FirmwareUpdateBusy; any other state only moves the bar to
+        /// A failure or success clears FirmwareUpdateStation; any other state only moves the bar to
         /// the reported percentage.
         /// </summary>
         private void DoUpdateBar(int progress, FirmwareUpdateParams p, FirmwareUpdateState state)
@@ -774,14 +774,14 @@ namespace EslServer
             if (state == FirmwareUpdateState.FileTransferFailed || 
                 state == FirmwareUpdateState.StartFailed)
             {
-                FirmwareUpdateBusy = null;
+                FirmwareUpdateStation = null;
                 MessageBox.Show((p.BaseStation != null && p.BaseStation.IpAddress!=null ? p.BaseStation.IpAddress.ToString() + ": " : "" ) + p.Message, "Firmware update failed!", true);
             }
             else
             {
                 if (state == FirmwareUpdateState.Success)
                 {
-                    FirmwareUpdateBusy = null;
+                    FirmwareUpdateStation = null;
                     this.progressBar1.Value = 100;
                 }
                 else
@@ -807,11 +807,11 @@ namespace EslServer
             EslBaseStation basestation = SelectedBaseStation();
             // A previous update still marked busy is stopped and the station restarted before a
             // new file is picked, even when no station is selected now.
-            if (FirmwareUpdateBusy != null)
+            if (FirmwareUpdateStation != null)
             {
-                FirmwareUpdateBusy.Stop();
-                FirmwareUpdateBusy.Start();
-                FirmwareUpdateBusy = null;
+                FirmwareUpdateStation.Stop();
+                FirmwareUpdateStation.Start();
+                FirmwareUpdateStation = null;
             }
             if (basestation != null)
             {
@@ -823,7 +823,7 @@ namespace EslServer
                 if (fw.ShowDialog() == DialogResult.OK)
                 {
                     basestation.BeginFirmwareUpdate(fw.FileName, new FirmwareUpdateProgress(this.UpdateProgress));
-                    this.FirmwareUpdateBusy = basestation;
+                    this.FirmwareUpdateStation = basestation;
                 }
             }
         }

@@ -66,7 +66,7 @@ namespace EslServer
       this.comboBoxTrigger.Name = "comboBoxTrigger";
       this.comboBoxTrigger.Size = new System.Drawing.Size(86, 21);
       this.comboBoxTrigger.TabIndex = 2;
-      this.comboBoxTrigger.SelectedIndexChanged += new System.EventHandler(this.comboBoxVariant_SelectedIndexChanged);
+      this.comboBoxTrigger.SelectedIndexChanged += new System.EventHandler(this.comboBoxTrigger_SelectedIndexChanged);
       // 
       // comboBoxEvent
       // 

@@ -100,7 +100,7 @@ namespace EslServer
       // Detached while filling, because assigning DataSource and SelectedIndex raises
       // SelectedIndexChanged, which would overwrite Trigger and TriggerEvent with the first list
       // entries before the stored values are selected.
-      comboBoxTrigger.SelectedIndexChanged -= comboBoxVariant_SelectedIndexChanged;
+      comboBoxTrigger.SelectedIndexChanged -= comboBoxTrigger_SelectedIndexChanged;
       comboBoxEvent.SelectedIndexChanged -= comboBoxEvent_SelectedIndexChanged;
 
       // List positions follow TriggerSource's names, which the trigger handler relies on when it
@@ -109,7 +109,7 @@ namespace EslServer
       comboBoxTrigger.SelectedIndex = comboBoxTrigger.FindStringExact(ExtTrigger.Trigger.ToString());
       FillComboBoxEvent(ExtTrigger.Trigger);
       comboBoxEvent.SelectedIndex = comboBoxEvent.FindStringExact(ExtTrigger.TriggerEvent.ToString());
-      comboBoxTrigger.SelectedIndexChanged += comboBoxVariant_SelectedIndexChanged;
+      comboBoxTrigger.SelectedIndexChanged += comboBoxTrigger_SelectedIndexChanged;
       comboBoxEvent.SelectedIndexChanged += comboBoxEvent_SelectedIndexChanged;
 
       textBoxCondition.Text = ExtTrigger.Condition ?? "";
@@ -185,7 +185,7 @@ namespace EslServer
       }
     }
 
-    private void comboBoxVariant_SelectedIndexChanged(object sender, EventArgs e)
+    private void comboBoxTrigger_SelectedIndexChanged(object sender, EventArgs e)
     {
       // Enum.Parse reads the index as a numeric value, so TriggerSource values must match list
       // positions. An index of -1 parses without error to an undefined value.

@@ -499,15 +499,15 @@ namespace EslServer
 
                     // Only this group's box is refilled, in the new FoundTemplates order, and
                     // positions are recomputed the same way as in AddTemplateSelectionRow.
-                    foreach (TemplateSelectRow List in FoundTemplates)
+                    foreach (TemplateSelectRow row in FoundTemplates)
                     {
-                        if (Template.Variant[0] == List.Template.Variant[0])
+                        if (Template.Variant[0] == row.Template.Variant[0])
                         {
-                            List.Location = new Point(4, 13 + TemplateRow.Size.Height * item.Controls.Count);
-                            item.Controls.Add(List);
-                            List.Warning = false;
+                            row.Location = new Point(4, 13 + TemplateRow.Size.Height * item.Controls.Count);
+                            item.Controls.Add(row);
+                            row.Warning = false;
 
-                            foreach (var comboBox in List.Controls)
+                            foreach (var comboBox in row.Controls)
                             {
                                 if (comboBox is ComboBox)
                                 {
@@ -789,20 +789,20 @@ namespace EslServer
             {
                 try
                 {
-                    string Path = System.IO.Path.Combine(Mivanix.EslControl.Properties.Settings.Default.TemplateFolder, CreateTemplateBox.FileName);
+                    string templatePath = System.IO.Path.Combine(Mivanix.EslControl.Properties.Settings.Default.TemplateFolder, CreateTemplateBox.FileName);
 
                     // An existing file is never overwritten. The user is told instead.
-                    if (!File.Exists(Path))
+                    if (!File.Exists(templatePath))
                     {
                         if (MainForm.CheckAuthentication(PermissionFlags.TemplatePermission, "Template created", null, CreateTemplateBox.FileName))
                         {
-                            EslImgLayout.SaveTemplates(Path, CreateTemplateBox.Templates);
-                            TemplateEditor.CurrentTemplateName = System.IO.Path.GetFileName(Path);
+                            EslImgLayout.SaveTemplates(templatePath, CreateTemplateBox.Templates);
+                            TemplateEditor.CurrentTemplateName = System.IO.Path.GetFileName(templatePath);
                             TemplateEditor.LoadTemplate();
 
                             // The CREATED event, and the list refresh it triggers, happen only
                             // when the selection file was saved.
-                            if (Template.SaveTemplateSelectionFile(templates)) TemplateEditor_TemplateFileEvent(TemplateEvent.CREATED, System.IO.Path.GetFileName(Path));
+                            if (Template.SaveTemplateSelectionFile(templates)) TemplateEditor_TemplateFileEvent(TemplateEvent.CREATED, System.IO.Path.GetFileName(templatePath));
                         }
                     }
                     else MessageBox.Show("Template already exists!",Strings.MessageWarning);
