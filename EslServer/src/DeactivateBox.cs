@@ -25,7 +25,7 @@ namespace EslServer
     /// Only the bits set here take part in the variant comparisons of the display and battery
     /// tests.
     /// </summary>
-    private const int VariantMask = 2064383;
+    private const int VariantMask = (int)(EslVariant.VARIANT_MASK | EslVariant.FEATURE_MASK);
     private SortedList<ulong, EslLabel> BatteryLow = new SortedList<ulong, EslLabel>();
     private int DeactivatedESLs;
     private int ChangedAddresses;
@@ -114,7 +114,7 @@ namespace EslServer
       EslNetworkController.EslCommandEvent += new EslNetworkController.EslCommandDelegate(this.EslDeactivateBox_EslCommandEvent);
       this.checkBoxDisplayTest.Enabled = Settings.Default.DisplayTestEnabled;
       this.checkBoxBatteryTest.Enabled = Settings.Default.DisplayTestEnabled;
-      this.textBoxMinLQI.Text = string.Format("{0}", (object) Settings.Default.RfTestMinLQI);
+      this.textBoxMinLQI.Text = string.Format("{0}", Settings.Default.RfTestMinLQI);
       try
       {
         this.textBoxRangeStartAddress.Text = new MAC_Address(Settings.Default.DeactivateRangeStart).ToString();
@@ -126,7 +126,7 @@ namespace EslServer
       }
       string[] names = Enum.GetNames(typeof (EslVariants));
       Array.Sort<string>(names);
-      this.comboBoxFactoryTestVariant.DataSource = (object) names;
+      this.comboBoxFactoryTestVariant.DataSource = names;
       try
       {
         // If this lookup throws, FactoryTestVariant keeps its default. FindStringExact may then
@@ -201,13 +201,13 @@ namespace EslServer
 
     private void PollEventDeactivate(EslEventArgs args)
     {
-      MAC_Address macAddress1 = new MAC_Address(this.textBoxRangeStartAddress.Text);
-      MAC_Address macAddress2 = new MAC_Address(this.textBoxRangeEndAddress.Text);
+      MAC_Address rangeStart = new MAC_Address(this.textBoxRangeStartAddress.Text);
+      MAC_Address rangeEnd = new MAC_Address(this.textBoxRangeEndAddress.Text);
       // A label is skipped when the range is on and either bound is invalid or its MAC lies
       // outside the inclusive range. It is always skipped when Version's second character is 'A',
       // the case SerialPort_BoxTesting reports as bootloader mode. With the range off, every
       // polled label is reset.
-      if (this.checkBoxAddressRange.Checked && (!macAddress1.IsValid || !macAddress2.IsValid || (args.esl.MAC.Int64 < macAddress1.Int64 || args.esl.MAC.Int64 > macAddress2.Int64)) || (!string.IsNullOrEmpty(args.esl.Version) && (int) args.esl.Version[1] == 65))
+      if (this.checkBoxAddressRange.Checked && (!rangeStart.IsValid || !rangeEnd.IsValid || (args.esl.MAC.Int64 < rangeStart.Int64 || args.esl.MAC.Int64 > rangeEnd.Int64)) || (!string.IsNullOrEmpty(args.esl.Version) && args.esl.Version[1] == 'A'))
         return;
       if (Settings.Default.DisplayTestEnabled && this.DisplayTestStarted)
       {
@@ -244,7 +244,7 @@ namespace EslServer
       // An LQI result is only recorded for a label with no link row, or one still linked as
       // "BILQ", and with no pending link_<MAC>.csv in the input folder. This keeps one label from
       // being counted again on every poll.
-      if ((!linkTable.Rows.Contains((object) str) || linkTable.Rows.Find((object) str)[0].Equals((object) "BILQ")) && !File.Exists(csvPath))
+      if ((!linkTable.Rows.Contains(str) || linkTable.Rows.Find(str)[0].Equals("BILQ")) && !File.Exists(csvPath))
       {
         int? lqi = args.esl.lqi;
         decimal? nullable1 = lqi.HasValue ? new decimal?((decimal) lqi.GetValueOrDefault()) : new decimal?();
@@ -255,12 +255,12 @@ namespace EslServer
           ++this.LqiPassed;
           // A label that failed earlier ("BILQ") and now passes moves from the failed count to the
           // passed count, so totals stay per label.
-          if (linkTable.Rows.Contains((object) str) && linkTable.Rows.Find((object) str)[0].Equals((object) "BILQ"))
+          if (linkTable.Rows.Contains(str) && linkTable.Rows.Find(str)[0].Equals("BILQ"))
             --this.LqiFailed;
           this.UpdateResults();
           // IL0015 labels are linked as "B0C" and all others as "B0S".
           EslLink.LinkEsl(args.esl.Variant == EslVariant.IL0015 ? "B0C" : "B0S", new EslVariant?(args.esl.Variant), args.esl.MAC, (string) null, false);
-          this.AddLine(false, str + " Started (LQI: " + (object) args.esl.lqi + ")", Color.Green);
+          this.AddLine(false, str + " Started (LQI: " + args.esl.lqi + ")", Color.Green);
           return;
         }
         // This is reached either with a passing LQI while on mains or charging, or with a failing
@@ -272,7 +272,7 @@ namespace EslServer
           this.BatteryLow.Add(args.esl.MAC.Int64, args.esl);
         this.UpdateResults();
         EslLink.LinkEsl("BIBL", new EslVariant?(args.esl.Variant), args.esl.MAC, (string) null, false);
-        this.AddLine(false, str + " Battery Low! (LQI: " + (object) args.esl.lqi + ")", Color.Red);
+        this.AddLine(false, str + " Battery Low! (LQI: " + args.esl.lqi + ")", Color.Red);
       }
     }
 
@@ -282,7 +282,7 @@ namespace EslServer
       EslLabel esl = args.esl;
       // The BatteryLow check here is what keeps the Add calls below from throwing on a duplicate
       // key. A label is reported at most once.
-      if (((int) args.esl.Variant & VariantMask) != ((int) this.FactoryTestVariant & VariantMask) || string.IsNullOrEmpty(esl.Version) || (int) esl.Version[1] == 65 || this.BatteryLow.ContainsKey(esl.MAC.Int64))
+      if (((int) args.esl.Variant & VariantMask) != ((int) this.FactoryTestVariant & VariantMask) || string.IsNullOrEmpty(esl.Version) || esl.Version[1] == 'A' || this.BatteryLow.ContainsKey(esl.MAC.Int64))
         return;
       float? batteryVoltage;
       // The firmware field is characters 4–7 of Version, compared as text. For fixed four-digit
@@ -296,7 +296,7 @@ namespace EslServer
         float num = 2.83f;
         if (batteryVoltage.GetValueOrDefault() < num & batteryVoltage.HasValue)
         {
-          this.AddLine(false, str + " Battery Low! (" + (object) esl.BatteryVoltage + "V)", Color.Red);
+          this.AddLine(false, str + " Battery Low! (" + esl.BatteryVoltage + "V)", Color.Red);
           this.BatteryLow.Add(args.esl.MAC.Int64, args.esl);
           this.UpdateResults();
           return;
@@ -308,7 +308,7 @@ namespace EslServer
         float num = 2.9f;
         if (batteryVoltage.GetValueOrDefault() < num & batteryVoltage.HasValue)
         {
-          this.AddLine(false, str + " Battery Low! (" + (object) esl.BatteryVoltage + "V)", Color.Red);
+          this.AddLine(false, str + " Battery Low! (" + esl.BatteryVoltage + "V)", Color.Red);
           this.BatteryLow.Add(args.esl.MAC.Int64, args.esl);
           this.UpdateResults();
           return;
@@ -316,7 +316,7 @@ namespace EslServer
       }
       if (!((BatteryLevels?) esl.BatteryStatus).HasValue || esl.BatteryStatus != BatteryLevels.Empty)
         return;
-      this.AddLine(false, str + " Battery Low! (" + (object) esl.BatteryVoltage + "V)", Color.Red);
+      this.AddLine(false, str + " Battery Low! (" + esl.BatteryVoltage + "V)", Color.Red);
       this.BatteryLow.Add(args.esl.MAC.Int64, args.esl);
       this.UpdateResults();
     }
@@ -328,15 +328,15 @@ namespace EslServer
       // share one entry, and a later scan overwrites the earlier target.
       if (!this.ChangeAddressQueue.ContainsKey(mac.Int64 & 268435455UL))
         return;
-      MAC_Address changeAddressQueue = this.ChangeAddressQueue[mac.Int64 & 268435455UL];
+      MAC_Address newMac = this.ChangeAddressQueue[mac.Int64 & 268435455UL];
       // The request goes out on the first poll of a queued label, and the entry is removed so it
       // is sent only once.
-      EslNetworkController.EslList[mac.Int64].RequestAddressChange(changeAddressQueue);
+      EslNetworkController.EslList[mac.Int64].RequestAddressChange(newMac);
       this.ChangeAddressQueue.Remove(mac.Int64 & 268435455UL);
       // The MAC is read back after the request, so the log line shows the label's MAC as EslList
       // holds it at that point.
-      MAC_Address mac1 = EslNetworkController.EslList[mac.Int64].MAC;
-      this.AddLine(false, mac1.ToString() + " -> " + changeAddressQueue.ToString() + " Queued", Color.DarkGreen);
+      MAC_Address currentMac = EslNetworkController.EslList[mac.Int64].MAC;
+      this.AddLine(false, currentMac.ToString() + " -> " + newMac.ToString() + " Queued", Color.DarkGreen);
     }
 
     private bool FindMatchingTestTemplate(EslImgLayout imgLayout, EslLink link)
@@ -351,9 +351,9 @@ namespace EslServer
         }
         try
         {
-          VariantInfo variantInfo1 = EslVariantInfo.Info(template.Variant);
-          VariantInfo variantInfo2 = EslVariantInfo.Info(link.eVariant);
-          if (variantInfo1.Variant != (EslVariant) 0 && variantInfo2.Variant != (EslVariant) 0 && (variantInfo1.Height == variantInfo2.Height && variantInfo1.Width == variantInfo2.Width))
+          VariantInfo templateInfo = EslVariantInfo.Info(template.Variant);
+          VariantInfo linkInfo = EslVariantInfo.Info(link.eVariant);
+          if (templateInfo.Variant != EslVariant.UNKNOWN && linkInfo.Variant != EslVariant.UNKNOWN && (templateInfo.Height == linkInfo.Height && templateInfo.Width == linkInfo.Width))
           {
             flag = true;
             break;
@@ -373,7 +373,7 @@ namespace EslServer
       {
         // Invoke blocks, so the line is in the box before the caller goes on. UpdateResults and
         // UpdateText use BeginInvoke and do not wait.
-        this.Invoke((Delegate) new DeactivateBox.AddLineDelegate(this.AddLine), (object) clearbox, (object) line, (object) color);
+        this.Invoke(new DeactivateBox.AddLineDelegate(this.AddLine), clearbox, line, color);
       }
       else
       {
@@ -447,21 +447,21 @@ namespace EslServer
     {
       // These arrays are rebuilt on every call. The bytes that SerialPort_SetBoxNumberPrefix
       // writes into Box_Prefix therefore never carry over to the next scan.
-      byte[] numArray1 = new byte[1]{ (byte) 6 };
-      byte[] numArray2 = new byte[1]{ (byte) 17 };
-      byte[] numArray3 = new byte[3]
+      byte[] ack = new byte[1]{ (byte) 6 };
+      byte[] nak = new byte[1]{ (byte) 17 };
+      byte[] error = new byte[3]
       {
         (byte) 27,
         (byte) 69,
         (byte) 13
       };
-      byte[] numArray4 = new byte[3]
+      byte[] laserOff = new byte[3]
       {
         (byte) 27,
         (byte) 89,
         (byte) 13
       };
-      byte[] numArray5 = new byte[12]
+      byte[] boxPrefix = new byte[12]
       {
         (byte) 27,
         (byte) 77,
@@ -478,19 +478,19 @@ namespace EslServer
       };
       try
       {
-        SerialPort sender1 = (SerialPort) sender;
-        this.LastScannerLine = sender1.ReadLine();
+        SerialPort port = (SerialPort) sender;
+        this.LastScannerLine = port.ReadLine();
         // The branch order decides the mode. A 15-character line with 'A' or 'B' at index 4 always
         // goes to box testing, even while the display test is on. Lines of length 19, 22, 25 or 35
         // never reach the display test. Lengths are counted without the "\r" that ReadLine strips.
         if (this.LastScannerLine.Length == 3 || this.LastScannerLine.Length == 7)
-          this.SerialPort_SetBoxNumberPrefix(numArray1, numArray5, sender1);
-        else if ((this.LastScannerLine.Length == 12 || this.LastScannerLine.Length == 15) && ((int) this.LastScannerLine[4] == 65 || (int) this.LastScannerLine[4] == 66))
-          this.SerialPort_BoxTesting(numArray1, numArray2, numArray3, numArray4, sender1);
+          this.SerialPort_SetBoxNumberPrefix(ack, boxPrefix, port);
+        else if ((this.LastScannerLine.Length == 12 || this.LastScannerLine.Length == 15) && (this.LastScannerLine[4] == 'A' || this.LastScannerLine[4] == 'B'))
+          this.SerialPort_BoxTesting(ack, nak, error, laserOff, port);
         else if (this.LastScannerLine.Length == 19 || this.LastScannerLine.Length == 22 || (this.LastScannerLine.Length == 25 || this.LastScannerLine.Length == 35))
-          this.SerialPort_ChangeMacAddress(numArray1, sender1);
+          this.SerialPort_ChangeMacAddress(ack, port);
         else if (this.LastScannerLine.Length >= 14 && Settings.Default.DisplayTestEnabled && this.DisplayTestStarted)
-          this.SerialPort_DisplayTest(numArray1, numArray2, numArray3, sender1);
+          this.SerialPort_DisplayTest(ack, nak, error, port);
       }
       catch (Exception ex)
       {
@@ -513,19 +513,19 @@ namespace EslServer
 
     private void SerialPort_BoxTesting(byte[] Ack, byte[] Nak, byte[] Error, byte[] LaserOff, SerialPort SerialPort)
     {
-      string str1 = this.LastScannerLine.Substring(0, 3);
+      string boxNumber = this.LastScannerLine.Substring(0, 3);
       // Builds a 16-character MAC from the scan. For 12 characters with 'A' at index 4 it is
       // "00124B000" plus the 7 characters from index 5 (9 + 7). For 15 characters it is "00124B"
       // plus the 10 characters from index 5 (6 + 10). Any other character at index 4 uses "3889DC"
       // instead.
-      string str2 = !(this.LastScannerLine.Length == 12) ? (!((int) this.LastScannerLine[4] == 65) ? "3889DC" + this.LastScannerLine.Substring(5, 10).ToUpper() : "00124B" + this.LastScannerLine.Substring(5, 10).ToUpper()) : (!((int) this.LastScannerLine[4] == 65) ? "3889DC000" + this.LastScannerLine.Substring(5, 7).ToUpper() : "00124B000" + this.LastScannerLine.Substring(5, 7).ToUpper());
-      MAC_Address macAddress = new MAC_Address(str2);
+      string macText = !(this.LastScannerLine.Length == 12) ? (!(this.LastScannerLine[4] == 'A') ? "3889DC" + this.LastScannerLine.Substring(5, 10).ToUpper() : "00124B" + this.LastScannerLine.Substring(5, 10).ToUpper()) : (!(this.LastScannerLine[4] == 'A') ? "3889DC000" + this.LastScannerLine.Substring(5, 7).ToUpper() : "00124B000" + this.LastScannerLine.Substring(5, 7).ToUpper());
+      MAC_Address macAddress = new MAC_Address(macText);
       Thread.Sleep(10);
-      string str3;
+      string testResult;
       EslVariant key;
-      if (!macAddress.IsValid || (key = EslNetworkController.EslVariantByAddress(macAddress)) == (EslVariant) 0)
+      if (!macAddress.IsValid || (key = EslNetworkController.EslVariantByAddress(macAddress)) == EslVariant.UNKNOWN)
       {
-        this.AddLine(false, str1 + " " + str2 + " Invalid MAC (ignored)", Color.Orange);
+        this.AddLine(false, boxNumber + " " + macText + " Invalid MAC (ignored)", Color.Orange);
         SerialPort.Write(Nak, 0, Nak.Length);
         SerialPort.Write(Error, 0, Error.Length);
         SerialPort.Write(Error, 0, Error.Length);
@@ -543,21 +543,21 @@ namespace EslServer
           // low.
           if (!string.IsNullOrEmpty(esl.Version) && (int) esl.Version[1] != 65 && esl.Version.Substring(4, 4).CompareTo("0074") >= 0 && !batteryLow)
           {
-            str3 = "OK";
+            testResult = "OK";
             SerialPort.Write(Ack, 0, Ack.Length);
           }
           else
           {
             if (string.IsNullOrEmpty(esl.Version))
-              str3 = "No info received";
-            else if ((int) esl.Version[1] == 65)
-              str3 = "Bootloader mode (" + esl.Version + ")";
+              testResult = "No info received";
+            else if (esl.Version[1] == 'A')
+              testResult = "Bootloader mode (" + esl.Version + ")";
             else if (esl.Version.Substring(4, 4).CompareTo("0074") < 0)
-              str3 = "Outdated firmware (" + esl.Version + ")";
+              testResult = "Outdated firmware (" + esl.Version + ")";
             else if (batteryLow)
-              str3 = "Battery low (" + (object) esl.BatteryVoltage + ")";
+              testResult = "Battery low (" + esl.BatteryVoltage + ")";
             else
-              str3 = "Unknown";
+              testResult = "Unknown";
             SerialPort.Write(Nak, 0, Nak.Length);
             SerialPort.Write(Error, 0, Error.Length);
             SerialPort.Write(LaserOff, 0, LaserOff.Length);
@@ -565,25 +565,25 @@ namespace EslServer
         }
         else
         {
-          str3 = "Inactive";
+          testResult = "Inactive";
           SerialPort.Write(Nak, 0, Nak.Length);
           SerialPort.Write(Error, 0, Error.Length);
           SerialPort.Write(LaserOff, 0, LaserOff.Length);
         }
-        if (str3.Equals("OK"))
-          this.AddLine(false, str1 + " " + str2 + " " + str3, Color.Green);
-        else if (str3.Equals("Inactive"))
-          this.AddLine(false, str1 + " " + str2 + " " + str3, Color.Orange);
+        if (testResult.Equals("OK"))
+          this.AddLine(false, boxNumber + " " + macText + " " + testResult, Color.Green);
+        else if (testResult.Equals("Inactive"))
+          this.AddLine(false, boxNumber + " " + macText + " " + testResult, Color.Orange);
         else
-          this.AddLine(false, str1 + " " + str2 + " " + str3, Color.Red);
+          this.AddLine(false, boxNumber + " " + macText + " " + testResult, Color.Red);
         // Every valid MAC adds one ASCII line "box<TAB>MAC<TAB>result" to results.txt, including
         // failures. Invalid MACs are never written or linked.
         using (StreamWriter streamWriter = new StreamWriter(System.IO.Path.Combine(Settings.Default.OutputFolder, "results.txt"), true, Encoding.ASCII))
         {
-          streamWriter.WriteLine(str1 + "\t" + str2 + "\t" + str3);
+          streamWriter.WriteLine(boxNumber + "\t" + macText + "\t" + testResult);
           streamWriter.Close();
         }
-        EslLink.LinkEsl(str3, new EslVariant?(key), macAddress, (string) null, false);
+        EslLink.LinkEsl(testResult, new EslVariant?(key), macAddress, (string) null, false);
         this.UpdateText(this.LastScannerLine);
       }
     }
@@ -593,45 +593,45 @@ namespace EslServer
       // The text between the first character and the first '-' is the old MAC. The text after the
       // '-' minus its last character is the new one: "[AAAA-BBBB]" gives "AAAA" and "BBBB". With
       // no '-', Substring gets a negative length and throws, and serialPort_DataReceived logs it.
-      int length = this.LastScannerLine.IndexOf('-');
-      MAC_Address macAddress1 = new MAC_Address(this.LastScannerLine.Substring(1, length - 1));
-      MAC_Address macAddress2 = new MAC_Address(this.LastScannerLine.Substring(length + 1, this.LastScannerLine.Length - length - 2));
+      int dashIndex = this.LastScannerLine.IndexOf('-');
+      MAC_Address oldMac = new MAC_Address(this.LastScannerLine.Substring(1, dashIndex - 1));
+      MAC_Address newMac = new MAC_Address(this.LastScannerLine.Substring(dashIndex + 1, this.LastScannerLine.Length - dashIndex - 2));
       Thread.Sleep(10);
       SerialPort.Write(Ack, 0, Ack.Length);
       // A label already in EslList gets the change at once. Otherwise the change waits in
       // ChangeAddressQueue until that label polls.
-      if (EslNetworkController.EslList.ContainsKey(macAddress1.Int64))
+      if (EslNetworkController.EslList.ContainsKey(oldMac.Int64))
       {
-        EslNetworkController.EslList[macAddress1.Int64].RequestAddressChange(macAddress2);
-        macAddress1 = EslNetworkController.EslList[macAddress1.Int64].MAC;
-        this.AddLine(false, macAddress1.ToString() + " -> " + macAddress2.ToString() + " Queued", Color.DarkGreen);
+        EslNetworkController.EslList[oldMac.Int64].RequestAddressChange(newMac);
+        oldMac = EslNetworkController.EslList[oldMac.Int64].MAC;
+        this.AddLine(false, oldMac.ToString() + " -> " + newMac.ToString() + " Queued", Color.DarkGreen);
       }
       else
       {
-        if (!this.ChangeAddressQueue.ContainsKey(macAddress1.Int64 & 268435455UL))
-          this.ChangeAddressQueue.Add(macAddress1.Int64 & 268435455UL, macAddress2);
+        if (!this.ChangeAddressQueue.ContainsKey(oldMac.Int64 & 268435455UL))
+          this.ChangeAddressQueue.Add(oldMac.Int64 & 268435455UL, newMac);
         else
-          this.ChangeAddressQueue[macAddress1.Int64 & 268435455UL] = macAddress2;
-        this.AddLine(false, macAddress1.ToString() + " -> " + macAddress2.ToString() + " Pending", Color.Orange);
+          this.ChangeAddressQueue[oldMac.Int64 & 268435455UL] = newMac;
+        this.AddLine(false, oldMac.ToString() + " -> " + newMac.ToString() + " Pending", Color.Orange);
       }
-      this.LastScannerLine = macAddress1.ToString() + " - " + macAddress2.ToString();
+      this.LastScannerLine = oldMac.ToString() + " - " + newMac.ToString();
       this.UpdateText(this.LastScannerLine);
     }
 
     private void SerialPort_DisplayTest(byte[] Ack, byte[] Nak, byte[] Error, SerialPort SerialPort)
     {
       DataTable linkTable = DatabaseHelper.LinkTable;
-      int length = this.LastScannerLine.IndexOf('-');
-      MAC_Address macAddress = new MAC_Address(this.LastScannerLine.Substring(1, length - 1));
-      string newLink = this.LastScannerLine.Substring(length + 1, this.LastScannerLine.Length - length - 2);
+      int dashIndex = this.LastScannerLine.IndexOf('-');
+      MAC_Address macAddress = new MAC_Address(this.LastScannerLine.Substring(1, dashIndex - 1));
+      string newLink = this.LastScannerLine.Substring(dashIndex + 1, this.LastScannerLine.Length - dashIndex - 2);
       if (EslNetworkController.EslList.ContainsKey(macAddress.Int64))
         macAddress = EslNetworkController.EslList[macAddress.Int64].MAC;
-      string key1 = macAddress.ToString();
-      string path = System.IO.Path.Combine(Settings.Default.InputFolder, "link_" + key1 + ".csv");
+      string macText = macAddress.ToString();
+      string path = System.IO.Path.Combine(Settings.Default.InputFolder, "link_" + macText + ".csv");
       Thread.Sleep(10);
       // A scan is accepted only for a known label whose link differs from the scanned state and
       // has no pending link file. Otherwise the scanner gets a Nak.
-      if (linkTable.Rows.Contains((object) key1) && !linkTable.Rows.Find((object) key1)[0].Equals((object) newLink) && !File.Exists(path))
+      if (linkTable.Rows.Contains(macText) && !linkTable.Rows.Find(macText)[0].Equals(newLink) && !File.Exists(path))
       {
         SerialPort.Write(Ack, 0, Ack.Length);
         // Four-character states other than "BRET" and "BILQ" count as display failures.
@@ -641,27 +641,27 @@ namespace EslServer
         this.UpdateResults();
         // When the image updater does not know the label, the variant is taken from the first
         // character of column 1 of its link row.
-        EslVariant variant = !EslImageUpdater.EslList.ContainsKey(macAddress) ? (EslVariant) linkTable.Rows.Find((object) key1)[1].ToString()[0] : EslImageUpdater.EslList.GetItem(macAddress).Variant;
+        EslVariant variant = !EslImageUpdater.EslList.ContainsKey(macAddress) ? (EslVariant) linkTable.Rows.Find(macText)[1].ToString()[0] : EslImageUpdater.EslList.GetItem(macAddress).Variant;
         if (!newLink.Equals("BRET"))
           EslLink.LinkEsl(newLink, new EslVariant?(variant), macAddress, (string) null, false);
         else
           EslLink.LinkEsl((string) null, new EslVariant?(variant), macAddress, (string) null, true);
-        this.AddLine(false, key1 + " Next State: " + newLink + " ", newLink.Length == 3 ? Color.Green : Color.Red);
+        this.AddLine(false, macText + " Next State: " + newLink + " ", newLink.Length == 3 ? Color.Green : Color.Red);
       }
       else
       {
         // "BRET" clears the display even when the link is not changed.
         if (newLink.Equals("BRET") && EslImageUpdater.EslList.ContainsKey(macAddress))
           EslImageUpdater.EslList.GetItem(macAddress).Esl.RequestReset(EslResetType.clearDisplay);
-        if (!linkTable.Rows.Contains((object) key1))
+        if (!linkTable.Rows.Contains(macText))
         {
-          this.AddLine(false, key1 + " Unknown!", Color.Red);
+          this.AddLine(false, macText + " Unknown!", Color.Red);
           SerialPort.Write(Nak, 0, Nak.Length);
           SerialPort.Write(Error, 0, Error.Length);
           Thread.Sleep(100);
           SerialPort.Write(Error, 0, Error.Length);
         }
-        else if (linkTable.Rows.Find((object) key1)[0].Equals((object) newLink) || File.Exists(path))
+        else if (linkTable.Rows.Find(macText)[0].Equals(newLink) || File.Exists(path))
         {
           SerialPort.Write(Nak, 0, Nak.Length);
           if (EslImageUpdater.EslList.ContainsKey(macAddress))
@@ -670,12 +670,12 @@ namespace EslServer
             // as still updating rather than failed.
             if (((int) EslImageUpdater.EslList.GetItem(macAddress).ImageStatus & 28) == 0 || File.Exists(path))
             {
-              this.AddLine(false, key1 + " Busy updating", Color.Orange);
+              this.AddLine(false, macText + " Busy updating", Color.Orange);
               SerialPort.Write(Error, 0, Error.Length);
             }
             else
             {
-              this.AddLine(false, key1 + " Image not correct", Color.Red);
+              this.AddLine(false, macText + " Image not correct", Color.Red);
               SerialPort.Write(Error, 0, Error.Length);
               Thread.Sleep(300);
               SerialPort.Write(Error, 0, Error.Length);
@@ -683,14 +683,14 @@ namespace EslServer
           }
         }
       }
-      this.LastScannerLine = key1 + " - " + newLink;
+      this.LastScannerLine = macText + " - " + newLink;
       this.UpdateText(this.LastScannerLine);
     }
 
     private void UpdateText(string ScannerText)
     {
       if (this.InvokeRequired)
-        this.BeginInvoke((Delegate) new DeactivateBox.UpdateTextDelegate(this._UpdateText), (object) ScannerText);
+        this.BeginInvoke(new DeactivateBox.UpdateTextDelegate(this._UpdateText), ScannerText);
       else
         this._UpdateText(ScannerText);
     }
@@ -703,20 +703,20 @@ namespace EslServer
     private void UpdateResults()
     {
       if (this.InvokeRequired)
-        this.BeginInvoke((Delegate) new DeactivateBox.UpdateResultsDelegate(this._UpdateResults));
+        this.BeginInvoke(new DeactivateBox.UpdateResultsDelegate(this._UpdateResults));
       else
         this._UpdateResults();
     }
 
     private void _UpdateResults()
     {
-      this.textBoxDeactivated.Text = string.Concat((object) this.DeactivatedESLs);
-      this.textBoxAddressChanged.Text = string.Concat((object) this.ChangedAddresses);
-      this.textBoxDisplayFailed.Text = string.Concat((object) this.DisplayFailed);
-      this.textBoxDisplayPassed.Text = string.Concat((object) this.DisplayPassed);
-      this.textBoxLqiPassed.Text = string.Concat((object) this.LqiPassed);
-      this.textBoxLqiFailed.Text = string.Concat((object) this.LqiFailed);
-      this.textBoxBattFailed.Text = string.Concat((object) this.BatteryLow.Count);
+      this.textBoxDeactivated.Text = string.Concat(this.DeactivatedESLs);
+      this.textBoxAddressChanged.Text = string.Concat(this.ChangedAddresses);
+      this.textBoxDisplayFailed.Text = string.Concat(this.DisplayFailed);
+      this.textBoxDisplayPassed.Text = string.Concat(this.DisplayPassed);
+      this.textBoxLqiPassed.Text = string.Concat(this.LqiPassed);
+      this.textBoxLqiFailed.Text = string.Concat(this.LqiFailed);
+      this.textBoxBattFailed.Text = string.Concat(this.BatteryLow.Count);
     }
 
     private void Init_SerialEnumerator()
@@ -735,7 +735,7 @@ namespace EslServer
           // serialPorts is filled in the same order as the list items. Start_SerialPorts relies on
           // the index of a checked item matching its port. The designer's "Channel" items are
           // always cleared here.
-          this.SerialPortCheckedListBox.Items.Add((object) portName, Settings.Default.SerialComports.Contains(portName));
+          this.SerialPortCheckedListBox.Items.Add(portName, Settings.Default.SerialComports.Contains(portName));
           SerialPort serialPort = new SerialPort(portName)
           {
             BaudRate = 115200,
