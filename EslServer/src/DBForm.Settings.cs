@@ -63,7 +63,7 @@ namespace EslServer
             // Index 4 is the Sqlite3 format: the database box holds a data file name ending in
             // ".sqlite3", and server, user and password are cleared and disabled. For example
             // "shop" shows as "shop.sqlite3".
-            if (comboBoxDbFormat.SelectedIndex == 4) // Sqlite3
+            if (comboBoxDbFormat.SelectedIndex == (int)DBaseType.SQLite)
             {
                 labelDatabase.Text = "Data file";
                 textBoxServerAddress.Enabled = false;
@@ -92,8 +92,8 @@ namespace EslServer
 
                 textBoxUserId.Enabled = true;
                 textBoxPassword.Enabled = true;
-                // Formats 3 and 6 take no server address; the database box holds the data source.
-                if (comboBoxDbFormat.SelectedIndex == 3 || comboBoxDbFormat.SelectedIndex == 6)
+                // Oracle and ODBC take no server address; the database box holds the data source.
+                if (comboBoxDbFormat.SelectedIndex == (int)DBaseType.Oracle || comboBoxDbFormat.SelectedIndex == (int)DBaseType.ODBC_DSN)
                 {
                     textBoxServerAddress.Enabled = false;
                     textBoxServerAddress.Text = "";
@@ -219,7 +219,7 @@ namespace EslServer
                 // Format 6 is ODBC: the DSN and format come from a test connection. Other formats
                 // keep a DSN only when the web app ODBC box is ticked and a DSN is given, and take
                 // the log format.
-                if (EslControl.Properties.Settings.Default.DbFormat == 6) //DbaseType.ODBC
+                if (EslControl.Properties.Settings.Default.DbFormat == (decimal)DBaseType.ODBC_DSN)
                 {
                     SaveOdbcSettings();
                 }
@@ -356,7 +356,7 @@ namespace EslServer
             // The ".sqlite3" extension is added for Sqlite3 and removed for other formats before
             // the name is saved, matching InitSqlSettings.
             bool hasExtension = textBoxDatabase.Text.ToLower().EndsWith(".sqlite3");
-            if (comboBoxDbFormat.SelectedIndex == 4) // sqlite3
+            if (comboBoxDbFormat.SelectedIndex == (int)DBaseType.SQLite)
             {
                 if (!hasExtension)
                 {

@@ -86,7 +86,7 @@ namespace EslServer
             TemperatureSetting = Text(info.TemperatureSetting);
             PowerSaving = Text(info.PowerSaving);
             // -1 is the list's "not known" value of the display options.
-            DisplayOptions = (int)info.DisplayOptions == -1 ? null : info.DisplayOptions.ToString();
+            DisplayOptions = info.DisplayOptions == EslDisplayOptionType.UNKNOWN ? null : info.DisplayOptions.ToString();
             LedOptions = Text(info.CurrentLedOptions);
             NfcOptions = Text(info.NfcOptions);
             BackLight = Text(info.BackLight);

@@ -707,7 +707,7 @@ namespace EslServer
                 lvi.SubItems[COLUMNS[16].Name].Text = EslInfo.ImageId_Local == null ? "-" : EslInfo.ImageId_Local.ToString();
                 lvi.SubItems[COLUMNS[17].Name].Text = EslInfo.BackLight == null ? "-" : EslInfo.BackLight.ToString();
                 // -1 marks display options as unknown.
-                lvi.SubItems[COLUMNS[18].Name].Text = (int)EslInfo.DisplayOptions == -1 ? "-" : EslInfo.DisplayOptions.ToString();
+                lvi.SubItems[COLUMNS[18].Name].Text = EslInfo.DisplayOptions == EslDisplayOptionType.UNKNOWN ? "-" : EslInfo.DisplayOptions.ToString();
                 // Two decimals in the configured culture. For example, 2.9 V shows "2.90", or
                 // "2,90" for a culture with a comma separator.
                 lvi.SubItems[COLUMNS[11].Name].Text = EslInfo.BatteryVoltage == null ?
@@ -1318,7 +1318,7 @@ namespace EslServer
         /// </summary>
         private Color VariantToColor(EslImageInfo EslInfo)
         {
-            switch ((EslVariant)EslInfo.Variant & (EslVariant.HasLed | EslVariant.HasET1002))
+            switch (EslInfo.Variant & (EslVariant.HasLed | EslVariant.HasET1002))
             {
                 case EslVariant.HasET1002:
                     return Color.Gold;
@@ -1652,8 +1652,8 @@ namespace EslServer
                             return;
                         // parameters[3] is the MAC of the base station picked in DiscoverBox (see
                         // MoveToEBS). No dialog opens when it is not a known base station.
-                        var es = EslNetworkController.FindBaseStation(new MAC_Address(parameters[3]));
-                        if (es != null)
+                        var ebs = EslNetworkController.FindBaseStation(new MAC_Address(parameters[3]));
+                        if (ebs != null)
                         {
                             // Sorted with the invariant culture so the first and last entries give
                             // the start and end of the MAC range. Every label between them is
@@ -1661,8 +1661,8 @@ namespace EslServer
                             Array.Sort(MACs, StringComparer.InvariantCulture);
                             // The variant is taken from the first selected row and used for the
                             // whole range.
-                            var var = EslImageUpdater.EslList.FilteredList[lvEslLabels.SelectedIndices[0]].Variant;
-                            new ReactivateBox(es, new MAC_Address(MACs[0]), new MAC_Address(MACs[MACs.Length - 1]), var).ShowDialog();
+                            var variant = EslImageUpdater.EslList.FilteredList[lvEslLabels.SelectedIndices[0]].Variant;
+                            new ReactivateBox(ebs, new MAC_Address(MACs[0]), new MAC_Address(MACs[MACs.Length - 1]), variant).ShowDialog();
                         }
                         return;
                     default:
@@ -2511,8 +2511,7 @@ namespace EslServer
         {
             if (lvEslLabels.SelectedIndices.Count == 1)
             {
-                var info = EslImageUpdater.EslList.FilteredList[lvEslLabels.SelectedIndices[0]];
-                var EslInfo = info;
+                var EslInfo = EslImageUpdater.EslList.FilteredList[lvEslLabels.SelectedIndices[0]];
                 if (EslInfo.MAC.ToString().StartsWith("A")
                     && EslInfo.IsActive && string.IsNullOrEmpty(EslInfo.Id))
                 {
