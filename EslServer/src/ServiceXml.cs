@@ -263,16 +263,25 @@ namespace EslServer
             return null;
         }
 
+        /// <summary>
+        /// The products of a posted XML body, in the columns of the product table; a schema in the
+        /// body is ignored.
+        /// </summary>
+        private static DataTable ReadProducts(Stream fileStream)
+        {
+            DataTable products = DatabaseHelper.ProductTable.Clone();
+            DataSet uploadSet = new DataSet();
+            uploadSet.Tables.Add(products);
+            uploadSet.ReadXml(fileStream, XmlReadMode.IgnoreSchema);
+            return products;
+        }
+
         public EslServerApiObject PostProducts(Stream fileStream)
         {
             try
             {
 
-                DataTable newproducts = DatabaseHelper.ProductTable.Clone();
-
-                DataSet uploadSet = new DataSet();
-                uploadSet.Tables.Add(newproducts);
-                uploadSet.ReadXml(fileStream, XmlReadMode.IgnoreSchema);
+                DataTable newproducts = ReadProducts(fileStream);
 
                 return MainService.PostProducts(newproducts);
             }
@@ -291,11 +300,7 @@ namespace EslServer
         {
             try
             {
-                DataTable newproducts = DatabaseHelper.ProductTable.Clone();
-
-                DataSet uploadSet = new DataSet();
-                uploadSet.Tables.Add(newproducts);
-                uploadSet.ReadXml(fileStream, XmlReadMode.IgnoreSchema);
+                DataTable newproducts = ReadProducts(fileStream);
 
                 return MainService.DeleteProducts(newproducts);
             }
@@ -309,11 +314,7 @@ namespace EslServer
         {
             try
             {
-                DataTable newproducts = DatabaseHelper.ProductTable.Clone();
-
-                DataSet uploadSet = new DataSet();
-                uploadSet.Tables.Add(newproducts);
-                uploadSet.ReadXml(fileStream, XmlReadMode.IgnoreSchema);
+                DataTable newproducts = ReadProducts(fileStream);
 
                 return MainService.PutProducts(newproducts);
             }
