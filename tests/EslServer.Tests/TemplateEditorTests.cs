@@ -50,6 +50,10 @@ namespace EslServer.Tests
             return editor.ProcessCommandKey(ref msg, keys);
         }
 
+        /// <summary>A one-layer EE29x template in the test's folder.</summary>
+        void SaveTemplate(string name) =>
+            EslImgLayout.SaveTemplates(Path.Combine(folder, name), new List<EslTemplate> { new EslTemplate { Name = "Product_1", Variant = "V", Width = 296, Height = 128 } });
+
         static string Display(EslVariantGroup group) => EnumHelper<EslVariantGroup>.GetSortedEnumNames()[group.ToString()];
 
         [Fact]
@@ -74,7 +78,7 @@ namespace EslServer.Tests
         [Fact]
         public void EveryButtonOfATemplateRowIsInsideTheListBesideItsScrollBar()
         {
-            EslImgLayout.SaveTemplates(Path.Combine(folder, "t.xml"), new List<EslTemplate> { new EslTemplate { Name = "Product_1", Variant = "V", Width = 296, Height = 128 } });
+            SaveTemplate("t.xml");
             using (var form = new XmlTemplateForm())
             {
                 int width = Field<Panel>(form, "panelFoundTemplates").ClientSize.Width - SystemInformation.VerticalScrollBarWidth;
@@ -87,7 +91,7 @@ namespace EslServer.Tests
         public void DownMovesADisabledTemplateRowBelowTheNextOne()
         {
             foreach (string name in new[] { "a.xml", "b.xml" })
-                EslImgLayout.SaveTemplates(Path.Combine(folder, name), new List<EslTemplate> { new EslTemplate { Name = "Product_1", Variant = "V", Width = 296, Height = 128 } });
+                SaveTemplate(name);
             using (var form = new XmlTemplateForm())
             {
                 // Without a selection file both rows are disabled, in name order.
@@ -107,7 +111,7 @@ namespace EslServer.Tests
         [Fact]
         public void AnEditUndoneAndRedoneLeavesTheTemplateModified()
         {
-            EslImgLayout.SaveTemplates(Path.Combine(folder, "t.xml"), new List<EslTemplate> { new EslTemplate { Name = "Product_1", Variant = "V", Width = 296, Height = 128 } });
+            SaveTemplate("t.xml");
             var editor = new EslImageEditor(null) { CurrentTemplateName = "t.xml" };
             Assert.True(editor.LoadTemplate());
             editor.DrawMode = DrawingMode.TEXT;
@@ -126,7 +130,7 @@ namespace EslServer.Tests
             using (var logo = new SKBitmap(20, 10))
             using (var stream = File.Create(png))
                 logo.Encode(stream, SKEncodedImageFormat.Png, 100);
-            EslImgLayout.SaveTemplates(Path.Combine(folder, "t.xml"), new List<EslTemplate> { new EslTemplate { Name = "Product_1", Variant = "V", Width = 296, Height = 128 } });
+            SaveTemplate("t.xml");
             var editor = new EslImageEditor(null) { CurrentTemplateName = "t.xml" };
             Assert.True(editor.LoadTemplate());
             EslImageEditorField field = editor.ActiveEditorField;
