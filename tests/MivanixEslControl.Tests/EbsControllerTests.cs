@@ -18,6 +18,7 @@ namespace MivanixEslControl.Tests
     {
         static string Cell(DataRow row, EBS_COLUMN column) => row?[column.ToString()] as string;
 
+        // A station's row holds "" for each value the station has not yet reported.
         static DataRow WaitForRow(EslBaseStation ebs, Func<DataRow, bool> done, int seconds = 20)
         {
             DataRow row = null;
@@ -34,7 +35,7 @@ namespace MivanixEslControl.Tests
                 EslBaseStation ebs = EbsController.AddBaseStation(IPAddress.Loopback, (ushort)standIn.Port, EslBaseStationVariant.EBS30);
                 try
                 {
-                    DataRow row = WaitForRow(ebs, r => Cell(r, EBS_COLUMN.NAME) != null && Cell(r, EBS_COLUMN.LAN_ID) != null && Cell(r, EBS_COLUMN.PAN_ID) != null);
+                    DataRow row = WaitForRow(ebs, r => new[] { EBS_COLUMN.NAME, EBS_COLUMN.LAN_ID, EBS_COLUMN.PAN_ID, EBS_COLUMN.CHANNEL, EBS_COLUMN.VERSION }.All(c => Cell(r, c) != ""));
                     Assert.Equal("38.89.DC.12.34.56", Cell(row, EBS_COLUMN.MAC));
                     Assert.Equal("IBMV0064", Cell(row, EBS_COLUMN.VERSION));
                     Assert.Equal("20", Cell(row, EBS_COLUMN.CHANNEL));
@@ -63,7 +64,7 @@ namespace MivanixEslControl.Tests
                 EslBaseStation ebs = EbsController.AddBaseStation(IPAddress.Loopback, (ushort)standIn.Port, EslBaseStationVariant.EBS30);
                 try
                 {
-                    Assert.NotNull(Cell(WaitForRow(ebs, r => Cell(r, EBS_COLUMN.LAN_ID) != null && Cell(r, EBS_COLUMN.PAN_ID) != null), EBS_COLUMN.NAME));
+                    Assert.NotNull(Cell(WaitForRow(ebs, r => Cell(r, EBS_COLUMN.LAN_ID) != "" && Cell(r, EBS_COLUMN.PAN_ID) != ""), EBS_COLUMN.NAME));
 
                     // As the tab's Apply does.
                     ebs.Name = "Checkout";
